@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class Achievement159 : BaseAchievement
+{
+	private static bool m_done = false;
+
+	public Achievement159()
+	{
+	}
+
+	public override void Init()
+	{
+		m_done = false;
+		m_curProgress = 0;
+		m_maxProgress = 1;
+	}
+
+	public override void Update()
+	{
+		if (m_done)
+			m_completed = true;
+	}
+
+	static public void Complete()
+	{
+		m_done = true;
+		if (!GameSave.IsSteamAchievementOpened(43))
+		{
+			GameSave.OpenSteamAchievement(43, 0, 0, true, true);
+		}
+	}
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class Achievement162 : BaseAchievement
+{
+	private static float m_damage = 0;
+
+	public Achievement162()
+	{
+	}
+
+	public override void Init()
+	{
+		m_curProgress = 0;
+		m_maxProgress = 8000;
+		m_damage = 0;
+	}
+
+	public override void Update()
+	{
+		m_curProgress = m_damage;
+		if (m_curProgress >= m_maxProgress)
+			m_completed = true;
+	}
+
+	static public void Progress(float dmg)
+	{
+		m_damage += dmg;
+	}
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class Achievement170 : BaseAchievement
+{
+	private static int m_count = 0;
+
+	public Achievement170()
+	{
+	}
+
+	public override void Init()
+	{
+		m_curProgress = 0;
+		m_maxProgress = 20;
+		m_count = 0;
+	}
+
+	public override void Update()
+	{
+		m_curProgress = m_count;
+		if (m_curProgress >= m_maxProgress)
+			m_completed = true;
+	}
+
+	static public void Progress()
+	{
+		++m_count;
+	}
+}

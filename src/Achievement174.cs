@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Achievement174 : BaseAchievement
+{
+	public Achievement174()
+	{
+	}
+}

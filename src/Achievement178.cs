@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Achievement178 : BaseAchievement
+{
+	public Achievement178()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CupcakealityAnim : MonoBehaviour
+{
+    public void ScaleEnded()
+    {
+        GetComponentInParent<Cupcakeality>().Drop();
+    }
+}

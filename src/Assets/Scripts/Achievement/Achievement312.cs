@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class Achievement312 : BaseAchievement
+{
+
+	private static int m_parts = 0;
+
+	public Achievement312()
+	{
+		
+	}
+
+	public override void Init()
+	{
+		m_parts = 0;
+
+		m_curProgress = 0f;
+		m_maxProgress = 2f;
+	}
+
+	public override void Update()
+	{
+		m_curProgress = m_parts;
+
+		if (m_curProgress >= m_maxProgress)
+		{
+			m_completed = true;
+		}
+	}
+
+	public static void Progress()
+	{
+		m_parts++;
+	}
+
+}

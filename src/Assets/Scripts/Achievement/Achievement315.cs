@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public class Achievement315 : BaseAchievement
+{
+
+	private static bool m_done = false;
+
+	public Achievement315()
+	{
+
+	}
+
+	public override void Init()
+	{
+		m_done = false;
+
+		m_curProgress = 0f;
+		m_maxProgress = 1f;
+	}
+
+	public override void Update()
+	{
+		if (m_done)
+		{
+			m_completed = true;
+		}
+	}
+
+	public static void Complete()
+	{
+		m_done = true;
+	}
+
+}

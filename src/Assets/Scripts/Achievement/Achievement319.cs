@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class Achievement319 : BaseAchievement
+{
+
+	private static float m_damage = 0;
+
+	public Achievement319()
+	{
+		
+	}
+	
+	public override void Init()
+	{
+		m_damage = 0f;
+
+		m_curProgress = 0f;
+		m_maxProgress = 1500f;
+	}
+	
+	public override void Update()
+	{
+		m_curProgress = m_damage;
+
+		if (m_curProgress >= m_maxProgress)
+		{
+			m_completed = true;
+		}
+	}
+
+	public static void Progress(float dmg)
+	{
+		m_damage += dmg;
+	}
+
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Achievement200 : BaseAchievement {
+    static int m_count = 0;
+
+
+    public Achievement200() { }
+
+    public override void Init() {
+        m_count = 0;
+        m_curProgress = 0;
+        m_maxProgress = 10;
+    }
+
+    public override void Update() {
+        m_curProgress = m_count;
+        if(m_curProgress >= m_maxProgress) {
+            m_completed = true;
+        }
+    }
+
+    public static void Progress() {
+        m_count++;
+    }
+}

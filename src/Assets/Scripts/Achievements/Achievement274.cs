@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class Achievement274 : BaseAchievement
+{
+    public override void Init()
+    {
+        m_damage = 0f;
+
+        m_curProgress = 0f;
+        m_maxProgress = 4000f;
+    }
+    public override void Update()
+    {
+        m_curProgress = m_damage;
+
+        if (m_curProgress >= m_maxProgress)
+        {
+            m_completed = true;
+        }
+    }
+
+    public static void Progress(float damage)
+    {
+        m_damage += damage;
+    }
+
+    public static void Reset()
+    {
+        m_damage = 0f;
+    }
+
+    static float m_damage = 0;
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Achievement278 : BaseAchievement
+{
+    void Start()
+    {
+
+    }
+
+
+    void Update()
+    {
+
+    }
+}

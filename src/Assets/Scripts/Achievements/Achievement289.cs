@@ -1,0 +1,42 @@
+using UnityEngine;
+
+public class Achievement289 : BaseAchievement
+{
+    const int VAL = 4;
+    public override void Init()
+    {
+        m_goblins = 0;
+        m_fishes = 0;
+        m_monsters = 0;
+
+
+        m_curProgress = 0f;
+        m_maxProgress = VAL * 3f;
+    }
+    public override void Update()
+    {
+        m_curProgress = m_goblins + m_fishes + m_monsters;
+
+        if (m_curProgress >= m_maxProgress)
+        {
+            m_completed = true;
+        }
+    }
+
+    public static void ProgressGoblins()
+    {
+        m_goblins++;
+    }
+    public static void ProgressFishes()
+    {
+        m_fishes++;
+    }
+    public static void ProgressMonsters()
+    {
+        m_monsters++;
+    }
+
+    static int m_goblins = 0;
+    static int m_fishes = 0;
+    static int m_monsters = 0;
+}

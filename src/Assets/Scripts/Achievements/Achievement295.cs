@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Achievement295 : BaseAchievement
+{
+    void Start()
+    {
+
+    }
+
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Achievement298 : BaseAchievement
+{
+    void Start()
+    {
+
+    }
+
+
+    void Update()
+    {
+
+    }
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ArmoryTutorialMsg1 : MonoBehaviour 
+{
+	//---------------------------------------------------------------------------------
+
+	void Start () 
+	{
+		Localization.Instance.OnChangeLang += UpdateText;
+		UpdateText();
+	}
+
+	//---------------------------------------------------------------------------------
+
+	public void OnDestroy()
+	{
+		Localization.Instance.OnChangeLang -= UpdateText;
+	}
+
+	
+	//---------------------------------------------------------------------------------
+
+	private void UpdateText()
+	{
+		GetComponent<Text>().text = Localization.GetText( "t_armoryTutorial_1", Language.NULL );
+	}
+}

@@ -1,0 +1,28 @@
+public class Achievement59 : BaseAchievement
+{
+  private static bool m_done;
+
+  public Achievement59()
+  {
+  }
+
+  public override void Init()
+  {
+        m_curProgress = 0.0f;
+        m_maxProgress = 1f;
+    Achievement59.m_done = false;
+  }
+
+  public override void Update()
+  {
+    if (!Achievement59.m_done)
+      return;
+    m_completed = true;
+    m_curProgress = m_maxProgress;
+  }
+
+  public static void Progress()
+  {
+    Achievement59.m_done = true;
+  }
+}

@@ -1,0 +1,28 @@
+public class Achievement67 : BaseAchievement
+{
+  private static int m_progres = 0;
+
+  public Achievement67()
+  {
+  }
+
+  public override void Init()
+  {
+        m_curProgress = 0.0f;
+        m_maxProgress = 12f;
+    Achievement67.m_progres = 0;
+  }
+
+  public override void Update()
+  {
+    m_curProgress = (float) Achievement67.m_progres;
+    if ((double) m_curProgress < (double) m_maxProgress)
+      return;
+    m_completed = true;
+  }
+
+  public static void Progress()
+  {
+    ++Achievement67.m_progres;
+  }
+}

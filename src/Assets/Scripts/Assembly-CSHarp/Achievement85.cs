@@ -1,0 +1,28 @@
+public class Achievement85 : BaseAchievement
+{
+  private static int m_progress;
+
+  public Achievement85()
+  {
+  }
+
+  public override void Init()
+  {
+        m_curProgress = 0.0f;
+        m_maxProgress = 10f;
+    Achievement85.m_progress = 0;
+  }
+
+  public override void Update()
+  {
+    m_curProgress = (float) Achievement85.m_progress;
+    if ((double) m_curProgress < (double) m_maxProgress)
+      return;
+    m_completed = true;
+  }
+
+  public static void Progress()
+  {
+    ++Achievement85.m_progress;
+  }
+}

@@ -1,0 +1,28 @@
+public class Achievement89 : BaseAchievement
+{
+  private static int m_progres = 0;
+
+  public Achievement89()
+  {
+  }
+
+  public override void Init()
+  {
+        m_curProgress = 0.0f;
+        m_maxProgress = 1f;
+    Achievement89.m_progres = 0;
+  }
+
+  public override void Update()
+  {
+    m_curProgress = (float) Achievement89.m_progres;
+    if ((double) m_curProgress < (double) m_maxProgress)
+      return;
+    m_completed = true;
+  }
+
+  public static void Progress()
+  {
+    ++Achievement89.m_progres;
+  }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class DontDestroyOnLoad : MonoBehaviour
+{
+
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+    }
+	void Update () {
+		
+	}
+}

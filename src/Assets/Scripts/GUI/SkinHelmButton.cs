@@ -1,0 +1,7 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class SkinHelmButton : MonoBehaviour
+{
+    public string m_tipTextId = string.Empty;
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+public class AuthorControllerInput : MonoBehaviour {
+
+    private MainMenuGUI m_mainMenuGUI = null;
+
+	void Start ()
+    {
+        m_mainMenuGUI = GameObject.Find("Canvas").GetComponent<MainMenuGUI>();
+    }
+	
+    public void Show()
+    {
+
+    }
+
+	void Update ()
+    {
+		if (m_mainMenuGUI.isAuthorShow && Controller.GetButton(XInputDotNetPure.ButtonCode.B))
+        {
+            m_mainMenuGUI.AutorsShow(false);
+            EventSystem.current.SetSelectedGameObject(transform.Find("Button").gameObject);
+        }
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class RotationDirrection : MonoBehaviour
+{
+    void Start()
+    {
+    }
+}

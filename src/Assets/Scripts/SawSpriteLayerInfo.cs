@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SawSpriteLayerInfo
+{
+    public SpriteRenderer sprite;
+    public int orderInLayer;
+}

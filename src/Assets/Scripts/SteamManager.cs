@@ -1,0 +1,56 @@
+using HutongGames.PlayMaker;
+using Steamworks;
+using System.Text;
+using UnityEngine;
+
+[DisallowMultipleComponent]
+class MySteamManager : MonoBehaviour {
+    static MySteamManager s_instance = null;
+
+    public const int HAPPY_ROOM_APP_ID = 0;
+
+    static bool s_EverInialized;
+    public static bool Initialized
+    {
+        get { return m_bInitialized; }
+    }
+
+    static bool m_bInitialized;
+
+    static void SteamAPIDebugTextHook(int nSeverity, StringBuilder pchDebugText) {
+        Debug.LogWarning(pchDebugText);
+    }
+
+    void Awake() {
+        
+    }
+
+    void OnEnable() {
+
+    }
+
+    void OnDestroy()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+
+    public static string GetSteamUILanguage() {
+        return "english";
+    }
+
+    public static void SetAchievement(string id) {
+    }
+
+    public static void StoreStats() {
+    }
+
+    public static void SetStat(string id, int param1) {
+
+    }
+
+}

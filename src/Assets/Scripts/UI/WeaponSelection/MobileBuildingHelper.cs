@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class MobileBuildingHelper : MonoBehaviour {
+    void Start() {
+        
+    }
+    
+    void Update() {
+        
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SpringShowMineEvent : MonoBehaviour 
+{
+
+	public void ShowMine()
+    {
+        GetComponentInParent<Spring>().ShowMine();
+    }
+
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+
+public class GPGManager : MonoBehaviour {
+  private static bool _isAuthenticate = false;
+   
+
+  public static bool isAuthenticate
+  {get{
+  return _isAuthenticate;}}
+}

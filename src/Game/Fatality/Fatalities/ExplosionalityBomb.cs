@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ExplosionalityBomb : MonoBehaviour
+{
+    //Запускаем таймер подрыва бомбы
+    public void BombAppeared()
+    {
+        GetComponentInParent<Explosionality>().StartTimer();
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class SpearCenterSensor : MonoBehaviour
+{
+	void Start()
+	{
+	
+	}
+	
+	void Update()
+	{
+	
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class MyGoogleAnalytics : MonoBehaviour {
+    
+    void Start() {
+        DontDestroyOnLoad(gameObject);
+    }
+    
+    void Update() {
+        
+    }
+}

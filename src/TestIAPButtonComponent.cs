@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+
+public class TestIAPButtonComponent : MonoBehaviour
+{
+	public void StartPurchase()
+	{
+		IAPManager.StartPurchase ();
+	}
+}
