@@ -348,3 +348,11 @@ public class AdsManager : MonoBehaviour {
       m_waitTime = 0;
     }
 }
+
+public enum AD_TO_SHOW_TYPE {
+	NONE,
+	ADMOB_INT,
+	ADMOB_REWARD,
+	UNITY_INT,
+	UNITY_REWARD
+}

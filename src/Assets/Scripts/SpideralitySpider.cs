@@ -1,5 +1,4 @@
 using System;
-using WelveviaLib;
 using UnityEngine;
 
 public class SpideralitySpider: MonoBehaviour

@@ -1,4 +1,3 @@
-using Project.Scripts.Utils;
 using UnityEngine;
 
 public class SpikeSensor : MonoBehaviour

@@ -1,4 +1,3 @@
-using HutongGames.PlayMaker;
 using Steamworks;
 using System.Text;
 using UnityEngine;

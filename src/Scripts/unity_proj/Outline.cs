@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System;
-using MovementEffects;
 
 public class Outline : MonoBehaviour {
     static Outline m_instance = null;

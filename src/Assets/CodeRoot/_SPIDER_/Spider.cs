@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
-using XD;
 using Random = UnityEngine.Random;
 
 public class Spider : MonoBehaviour

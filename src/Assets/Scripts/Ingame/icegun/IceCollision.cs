@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.Animations;
 
 public class IceCollision : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Boomlagoon.Spine;
 
 public class TeleportCube:MonoBehaviour
 {
