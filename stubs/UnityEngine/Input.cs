@@ -40,6 +40,7 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
+        public static bool GetKey(string name) { return name == "mouse 0" && GetKey(KeyCode.Mouse0); }
         public static bool GetMouseButtonDown(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
         public static bool anyKey { get { return s_held.Count > 0; } }
         public static bool anyKeyDown { get { return s_down.Count > 0; } }
