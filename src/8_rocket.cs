@@ -75,7 +75,7 @@ public class Rocket : BaseWeapon
 		if (m_attackEnded.IsEnded())
 		{
 			m_attackEnded.Reset();
-			ChangeState(WeaponState.RELOAD);
+			ChangeState(S_AIM);
 			m_attackEnded = m_arrAttackEnded[m_currentRoketIndex];
 			if (m_currentRoketIndex == 0) 
 			{

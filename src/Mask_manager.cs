@@ -37,12 +37,12 @@ public class MaskManager : MonoBehaviour {
 			m_skinManager = SkinManager.instance;
 			transform.Find("centerMaskDesert").gameObject.SetActive(false);
 			var back = m_labBackground;
-			if(GameMode.GetGameMode() == GameMode.DESERT_MODE)
+			if(GameMode.GetGameMode() == GameMode.M_DESERT)
 			{
 				back = m_desertBackground;
 				transform.Find("centerMaskDesert").gameObject.SetActive(true);
 			}
-			else  if(GameMode.GetGameMode() == GameMode.DUNGEON_MODE)
+			else  if(GameMode.GetGameMode() == GameMode.M_DUNGEON)
 				back = m_dungeonBackground;
 
 			m_maskBack.GetComponent<MeshRenderer> ().sharedMaterial.SetTexture("_MainTex", back);
@@ -148,9 +148,9 @@ public class MaskManager : MonoBehaviour {
 
 		void SetParameters ()
 		{
-			if(GameMode.GetGameMode() == GameMode.DUNGEON_MODE)
+			if(GameMode.GetGameMode() == GameMode.M_DUNGEON)
 				m_maskBack.transform.localPosition = new Vector3(-0.01f, 0.01f);
-			else if(GameMode.GetGameMode() == GameMode.DESERT_MODE)
+			else if(GameMode.GetGameMode() == GameMode.M_DESERT)
 				m_maskBack.transform.position = new Vector3 (0, -0.29f, 0);
 			else
 				m_maskBack.transform.position = new Vector3 (0, -0.25f, 0);

@@ -253,7 +253,7 @@ public class Dragonality : MonoBehaviour
 				{
 					m_needRotate = false;
 					m_text.Create();
-					FatalityName.instance.PlayFatalityName((int)Fatality.DRAGONALITY);
+					FatalityName.instance.PlayFatalityName(WeaponManager.WEAPON_M_DRAGON_FIRE);
 				}
 			}
 
@@ -293,7 +293,7 @@ public class Dragonality : MonoBehaviour
 					
 
 				//Burn or freez ragdoll
-				if(m_type==(int)Fatality.DRAGONALITY)
+				if(m_type==WeaponManager.WEAPON_M_DRAGON_FIRE)
 				{
 					transform.Find("fire").gameObject.SetActive(true);
 					m_dragon.transform.Find("fire/fire_dragon_anim/head/particles").gameObject.SetActive(true);

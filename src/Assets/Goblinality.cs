@@ -34,7 +34,7 @@ public class Goblinality : MonoBehaviour
             part.rigidbody.velocity += new Vector2(0,0.3f);
             part.rigidbody.velocity*=10;
         }
-        m_goblin.gameObject.ChangeLayer("fatality");
+        Functions.ChangeLayer(m_goblin.gameObject, "fatality");
         FindSprites();
         m_text = new FatalityText(m_textPref);
         m_text.startPos = new Vector3(0f, 7f, 0f);
@@ -91,7 +91,7 @@ public class Goblinality : MonoBehaviour
         Game.instance.GetRagdoll().SetGravityScale2(1f, false);
         yield return new WaitForSeconds(2f);
         m_text.Create();
-        FatalityName.instance.PlayFatalityName((int)Fatality.GOBLINALITY);
+        FatalityName.instance.PlayFatalityName(WeaponManager.WEAPON_M_GOBLIN);
     }
     public void FindSprites()
     {

@@ -72,7 +72,7 @@ public class ZeroGravity : BaseWeapon, GravityChanger
 			if (m_currActiveTime > m_maxActiveTime)
 			{
 				m_active = false;
-				ChangeState ((int)BaseWeapon.States.BUILD);
+				ChangeState (BaseWeapon.S_AIM);
                 m_game.ReduceZeroG();
                 m_anim.SetBool("activated", false);
 

@@ -17,7 +17,7 @@ public class Cartoon : MonoBehaviour {
 
 	private void Update() {
 		if (m_canSkip) {
-			if (Input.GetMouseButtonDown (0) || Controller.GetButton (ControllerButton.A)) {
+			if (Input.GetMouseButtonDown (0) || Controller.GetButton (Controller.BUTTON_A)) {
 				End ();
 			}
 		}

@@ -108,7 +108,7 @@ public class ControllerMouse : MonoBehaviour
 
     private void TryToMagnetize()
     {
-        if (Game.instance.placementGrid.IsCurrObjectExist() || MyInputManager.instance.currentInput == InputType.MOUSE || Game.instance.placementGrid.IsObjectUnderMouseExist()) return;
+        if (Game.instance.placementGrid.IsCurrObjectExist() || MyInputManager.instance.currentInput == InputType.KEYBOARD || Game.instance.placementGrid.IsObjectUnderMouseExist()) return;
 
         Vector3 pos = Camera.main.ScreenToWorldPoint(mousePosition);
         pos.z = 0;

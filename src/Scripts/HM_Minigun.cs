@@ -89,7 +89,7 @@ public class HM_Minigun : HM_BaseRangedWeapon
         
         sleevePref.transform.position = m_sleevePoint.transform.position;
 
-        SetLayerRecursively(sleevePref, "bullet_ignore_ragdoll");
+        BaseWeapon.SetLayerRecursively(sleevePref, "bullet_ignore_ragdoll");
 
         Rigidbody2D sleeveBody = sleevePref.GetComponent<Rigidbody2D>();
 

@@ -20,7 +20,7 @@ public class HM_Monstro : HM_BaseRangedWeapon
 
         m_inited = true;
 
-        if(GameMode.GetGameMode() != (int)GameModeType.GAMEMODE_HOURGLASS)
+        if(!GameMode.IsHandMode())
         {
             Destroy(this);
             return;

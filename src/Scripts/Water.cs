@@ -82,7 +82,7 @@ public class Water : MonoBehaviour
         m_waterPool = transform.parent.gameObject.GetComponent<WaterPool>();
 
         // inkiskator mode
-        if (GameMode.GetGameMode() == GameMode.BossMode.INKISKATOR)
+        if (GameMode.GetGameMode() == GameMode.M_NONE)
         {
             BoxCollider2D box = GetComponent<BoxCollider2D>();
             box.size = new Vector2(27, size);
@@ -141,7 +141,7 @@ public class Water : MonoBehaviour
         m_quadVert[m_vertexCoint] = new Vector3(m_size / 2, -m_size / 2);
         m_uv[m_vertexCoint] = new Vector3(0.5f, 0.5f);
 
-        if (GameMode.GetGameMode() != GameMode.BossMode.INKISKATOR)
+        if (GameMode.GetGameMode() != GameMode.M_NONE)
         {
             SmoothQuad();
         }

@@ -53,7 +53,7 @@ public class HM_StickyBomb : HM_BaseRangedWeapon
 				go.name = gameObject.name;
 				HM_WeaponCreater.instance.SetCurrentWeapon(go);
 				m_inFlight = true;
-				SetLayerRecursively(gameObject, "Default");
+				BaseWeapon.SetLayerRecursively(gameObject, "Default");
 			}
 		}
 	}

@@ -40,7 +40,7 @@ public class mArbalet : BaseWeapon
         {
             m_currentAnim.SetTrigger("shot");
             SoundManager.PlaySoundWeapon(m_audioSource, WeaponSoundType.CROSSBOW_SHOOT);
-            ChangeState((int)State.RESTORESORTINGLAYER);
+            ChangeState(S_AIM);
         }
     }
     public void PlayStretchFX()
@@ -71,7 +71,7 @@ public class mArbalet : BaseWeapon
     {
         if (Game.state == "play")
         {
-            ChangeState((int)State.RESTORESORTINGLAYER);
+            ChangeState(S_AIM);
             GameObject bolt = Object.Instantiate(m_bolt);
             bolt.transform.position = m_shotPos1.position;
             bolt.transform.eulerAngles = m_weaponObj.transform.eulerAngles;
@@ -100,7 +100,7 @@ public class mArbalet : BaseWeapon
         }
         base.Attack(_part, 0);
         m_ammo += 1;
-        ChangeState((int)State.RESTORESORTINGLAYER);
+        ChangeState(S_AIM);
         m_lastAttackBolt = bolt;
         Combo.instance.AddBolt();
     }

@@ -57,7 +57,7 @@ public class mAxeBlade : MonoBehaviour {
             m_axe.ConnectToWall(contacts[0].point);
         }
 
-        if (m_axe.GetState() != (int)m_Axe.State.ATTACKREADY)
+        if (m_axe.GetState() != BaseWeapon.S_SHOT)
         {
             return;
         }

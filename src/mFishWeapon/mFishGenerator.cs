@@ -68,7 +68,7 @@ public class mFishGenerator : BaseWeapon
         }
         m_progressor.SetVals(m_ammo, m_maxAmmo);
         m_currentFish = null;
-        ChangeState((int)State.RESTORESORTINGLAYER);
+        ChangeState(S_AIM);
     }
     public override void PlayMode()
     {
@@ -83,7 +83,7 @@ public class mFishGenerator : BaseWeapon
     protected override void FixedUpdate()
     {
         base.FixedUpdate();
-        if (m_state == (int)State.PLAYMODE && m_ammo > 0 && m_currentFish == null)
+        if (m_state == S_SHOT && m_ammo > 0 && m_currentFish == null)
         {
             CreateFish();
         }

@@ -6,6 +6,11 @@ using System;
 
 namespace UnityEngine
 {
+    public static class Physics
+    {
+        public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+    }
+
     public static class Physics2D
     {
         public static Vector2 gravity = new Vector2(0f, -9.81f);

@@ -31,7 +31,7 @@ public class BaseGUI : MonoBehaviour {
         m_allScreenHit2 = transform.Find("all_screen_hit_2").gameObject;
         m_allScreenHit2.SetActive(false);
         m_allScreenBlack.SetActive(false);
-        if(GameMode.GetGameMode() == GameMode.Mode.TALES || GameMode.GetGameMode() == GameMode.Mode.LOST_IN_SPACE || GameMode.GetGameMode() == GameMode.Mode.DESERT) {
+        if(GameMode.GetGameMode() == GameMode.M_NONE || GameMode.GetGameMode() == GameMode.M_DESERT) {
             transform.Find("upgrades").gameObject.SetActive(false);
             m_upgradesBAnim.enabled = false;
             transform.Find("line_2").gameObject.SetActive(false);
@@ -90,7 +90,7 @@ public class BaseGUI : MonoBehaviour {
 
     void Update() {
         m_newMoney = PlayerMoney.GetDollars();
-        if(GameMode.GetInSandbox() || GameMode.GetGameMode() == GameMode.Mode.LOST_IN_SPACE) {
+        if(GameMode.GetInSandbox() || GameMode.GetGameMode() == GameMode.M_NONE) {
             m_newMoney = 99999;
             if(m_prevMoney != m_newMoney) {
                 m_dollars.text = "$99999";
@@ -145,7 +145,7 @@ public class BaseGUI : MonoBehaviour {
     }
 
     public void ShowMobileDescriptions() {
-        if(m_allScreenBlack && !GameMode.GetInSandbox() && GameMode.GetGameMode() != GameMode.Mode.LOST_IN_SPACE) {
+        if(m_allScreenBlack && !GameMode.GetInSandbox() && GameMode.GetGameMode() != GameMode.M_NONE) {
             m_allScreenBlack.SetActive(true);
             m_allScreenHit2.SetActive(true);
             m_ach1.ShowMobileDescription();

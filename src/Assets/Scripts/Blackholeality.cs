@@ -20,9 +20,9 @@ public class Blackholeality : MonoBehaviour
         m_ragdoll = GameObject.Find("Game").GetComponent<Game>().GetRagdoll();
         transform.position = m_ragdoll.GetPos();
 
-        m_body0 = m_ragdoll.GetPartByType(PartType.TAIL0);
-        m_body1 = m_ragdoll.GetPartByType(PartType.TAIL1);
-        m_body2 = m_ragdoll.GetPartByType(PartType.TAIL2);
+        m_body0 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
+        m_body1 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_1);
+        m_body2 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_2);
 
         m_body0.rigidbody.velocity = Vector2.zero;
         m_body1.rigidbody.velocity = Vector2.zero;
@@ -91,7 +91,7 @@ public class Blackholeality : MonoBehaviour
     {
         yield return new WaitForSeconds(1.2f);
         FatalitySound.PlayFatalitySound(FatalitySoundType.BLACKHOLEALITY_TEXT);
-        FatalityName.instance.PlayFatalityName(FatalityType.BLACKHOLEALITY);
+        FatalityName.instance.PlayFatalityName(WeaponManager.WEAPON_BLACK_HOLE);
     }
 
     private void OnDestroy()

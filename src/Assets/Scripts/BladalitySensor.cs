@@ -15,15 +15,15 @@ public class BladalitySensor : MonoBehaviour
 
         if (_collider.gameObject.GetComponent<RagdollPart>() != null)
         {
-            if (_collider.gameObject.GetComponent<RagdollPart>().GetPartType() == PartType.TAIL0 ||
-                _collider.gameObject.GetComponent<RagdollPart>().GetPartType() == PartType.TAIL1 ||
-                _collider.gameObject.GetComponent<RagdollPart>().GetPartType() == PartType.TAIL2)
+            if (_collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_0 ||
+                _collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_1 ||
+                _collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_2)
             {
                 m_trigger = false;
                 Ragdoll ragdoll = GameObject.Find("Game").GetComponent<Game>().GetRagdoll();
-                GameObject tail0 = ragdoll.GetPartByType(PartType.TAIL0).gameObject;
-                GameObject tail1 = ragdoll.GetPartByType(PartType.TAIL1).gameObject;
-                GameObject tail2 = ragdoll.GetPartByType(PartType.TAIL2).gameObject;
+                GameObject tail0 = ragdoll.GetPartByType(RagdollPart.T_BODY_0).gameObject;
+                GameObject tail1 = ragdoll.GetPartByType(RagdollPart.T_BODY_1).gameObject;
+                GameObject tail2 = ragdoll.GetPartByType(RagdollPart.T_BODY_2).gameObject;
 
                 tail0.transform.localEulerAngles = Vector3.zero;
                 tail1.transform.localEulerAngles = Vector3.zero;

@@ -29,9 +29,9 @@ public class Bladality : MonoBehaviour
 
         m_ragdoll = GameObject.Find("Game").GetComponent<Game>().GetRagdoll();
 
-        m_body0 = m_ragdoll.GetPartByType(PartType.TAIL0);
-        m_body1 = m_ragdoll.GetPartByType(PartType.TAIL1);
-        m_body2 = m_ragdoll.GetPartByType(PartType.TAIL2);
+        m_body0 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
+        m_body1 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_1);
+        m_body2 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_2);
 
         m_body0.rigidbody.velocity = Vector2.zero;
         m_body0.rigidbody.angularVelocity = 0;
@@ -129,7 +129,7 @@ public class Bladality : MonoBehaviour
         yield return new WaitForSeconds(0.2f);
         GameObject text = Instantiate(m_text);
         text.transform.position = Vector3.zero;
-        FatalityName.instance.PlayFatalityName(FatalityType.BLADE);
+        FatalityName.instance.PlayFatalityName(WeaponManager.WEAPON_FIREAXE);
         FatalitySound.PlayFatalitySound(FatalitySoundType.BLADEALIY_TEXT);
     }
 

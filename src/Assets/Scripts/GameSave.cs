@@ -161,10 +161,10 @@ public class GameSave : MonoBehaviour
 	{
 		if (!GameMode.GetInSandbox ()) {
 			m_gameData.m_completedAchievements = m_completedAchievements;
-			if (GameMode.GetGameMode () == GameMode.LAB) {
+			if (GameMode.GetGameMode () == GameMode.M_LAB_STORY) {
 				m_gameData.m_euros = PlayerMoney.GetEuros ();
 				m_gameData.m_dollars = PlayerMoney.GetDollars ();
-			} else if (GameMode.GetGameMode () == GameMode.DUNGEON) {
+			} else if (GameMode.GetGameMode () == GameMode.M_DUNGEON) {
 				m_gameData.m_eurosDungeon = PlayerMoney.GetEuros ();
 				m_gameData.m_dollarsDungeon = PlayerMoney.GetDollars ();
 			}
@@ -172,17 +172,17 @@ public class GameSave : MonoBehaviour
 
 		if (saveObjects && GameObject.Find("PlacementGrid")) {
 			PlacementGrid placementGrid = GameObject.Find("PlacementGrid").GetComponent<PlacementGrid>();
-            if (GameMode.GetGameMode() == GameMode.MASTER) {
+            if (GameMode.GetGameMode() == GameMode.M_MASTER) {
                 SaveRoom(GetMasterRoomFileName(), placementGrid.GetObjects(), true);
-            } else if (GameMode.GetGameMode () == GameMode.HAND) {
+            } else if (GameMode.GetGameMode () == GameMode.M_HAND) {
 				SaveRoom (GetHandRoomFileName (), placementGrid.GetObjects (), true);
-			} else if (GameMode.GetGameMode () == GameMode.DUNGEON) {
+			} else if (GameMode.GetGameMode () == GameMode.M_DUNGEON) {
 				SaveRoom (GetDungeonRoomFileName (), placementGrid.GetObjects (), true);
-			}	else if (GameMode.GetGameMode () == GameMode.LAB) {
+			}	else if (GameMode.GetGameMode () == GameMode.M_LAB_STORY) {
 				SaveRoom (GetLabRoomFileName (), placementGrid.GetObjects (), true);
-			} else if (GameMode.GetGameMode () == GameMode.SANDBOX) {
+			} else if (GameMode.GetGameMode () == GameMode.M_SANDBOX) {
 				SaveRoom (GetSandboxRoomFileName (), placementGrid.GetObjects (), true);
-			} else if (GameMode.GetGameMode () == GameMode.DESERT) {
+			} else if (GameMode.GetGameMode () == GameMode.M_DESERT) {
 				SaveRoom (GetDesertRoomFileName (), placementGrid.GetObjects (), true);
 			}
 		}
@@ -389,13 +389,13 @@ public class GameSave : MonoBehaviour
 
 		RoomData roomData = new RoomData ();
 
-		if (GameMode.GetGameMode () == GameMode.DESERT) {
+		if (GameMode.GetGameMode () == GameMode.M_DESERT) {
 			roomData.m_isSandMode = true;
-		} else if (GameMode.GetGameMode () == GameMode.DUNGEON) {
+		} else if (GameMode.GetGameMode () == GameMode.M_DUNGEON) {
 			roomData.m_isDungeonMode = true;
-		} else if (GameMode.GetGameMode () == GameMode.SANDBOX || GameMode.GetGameMode () == GameMode.MASTER) {
+		} else if (GameMode.GetGameMode () == GameMode.M_SANDBOX || GameMode.GetGameMode () == GameMode.M_MASTER) {
 			roomData.m_isLabSandMode = true;
-		} else if (GameMode.GetGameMode () == GameMode.HAND) {
+		} else if (GameMode.GetGameMode () == GameMode.M_HAND) {
             roomData.m_isHandRoom = true;
         }
 
@@ -408,13 +408,13 @@ public class GameSave : MonoBehaviour
 		} else {
 			roomData.m_roomName = roomName;
 			fileName = Application.persistentDataPath + "/" + roomName + ROOM_FILE_EXT;
-			if (GameMode.GetGameMode () == GameMode.DESERT) {
+			if (GameMode.GetGameMode () == GameMode.M_DESERT) {
 				fileName = Application.persistentDataPath + "/" + roomName + DESERT_ROOM_FILE_EXT;
-			} else if (GameMode.GetGameMode () == GameMode.DUNGEON) {
+			} else if (GameMode.GetGameMode () == GameMode.M_DUNGEON) {
 				fileName = Application.persistentDataPath + "/" + roomName + DUNGEON_ROOM_FILE_EXT;
-			} else if (GameMode.GetGameMode () == GameMode.SANDBOX || GameMode.GetGameMode () == GameMode.MASTER) {
+			} else if (GameMode.GetGameMode () == GameMode.M_SANDBOX || GameMode.GetGameMode () == GameMode.M_MASTER) {
 				fileName = Application.persistentDataPath + "/" + roomName + LAB_SANDBOX_ROOM_FILE_EXT;
-			} else if (GameMode.GetGameMode () == GameMode.HAND) {
+			} else if (GameMode.GetGameMode () == GameMode.M_HAND) {
                 fileName = Application.persistentDataPath + "/" + roomName + HAND_ROOM_FILE_EXT;
 			}
 		}
@@ -572,28 +572,28 @@ public class GameSave : MonoBehaviour
 	{
 		List<string> roomsList = new List<string> ();
 		string s = string.Empty;
-		if (GameMode.GetGameMode () == GameMode.LAB) {
+		if (GameMode.GetGameMode () == GameMode.M_LAB_STORY) {
 			s = "*.room";
-		} else if (GameMode.GetGameMode () == GameMode.DESERT) {
+		} else if (GameMode.GetGameMode () == GameMode.M_DESERT) {
 			s = "*.droom";
-		} else if (GameMode.GetGameMode () == GameMode.DUNGEON) {
+		} else if (GameMode.GetGameMode () == GameMode.M_DUNGEON) {
 			s = "*.uroom";
-		} else if (GameMode.GetGameMode () == GameMode.SANDBOX || GameMode.GetGameMode () == GameMode.MASTER) {
+		} else if (GameMode.GetGameMode () == GameMode.M_SANDBOX || GameMode.GetGameMode () == GameMode.M_MASTER) {
 			s = "*.sroom";
-		} else if (GameMode.GetGameMode () == GameMode.HAND) {
+		} else if (GameMode.GetGameMode () == GameMode.M_HAND) {
             s = "*.hroom";
         }
 		foreach (string file in Directory.GetFiles(Application.persistentDataPath+"/", s)) {
 			roomsList.Add (file);
 		}
 
-		if (GameMode.GetGameMode () == GameMode.LAB || GameMode.GetGameMode () == GameMode.DUNGEON) {
+		if (GameMode.GetGameMode () == GameMode.M_LAB_STORY || GameMode.GetGameMode () == GameMode.M_DUNGEON) {
 			s = "*.sroom";
 			foreach (string file in Directory.GetFiles(Application.persistentDataPath+"/", s)) {
 				roomsList.Add (file);
 			}
 		}
-		if (GameMode.GetGameMode () == GameMode.SANDBOX || GameMode.GetGameMode () == GameMode.MASTER) {
+		if (GameMode.GetGameMode () == GameMode.M_SANDBOX || GameMode.GetGameMode () == GameMode.M_MASTER) {
 			s = "*.room";
 			foreach (string file in Directory.GetFiles(Application.persistentDataPath+"/", s)) {
 				roomsList.Add (file);
@@ -611,28 +611,28 @@ public class GameSave : MonoBehaviour
 	{
 		List<string> roomsList = new List<string> ();
 		string s = string.Empty;
-		if (GameMode.GetGameMode () == GameMode.LAB) {
+		if (GameMode.GetGameMode () == GameMode.M_LAB_STORY) {
 			s = "*.subroom";
-		} else if (GameMode.GetGameMode () == GameMode.DESERT) {
+		} else if (GameMode.GetGameMode () == GameMode.M_DESERT) {
 			s = "*.dsubroom";
-		} else if (GameMode.GetGameMode () == GameMode.DUNGEON) {
+		} else if (GameMode.GetGameMode () == GameMode.M_DUNGEON) {
 			s = "*.usubroom";
-		} else if (GameMode.GetGameMode () == GameMode.SANDBOX || GameMode.GetGameMode() == GameMode.MASTER) {
+		} else if (GameMode.GetGameMode () == GameMode.M_SANDBOX || GameMode.GetGameMode() == GameMode.M_MASTER) {
 			s = "*.ssubroom";
-		} else if (GameMode.GetGameMode () == GameMode.HAND) {
+		} else if (GameMode.GetGameMode () == GameMode.M_HAND) {
             s = "*.hsubroom";
         }
 		foreach (string file in Directory.GetFiles(Application.persistentDataPath+"/", "*"+s)) {
 			roomsList.Add (file);
 		}
 
-		if (GameMode.GetGameMode () == GameMode.LAB || GameMode.GetGameMode () == GameMode.DUNGEON) {
+		if (GameMode.GetGameMode () == GameMode.M_LAB_STORY || GameMode.GetGameMode () == GameMode.M_DUNGEON) {
 			s = "*.ssubroom";
 			foreach (string file in Directory.GetFiles(Application.persistentDataPath+"/", s)) {
 				roomsList.Add (file);
 			}
 		}
-		if (GameMode.GetGameMode () == GameMode.SANDBOX || GameMode.GetGameMode() == GameMode.MASTER) {
+		if (GameMode.GetGameMode () == GameMode.M_SANDBOX || GameMode.GetGameMode() == GameMode.M_MASTER) {
 			s = "*.subroom";
 			foreach (string file in Directory.GetFiles(Application.persistentDataPath+"/", s)) {
 				roomsList.Add (file);
@@ -661,7 +661,7 @@ public class GameSave : MonoBehaviour
 			{
 				int n = i;
 				BaseAchievement ba = BaseAchievement.CreateByNumber(BaseAchievement.ACHIEVEMENTS_ORDER[n], n);
-				if (ba.m_rewardType == BaseAchievement.REWARD_MONEY)
+				if (ba.m_rewardType == BaseAchievement.COINS)
 				{
 					money += ba.m_reward;
 				}
@@ -826,7 +826,7 @@ public class GameSave : MonoBehaviour
             {
                 int n = i - 118;
                 BaseAchievement ba = BaseAchievement.CreateByNumber(BaseAchievement.ACHIEVEMENTS_ORDER[n], n);
-                if (ba.m_rewardType == BaseAchievement.REWARD_MONEY)
+                if (ba.m_rewardType == BaseAchievement.COINS)
                 {
                     money += ba.m_reward;
                 }
@@ -927,7 +927,7 @@ public class GameSave : MonoBehaviour
             {
                 int n = i - 118 - 98;
                 BaseAchievement ba = BaseAchievement.CreateByNumber(BaseAchievement.ACHIEVEMENTS_ORDER[n], n);
-                if (ba.m_rewardType == BaseAchievement.REWARD_MONEY)
+                if (ba.m_rewardType == BaseAchievement.COINS)
                 {
                     money += ba.m_reward;
                 }
@@ -1479,7 +1479,7 @@ public class GameSave : MonoBehaviour
 	{
 		if (GameMode.IsDungeonMode ()) {
 			SaveRoom (GetDungeonRoomFileName (), GameObject.Find ("PlacementGrid").GetComponent<PlacementGrid> ().GetObjects (), true);
-		} else if (GameMode.GetGameMode () == GameMode.LAB) {
+		} else if (GameMode.GetGameMode () == GameMode.M_LAB_STORY) {
 			SaveRoom (GetLabRoomFileName (), GameObject.Find ("PlacementGrid").GetComponent<PlacementGrid> ().GetObjects (), true);
 		}
 	}

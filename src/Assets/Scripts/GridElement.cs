@@ -153,7 +153,7 @@ public class GridElement : MonoBehaviour
 
 				m_placed = false;
 
-                ControllerIcons.instance.ShowIcon( (int)ButtonCodes.ACTION_1, "top", gameObject, new Vector2( sizeX * 0.05f - 0.2f, -0.2f ) );
+                ControllerIcons.instance.ShowIcon( Controller.BUTTON_A, "top", gameObject, new Vector2( sizeX * 0.05f - 0.2f, -0.2f ) );
             }
 		} 
 		else if ( m_state == GridElement.BUILDING_MOVING && m_sprite )
@@ -209,13 +209,13 @@ public class GridElement : MonoBehaviour
 	
 	private void CreateSecondPartOfWeapon( bool createNew )
 	{
-		if( m_weaponType == (int)BuildingGUI.WeaponType.TELEPORT || m_weaponType == (int)BuildingGUI.WeaponType.M_TELEPORT ) 
+		if( m_weaponType == 8 || m_weaponType == 63 ) 
 		{
 			TeleportManager tpManager = GameObject.Find( "Managers" ).GetComponent<TeleportManager>();
 			
 			if ( tpManager.IsTeleportAvailable()) 
 			{
-				if( m_weaponType == (int)BuildingGUI.WeaponType.TELEPORT ) 
+				if( m_weaponType == 8 ) 
 				{
 					p_grid.CreateTeleport();
 				} 
@@ -227,7 +227,7 @@ public class GridElement : MonoBehaviour
 				m_buildingGUI.DisableTeleportButton();
 			}
 		} 
-		else if ( m_weaponType == (int)BuildingGUI.WeaponType.LIGHTNING ) 
+		else if ( m_weaponType == WeaponManager.WEAPON_LIGHTNING ) 
 		{
 			if ( LightningManager.needLightning() ) 
 			{
@@ -235,7 +235,7 @@ public class GridElement : MonoBehaviour
 				GameObject.Find( "Canvas" ).GetComponent<GUIManager>().HideWeaponPrice();
 			}
 		}
-		else if ( m_weaponType == (int)BuildingGUI.WeaponType.MINILASER ) 
+		else if ( m_weaponType == WeaponManager.WEAPON_MINI_LASER ) 
 		{
 			if ( MiniLaserManager.needLaser() ) 
 			{
@@ -243,17 +243,17 @@ public class GridElement : MonoBehaviour
 				GameObject.Find( "Canvas" ).GetComponent<GUIManager>().HideWeaponPrice();
 			}
 		}
-		else if( m_weaponType == (int)BuildingGUI.WeaponType.BLOCK_GATE || m_weaponType == (int)BuildingGUI.WeaponType.BLOCK_GATE_INVERTED ) 
+		else if( m_weaponType == WeaponManager.WEAPON_BLOCK || m_weaponType == WeaponManager.WEAPON_M_BLOCK ) 
 		{
 			m_buildingGUI.DisableBlockButton();
 			GameObject.Find( "Canvas" ).GetComponent<GUIManager>().HideWeaponPrice();
 		}
-		else if ( m_weaponType == (int)BuildingGUI.WeaponType.DISCO ) 
+		else if ( m_weaponType == WeaponManager.WEAPON_DISCO ) 
 		{
 			m_buildingGUI.DisableDiscoButton();
 			GameObject.Find( "Canvas" ).GetComponent<GUIManager>().HideWeaponPrice();
 		}
-		else if( m_weaponType == (int)BuildingGUI.WeaponType.DRAGON_FIRE )
+		else if( m_weaponType == WeaponManager.WEAPON_M_DRAGON_FIRE )
 		{
 			if ( GameMode.GetInSandbox() ) 
 			{
@@ -268,7 +268,7 @@ public class GridElement : MonoBehaviour
 				GameObject.Find( "Canvas" ).GetComponent<GUIManager>().HideWeaponPrice();
 			}
 		}
-		else if( m_weaponType == (int)BuildingGUI.WeaponType.DRAGON_FROST  )
+		else if( m_weaponType == WeaponManager.WEAPON_M_DRAGON_FROST  )
 		{
 			if ( GameMode.GetInSandbox() ) 
 			{
@@ -283,7 +283,7 @@ public class GridElement : MonoBehaviour
 				GameObject.Find( "Canvas" ).GetComponent<GUIManager>().HideWeaponPrice();
 			}
 		}
-		else if( m_weaponType == (int)BuildingGUI.WeaponType.MINE_IN_CENTER || m_weaponType == (int)BuildingGUI.WeaponType.MINE_DEFAULT )
+		else if( m_weaponType == WeaponManager.WEAPON_M_MINE || m_weaponType == WeaponManager.WEAPON_MINE )
 		{
 			if( createNew )
 			{
@@ -299,7 +299,7 @@ public class GridElement : MonoBehaviour
 				}
 			}
 		}
-		else if ( m_weaponType == (int)BuildingGUI.WeaponType.M_FISH ) 
+		else if ( m_weaponType == WeaponManager.WEAPON_M_FISH ) 
 		{
 			bool isFreeWeapOn = true;
 			
@@ -324,7 +324,7 @@ public class GridElement : MonoBehaviour
 				}
 			}
 		}
-		else if( m_weaponType == (int)BuildingGUI.WeaponType.BARREL )
+		else if( m_weaponType == WeaponManager.WEAPON_BARREL )
 		{
 			int dir = GetComponent<BarrelHolder>().m_direction;
 
@@ -344,7 +344,7 @@ public class GridElement : MonoBehaviour
 				break;
 			}
 		}
-		else if(  m_weaponType == (int)BuildingGUI.WeaponType.SAW )
+		else if(  m_weaponType == WeaponManager.WEAPON_SAW )
 		{
 			float rot = GetComponent<BaseWeapon>().m_rotationSpeed;
 			if( rot > 0 )
@@ -356,7 +356,7 @@ public class GridElement : MonoBehaviour
 				p_grid.CreateSawR();
 			}
 		}
-		else if(  m_weaponType == (int)BuildingGUI.WeaponType.SAW_DUNGEON )
+		else if(  m_weaponType == WeaponManager.WEAPON_M_SAW )
 		{
 			float rot = GetComponent<BaseWeapon>().m_rotationSpeed;
 			if( rot > 0 )
@@ -368,7 +368,7 @@ public class GridElement : MonoBehaviour
 				p_grid.CreateSawDungeonR();
 			}
 		}
-		else if ( m_weaponType == (int)BuildingGUI.WeaponType.AXE ) 
+		else if ( m_weaponType == WeaponManager.WEAPON_FIREAXE ) 
 		{
 			float rot = GetComponent<BaseWeapon>().m_rotationSpeed;
 			if ( rot > 0 ) 
@@ -380,7 +380,7 @@ public class GridElement : MonoBehaviour
 				p_grid.CreateAxeReverse();
 			}
 		}
-		else if ( m_weaponType == (int)BuildingGUI.WeaponType.M_AXE ) 
+		else if ( m_weaponType == WeaponManager.WEAPON_M_AXE ) 
 		{
 			float rot = GetComponent<BaseWeapon>().m_rotationSpeed;
 			if ( rot > 0 ) 
@@ -392,7 +392,7 @@ public class GridElement : MonoBehaviour
 				p_grid.CreateMAxeR();
 			}
 		}
-		else if ( m_weaponType == (int)BuildingGUI.WeaponType.WHEEL ) 
+		else if ( m_weaponType == WeaponManager.WEAPON_M_WHEEL ) 
 		{
 			float rot = GetComponent<BaseWeapon>().m_rotationSpeed;
 
@@ -414,7 +414,7 @@ public class GridElement : MonoBehaviour
 			}
 
 		}
-		else if( m_weaponType == (int)BuildingGUI.WeaponType.WILD_POLE )
+		else if( m_weaponType == WeaponManager.WEAPON_M_GRAVITY )
 		{
 			float rot = GetComponent<BaseWeapon>().m_rotationSpeed;
 

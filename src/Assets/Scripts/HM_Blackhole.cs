@@ -227,7 +227,7 @@ public class HM_Blackhole : HM_BaseRangedWeapon
 		}
 		transform.position = pos;
 
-		SoundManager.PlaySoundWeapon( _audioSource, WeaponSoundType.BLACKHOLE_START, 0.7f, loop: true, playNow: true );
+		SoundManager.PlaySoundWeapon( _audioSource, WeaponSoundType.BLACKHOLE_START, 0.7f, oneShot: false );
 
 		_audioSource = transform.Find( "audioSource" ).GetComponent<AudioSource>();
 
@@ -247,7 +247,7 @@ public class HM_Blackhole : HM_BaseRangedWeapon
 
 		_audioSource.Stop();
 
-		SoundManager.PlaySoundWeapon( _audioSource, WeaponSoundType.BLACKHOLE_END, 0.7f, loop: true, playNow: true );
+		SoundManager.PlaySoundWeapon( _audioSource, WeaponSoundType.BLACKHOLE_END, 0.7f, oneShot: false );
 
 	}
 

@@ -205,7 +205,7 @@ public class PauseMenu : MonoBehaviour
 			m_exit.GetComponent<Button>().navigation = _nav;
         }
         StopAllCoroutines();
-        if (MyInputManager.instance.currentInput == InputType.MOUSE_KEYBOARD)
+        if (MyInputManager.instance.currentInput == InputType.KEYBOARD)
 		{
 			EventSystem.current.SetSelectedGameObject(null);
 		}

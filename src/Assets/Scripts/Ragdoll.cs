@@ -230,18 +230,18 @@ public class Ragdoll : MonoBehaviour
 
     void InitHealth(float mult)
     {
-        m_head.Init(1500f * mult, RagdollPart.HEAD_ID);
-        m_body0.Init(1600 * mult, RagdollPart.BODY_ID);
-        m_body1.Init(1600 * mult, RagdollPart.BODY1_ID);
-        m_body2.Init(1600 * mult, RagdollPart.BODY2_ID);
-        m_legL0.Init(1500 * mult, RagdollPart.LEG_L_ID);
-        m_legL1.Init(1300 * mult, RagdollPart.LEG_L1_ID);
-        m_legR0.Init(1500 * mult, RagdollPart.LEG_R_ID);
-        m_legR1.Init(1300 * mult, RagdollPart.LEG_R1_ID);
-        m_armL0.Init(1300 * mult, RagdollPart.HAND_L_ID);
-        m_armL1.Init(800 * mult, RagdollPart.HAND_L1_ID);
-        m_armR0.Init(1300 * mult, RagdollPart.HAND_R_ID);
-        m_armR1.Init(800 * mult, RagdollPart.HAND_R1_ID);
+        m_head.Init(1500f * mult, RagdollPart.T_HEAD);
+        m_body0.Init(1600 * mult, RagdollPart.T_BODY_0);
+        m_body1.Init(1600 * mult, RagdollPart.T_BODY_1);
+        m_body2.Init(1600 * mult, RagdollPart.T_BODY_2);
+        m_legL0.Init(1500 * mult, RagdollPart.T_LEG_L_0);
+        m_legL1.Init(1300 * mult, RagdollPart.T_LEG_L_1);
+        m_legR0.Init(1500 * mult, RagdollPart.T_LEG_R_0);
+        m_legR1.Init(1300 * mult, RagdollPart.T_LEG_R_1);
+        m_armL0.Init(1300 * mult, RagdollPart.T_ARM_L_0);
+        m_armL1.Init(800 * mult, RagdollPart.T_ARM_L_1);
+        m_armR0.Init(1300 * mult, RagdollPart.T_ARM_R_0);
+        m_armR1.Init(800 * mult, RagdollPart.T_ARM_R_1);
     }
 
 
@@ -635,10 +635,10 @@ public class Ragdoll : MonoBehaviour
             List<RagdollPart> arr = new List<RagdollPart>();
             arr = new List<RagdollPart>(m_arrNotDeadPartOfRagdoll);
 
-            arr.Remove(GetPartByType(RagdollPart.BOX_LEG_L));
-            arr.Remove(GetPartByType(RagdollPart.BOX_LEG_R));
-            arr.Remove(GetPartByType(RagdollPart.BOX_HAND_L));
-            arr.Remove(GetPartByType(RagdollPart.BOX_HAND_R));
+            arr.Remove(GetPartByType(RagdollPart.T_BOX_1));
+            arr.Remove(GetPartByType(RagdollPart.T_BOX_2));
+            arr.Remove(GetPartByType(RagdollPart.T_BOX_3));
+            arr.Remove(GetPartByType(RagdollPart.T_BOX_4));
 
             return arr;
         }
@@ -837,7 +837,7 @@ public class Ragdoll : MonoBehaviour
             {
                 ChBt.NEED_CH = false;
 
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_BODY, 99999, weaponType, impulse, dontSpreadBodyDamage, weap, 0);
+                DealDamage(RagdollPart.T_BODY_0, 99999, weaponType, impulse, dontSpreadBodyDamage, weap, 0);
 
                 CH_ID++;
             }
@@ -886,15 +886,15 @@ public class Ragdoll : MonoBehaviour
 
         switch (partType)
         {
-            case RagdollPart.RAGDOLL_PART_TYPE_HEAD:
+            case RagdollPart.T_HEAD:
                 bodyDamage = damage * 0.15f;
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_BODY, bodyDamage, weaponType, impulse, true, weap, lvl);
+                DealDamage(RagdollPart.T_BODY_0, bodyDamage, weaponType, impulse, true, weap, lvl);
                 defDamage = damage - bodyDamage;
                 part.TakeDamage(defDamage, weaponType, impulse, weap);
                 break;
-            case RagdollPart.RAGDOLL_PART_TYPE_BODY:
-            case RagdollPart.RAGDOLL_PART_TYPE_BODY_FEED:
-            case RagdollPart.RAGDOLL_PART_TYPE_BODY_FEED2:
+            case RagdollPart.T_BODY_0:
+            case RagdollPart.T_BODY_1:
+            case RagdollPart.T_BODY_2:
                 {
                     int notDeadParts = 0;
                     if (!m_armL0.isDead) notDeadParts++;
@@ -932,19 +932,19 @@ public class Ragdoll : MonoBehaviour
 
                     if (!dontSpreadBodyDamage)
                     {
-                        if (!m_armL0.isDead) DealDamage(RagdollPart.RAGDOLL_PART_TYPE_HAND_LEFT, defDamage / notDeadParts, weaponType, impulse, false, weap, lvl);
-                        if (!m_armR0.isDead) DealDamage(RagdollPart.RAGDOLL_PART_TYPE_HAND_RIGHT, defDamage / notDeadParts, weaponType, impulse, false, weap, lvl);
-                        if (!m_legL0.isDead) DealDamage(RagdollPart.RAGDOLL_PART_TYPE_LEG_LEFT, defDamage / notDeadParts, weaponType, impulse, false, weap, lvl);
-                        if (!m_legR0.isDead) DealDamage(RagdollPart.RAGDOLL_PART_TYPE_LEG_RIGHT, defDamage / notDeadParts, weaponType, impulse, false, weap, lvl);
-                        if (!m_head.isDead) DealDamage(RagdollPart.RAGDOLL_PART_TYPE_HEAD, defDamage / notDeadParts, weaponType, impulse, false, weap, lvl);
+                        if (!m_armL0.isDead) DealDamage(RagdollPart.T_ARM_L_0, defDamage / notDeadParts, weaponType, impulse, false, weap, lvl);
+                        if (!m_armR0.isDead) DealDamage(RagdollPart.T_ARM_R_0, defDamage / notDeadParts, weaponType, impulse, false, weap, lvl);
+                        if (!m_legL0.isDead) DealDamage(RagdollPart.T_LEG_L_0, defDamage / notDeadParts, weaponType, impulse, false, weap, lvl);
+                        if (!m_legR0.isDead) DealDamage(RagdollPart.T_LEG_R_0, defDamage / notDeadParts, weaponType, impulse, false, weap, lvl);
+                        if (!m_head.isDead) DealDamage(RagdollPart.T_HEAD, defDamage / notDeadParts, weaponType, impulse, false, weap, lvl);
                     }
                 }
 
                 break;
-            case RagdollPart.RAGDOLL_PART_TYPE_LEG_LEFT:
+            case RagdollPart.T_LEG_L_0:
 
                 bodyDamage = damage * 0.15f;
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_BODY, bodyDamage, weaponType, impulse, true, weap, lvl);
+                DealDamage(RagdollPart.T_BODY_0, bodyDamage, weaponType, impulse, true, weap, lvl);
                 defDamage = damage - bodyDamage;
 
                 part.TakeDamage(defDamage / 2, weaponType, impulse, weap);
@@ -952,24 +952,24 @@ public class Ragdoll : MonoBehaviour
 
                 if (!m_legL1.isDead && defDamage > 0)
                 {
-                    DealDamage(RagdollPart.RAGDOLL_PART_TYPE_LEG_LEFT_FEED, defDamage, weaponType, impulse, false, weap, lvl);
+                    DealDamage(RagdollPart.T_LEG_L_1, defDamage, weaponType, impulse, false, weap, lvl);
                     defDamage = 0;
                 }
 
                 part.TakeDamage(defDamage, weaponType, impulse, weap);
                 break;
-            case RagdollPart.RAGDOLL_PART_TYPE_LEG_LEFT_FEED:
+            case RagdollPart.T_LEG_L_1:
 
                 bodyDamage = damage * 0.15f;
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_BODY, bodyDamage, weaponType, impulse, true, weap, lvl);
+                DealDamage(RagdollPart.T_BODY_0, bodyDamage, weaponType, impulse, true, weap, lvl);
                 defDamage = damage - bodyDamage;
 
                 part.TakeDamage(defDamage, weaponType, impulse, weap);
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_LEG_LEFT, 0, weaponType, impulse, false, weap, lvl);
+                DealDamage(RagdollPart.T_LEG_L_0, 0, weaponType, impulse, false, weap, lvl);
                 break;
-            case RagdollPart.RAGDOLL_PART_TYPE_LEG_RIGHT:
+            case RagdollPart.T_LEG_R_0:
                 bodyDamage = damage * 0.15f;
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_BODY, bodyDamage, weaponType, impulse, true, weap, lvl);
+                DealDamage(RagdollPart.T_BODY_0, bodyDamage, weaponType, impulse, true, weap, lvl);
                 defDamage = damage - bodyDamage;
 
                 part.TakeDamage(defDamage / 2, weaponType, impulse, weap);
@@ -977,45 +977,45 @@ public class Ragdoll : MonoBehaviour
 
                 if (!m_legR1.isDead && defDamage > 0)
                 {
-                    DealDamage(RagdollPart.RAGDOLL_PART_TYPE_LEG_RIGHT_FEED, defDamage, weaponType, impulse, false, weap, lvl);
+                    DealDamage(RagdollPart.T_LEG_R_1, defDamage, weaponType, impulse, false, weap, lvl);
                     defDamage = 0;
                 }
 
                 part.TakeDamage(defDamage, weaponType, impulse, weap);
                 break;
-            case RagdollPart.RAGDOLL_PART_TYPE_LEG_RIGHT_FEED:
+            case RagdollPart.T_LEG_R_1:
                 bodyDamage = damage * 0.15f;
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_BODY, bodyDamage, weaponType, impulse, true, weap, lvl);
+                DealDamage(RagdollPart.T_BODY_0, bodyDamage, weaponType, impulse, true, weap, lvl);
                 defDamage = damage - bodyDamage;
                 part.TakeDamage(defDamage, weaponType, impulse, weap);
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_LEG_RIGHT, 0, weaponType, impulse, false, weap, lvl);
+                DealDamage(RagdollPart.T_LEG_R_0, 0, weaponType, impulse, false, weap, lvl);
                 break;
-            case RagdollPart.RAGDOLL_PART_TYPE_HAND_LEFT:
+            case RagdollPart.T_ARM_L_0:
                 bodyDamage = damage * 0.15f;
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_BODY, bodyDamage, weaponType, impulse, true, weap, lvl);
+                DealDamage(RagdollPart.T_BODY_0, bodyDamage, weaponType, impulse, true, weap, lvl);
                 defDamage = damage - bodyDamage;
                 part.TakeDamage(defDamage / 2, weaponType, impulse, weap);
                 defDamage /= 2;
 
                 if (!m_armL1.isDead && defDamage > 0)
                 {
-                    DealDamage(RagdollPart.RAGDOLL_PART_TYPE_HAND_LEFT_FEED, defDamage, weaponType, impulse, false, weap, lvl);
+                    DealDamage(RagdollPart.T_ARM_L_1, defDamage, weaponType, impulse, false, weap, lvl);
                     defDamage = 0;
                 }
                 part.TakeDamage(defDamage, weaponType, impulse, weap);
                 break;
-            case RagdollPart.RAGDOLL_PART_TYPE_HAND_LEFT_FEED:
+            case RagdollPart.T_ARM_L_1:
                 bodyDamage = damage * 0.15f;
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_BODY, bodyDamage, weaponType, impulse, true, weap, lvl);
+                DealDamage(RagdollPart.T_BODY_0, bodyDamage, weaponType, impulse, true, weap, lvl);
                 defDamage = damage - bodyDamage;
 
                 part.TakeDamage(defDamage, weaponType, impulse, weap);
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_HAND_LEFT, 0, weaponType, impulse, false, weap, lvl);
+                DealDamage(RagdollPart.T_ARM_L_0, 0, weaponType, impulse, false, weap, lvl);
                 break;
 
-            case RagdollPart.RAGDOLL_PART_TYPE_HAND_RIGHT:
+            case RagdollPart.T_ARM_R_0:
                 bodyDamage = damage * 0.15f;
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_BODY, bodyDamage, weaponType, impulse, true, weap, lvl);
+                DealDamage(RagdollPart.T_BODY_0, bodyDamage, weaponType, impulse, true, weap, lvl);
                 defDamage = damage - bodyDamage;
 
                 part.TakeDamage(defDamage / 2, weaponType, impulse, weap);
@@ -1023,18 +1023,18 @@ public class Ragdoll : MonoBehaviour
 
                 if (!m_armR1.isDead && defDamage > 0)
                 {
-                    DealDamage(RagdollPart.RAGDOLL_PART_TYPE_HAND_RIGHT_FEED, defDamage, weaponType, impulse, false, weap, lvl);
+                    DealDamage(RagdollPart.T_ARM_R_1, defDamage, weaponType, impulse, false, weap, lvl);
                     defDamage = 0;
                 }
                 part.TakeDamage(defDamage, weaponType, impulse, weap);
                 break;
 
-            case RagdollPart.RAGDOLL_PART_TYPE_HAND_RIGHT_FEED:
+            case RagdollPart.T_ARM_R_1:
                 bodyDamage = damage * 0.15f;
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_BODY, bodyDamage, weaponType, impulse, true, weap, lvl);
+                DealDamage(RagdollPart.T_BODY_0, bodyDamage, weaponType, impulse, true, weap, lvl);
                 defDamage = damage - bodyDamage;
                 part.TakeDamage(defDamage, weaponType, impulse, weap);
-                DealDamage(RagdollPart.RAGDOLL_PART_TYPE_HAND_RIGHT, 0, weaponType, impulse, false, weap, lvl);
+                DealDamage(RagdollPart.T_ARM_R_0, 0, weaponType, impulse, false, weap, lvl);
                 break;
             case 14:
                 if (weaponType == 21 ||
@@ -1076,29 +1076,29 @@ public class Ragdoll : MonoBehaviour
     {
         switch (partType)
         {
-            case RagdollPart.RAGDOLL_PART_TYPE_HEAD:
+            case RagdollPart.T_HEAD:
                 return m_head;
-            case RagdollPart.RAGDOLL_PART_TYPE_BODY:
+            case RagdollPart.T_BODY_0:
                 return m_body0;
-            case RagdollPart.RAGDOLL_PART_TYPE_BODY_FEED:
+            case RagdollPart.T_BODY_1:
                 return m_body1;
-            case RagdollPart.RAGDOLL_PART_TYPE_BODY_FEED2:
+            case RagdollPart.T_BODY_2:
                 return m_body2;
-            case RagdollPart.RAGDOLL_PART_TYPE_LEG_LEFT:
+            case RagdollPart.T_LEG_L_0:
                 return m_legL0;
-            case RagdollPart.RAGDOLL_PART_TYPE_LEG_LEFT_FEED:
+            case RagdollPart.T_LEG_L_1:
                 return m_legL1;
-            case RagdollPart.RAGDOLL_PART_TYPE_LEG_RIGHT:
+            case RagdollPart.T_LEG_R_0:
                 return m_legR0;
-            case RagdollPart.RAGDOLL_PART_TYPE_LEG_RIGHT_FEED:
+            case RagdollPart.T_LEG_R_1:
                 return m_legR1;
-            case RagdollPart.RAGDOLL_PART_TYPE_HAND_LEFT:
+            case RagdollPart.T_ARM_L_0:
                 return m_armL0;
-            case RagdollPart.RAGDOLL_PART_TYPE_HAND_LEFT_FEED:
+            case RagdollPart.T_ARM_L_1:
                 return m_armL1;
-            case RagdollPart.RAGDOLL_PART_TYPE_HAND_RIGHT:
+            case RagdollPart.T_ARM_R_0:
                 return m_armR0;
-            case RagdollPart.RAGDOLL_PART_TYPE_HAND_RIGHT_FEED:
+            case RagdollPart.T_ARM_R_1:
                 return m_armR1;
             default:
 
@@ -1807,7 +1807,7 @@ public class Ragdoll : MonoBehaviour
                     m_fireFatalityBurnList.Add(part);
                 }
             }
-            m_fatalityManager.Create(weaponType, GetPartByType(RagdollPart.RAGDOLL_PART_TYPE_BODY_FEED), weap);
+            m_fatalityManager.Create(weaponType, GetPartByType(RagdollPart.T_BODY_1), weap);
         }
         m_arrNotDeadPartOfRagdoll.Clear();
     }

@@ -9,7 +9,7 @@ public class WallManager : MonoBehaviour {
 		m_fakeWall = new GameObject();
 		m_fakeWall.transform.parent = transform;
 		m_fakeWall.name = "fakeWall";
-		if (GameMode.GetGameMode() == (int)GameMode._GameModeList.digYourself) {
+		if (GameMode.GetGameMode() == GameMode.M_NONE) {
 			float sizeY = 0f;
 			Vector2 floorOfsset = new Vector2();
 			for (int i = 0; i < m_walls.Length; i++) {
@@ -52,25 +52,25 @@ public class WallManager : MonoBehaviour {
 		Vector2 offset1 = new Vector2();
 		Vector2 offset2 = new Vector2();
 		switch (_direction) {
-			case (int)MoveDirection.left:
+			case GridElement.PLACEMENT_FLOOR:
 				size1 = new Vector2(_pos.x - (_wall.offset.x - _wall.size.x / 2) + 0.37f, _wall.size.y);
 				offset1 = new Vector2(_wall.offset.x - _wall.size.x / 2 + size1.x / 2, _wall.offset.y);
 				size2 = new Vector2(_wall.offset.x + _wall.size.x / 2 - _pos.x - _sizeX + 0.15f, _wall.size.y);
 				offset2 = new Vector2(_wall.offset.x + _wall.size.x / 2 - size2.x / 2, _wall.offset.y);
 				break;
-			case (int)MoveDirection.right:
+			case GridElement.PLACEMENT_CEILING:
 				size1 = new Vector2(_pos.x - (_wall.offset.x - _wall.size.x / 2) - _sizeX + 0.15f, _wall.size.y);
 				offset1 = new Vector2(_wall.offset.x - _wall.size.x / 2 + size1.x / 2, _wall.offset.y);
 				size2 = new Vector2(_wall.offset.x + _wall.size.x / 2 - _pos.x + 0.15f, _wall.size.y);
 				offset2 = new Vector2(_wall.offset.x + _wall.size.x / 2 - size2.x / 2, _wall.offset.y);
 				break;
-			case (int)MoveDirection.up:
+			case GridElement.PLACEMENT_L_WALL:
 				size1 = new Vector2(_wall.size.x, (_wall.offset.y + _wall.size.y / 2 - _pos.y));
 				offset1 = new Vector2(_wall.offset.x, _wall.offset.y + _wall.size.y / 2 - size1.y / 2);
 				size2 = new Vector2(_wall.size.x, _wall.size.y - size1.y - _sizeX);
 				offset2 = new Vector2(_wall.offset.x, _wall.offset.y - _wall.size.y / 2 + size2.y / 2);
 				break;
-			case (int)MoveDirection.down:
+			case GridElement.PLACEMENT_R_WALL:
 				size1 = new Vector2(_wall.size.x, (_wall.offset.y + _wall.size.y / 2 - _pos.y));
 				offset1 = new Vector2(_wall.offset.x, _wall.offset.y + _wall.size.y / 2 - size1.y / 2);
 				size2 = new Vector2(_wall.size.x, _wall.size.y - size1.y - _sizeX);

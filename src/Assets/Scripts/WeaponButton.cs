@@ -39,7 +39,7 @@ public class WeaponButton : MonoBehaviour
 			return;
 		}
 
-        if (GameMode.GetGameMode() == (int)GameMode.Mode.SINGLE_ARMORY || GameMode.GetGameMode() == (int)GameMode.Mode.COOPERATIVE)
+        if (GameMode.GetGameMode() == GameMode.M_NONE)
         {
             if (Game.instance.placementGrid.IsWeapoinIdLab(m_weaponId))
             {
@@ -101,9 +101,9 @@ public class WeaponButton : MonoBehaviour
     void Update()
     {
 
-        if (GameMode.GetGameMode() == (int)GameMode.Mode.SINGLE_ARMORY || GameMode.GetGameMode() == (int)GameMode.Mode.COOPERATIVE)
+        if (GameMode.GetGameMode() == GameMode.M_NONE)
         {
-            if (GameMode.GetGameMode() == (int)GameMode.Mode.DESTROYER && DestroyerMode.IsWeaponClosed(m_weaponId))
+            if (GameMode.GetGameMode() == GameMode.M_DESERT && DestroyerMode.IsWeaponClosed(m_weaponId))
             {
                 return;
             }

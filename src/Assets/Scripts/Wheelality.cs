@@ -51,9 +51,9 @@ public class Wheelality : MonoBehaviour
         m_mainBody = Game.instance.GetRagdoll().mainBody.gameObject.GetComponent<Rigidbody2D>();
         transform.position = new Vector3(0, -1.9f, 0);
         m_targetPos = m_body.transform.position;
-        Game.instance.GetRagdoll().GetPartByType(PartType.TAIL0).SetGravityScale(0);
-        Game.instance.GetRagdoll().GetPartByType(PartType.TAIL1).SetGravityScale(0);
-        Game.instance.GetRagdoll().GetPartByType(PartType.TAIL2).SetGravityScale(0);
+        Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_0).SetGravityScale(0);
+        Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_1).SetGravityScale(0);
+        Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_2).SetGravityScale(0);
 
         m_finalLightsAlpha = m_lights[0].color.a;
         Color col = m_lights[0].color;
@@ -104,8 +104,8 @@ public class Wheelality : MonoBehaviour
         main = m_psBlood1.main;
         main.startColor = SkinManager.instance.skin.GetWheelalityBloodColor();
         var texMod = m_psBlood1.textureSheetAnimation;
-        texMod.SetSprite(0, SkinManager.instance.skin.GetAxeSprites()[2]);
-        texMod.SetSprite(1, SkinManager.instance.skin.GetSpringSprites(false)[0]);
+        texMod.SetSprite(0, SkinManager.instance.skin.GetAxeSprites(0)[2]);
+        texMod.SetSprite(1, SkinManager.instance.skin.GetSpringSprites(false, 0)[0]);
 
         for (int i = 0; i < m_bloodsPSSprite.Count; i++)
         {
@@ -193,7 +193,7 @@ public class Wheelality : MonoBehaviour
         m_needShowLight = true;
         yield return new WaitForSeconds(2);
         m_text.Create();
-        FatalityName.instance.PlayFatalityName(FatalityType.WHEEL);
+        FatalityName.instance.PlayFatalityName(WeaponManager.WEAPON_M_WHEEL);
     }
 
     private void UpdateShowLight()

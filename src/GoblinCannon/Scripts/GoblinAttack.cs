@@ -66,38 +66,38 @@ public class GoblinAttack : GoblinBaseState
 
         switch(part.GetPartType())
         {
-            case (int)RagdollPartType.CHEST:
-            case (int)RagdollPartType.HEAD:
-            case (int)RagdollPartType.TORSO:
-            case (int)RagdollPartType.BOT_TORSO:
+            case (int)RagdollPart.T_BODY_0:
+            case (int)RagdollPart.T_HEAD:
+            case (int)RagdollPart.T_BODY_1:
+            case (int)RagdollPart.T_BODY_2:
             {
                 attackPos.x = -0.15f;
                 break;
             }
-            case (int)RagdollPartType.LEFT_UPPERARM:
-            case (int)RagdollPartType.LEFT_FOREARM:
-            case (int)RagdollPartType.RIGHT_UPPERARM:
-            case (int)RagdollPartType.RIGHT_FOREARM:
+            case (int)RagdollPart.T_ARM_L_0:
+            case (int)RagdollPart.T_ARM_L_1:
+            case (int)RagdollPart.T_ARM_R_0:
+            case (int)RagdollPart.T_ARM_R_1:
             {
                 attackPos.x = -0.1f;
                 break;
             }
-            case (int)RagdollPartType.LEFT_THIGH:
+            case (int)RagdollPart.T_LEG_L_0:
             {
                 attackPos.x = -0.2f;
                 break;
             }
-            case (int)RagdollPartType.LEFT_LEG:
-            case (int)RagdollPartType.RIGHT_THIGH:
-            case (int)RagdollPartType.RIGHT_LEG:
+            case (int)RagdollPart.T_LEG_L_1:
+            case (int)RagdollPart.T_LEG_R_0:
+            case (int)RagdollPart.T_LEG_R_1:
             {
                 attackPos.x = -0.3f;
                 break;
             }
-            case (int)RagdollPartType.BOX_BORDER_L:
-            case (int)RagdollPartType.BOX_BORDER_R:
-            case (int)RagdollPartType.BOX_BORDER_T:
-            case (int)RagdollPartType.BOX_BORDER_B:
+            case (int)RagdollPart.T_BOX_1:
+            case (int)RagdollPart.T_BOX_2:
+            case (int)RagdollPart.T_BOX_3:
+            case (int)RagdollPart.T_BOX_4:
             {
                 attackPos.Normalize();
                 attackPos *= 0.4f;

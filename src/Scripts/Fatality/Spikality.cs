@@ -63,9 +63,9 @@ public class Spikality : MonoBehaviour
 
         if (_collider.gameObject.tag == "Player")
         {
-            if (((RagdollPart)_collider.gameObject.GetComponent(typeof(RagdollPart))).GetPartType() == RagdollPart.BODY ||
-                ((RagdollPart)_collider.gameObject.GetComponent(typeof(RagdollPart))).GetPartType() == RagdollPart.SHINBONE ||
-                ((RagdollPart)_collider.gameObject.GetComponent(typeof(RagdollPart))).GetPartType() == RagdollPart.UNDERARM)
+            if (((RagdollPart)_collider.gameObject.GetComponent(typeof(RagdollPart))).GetPartType() == RagdollPart.T_BODY_0 ||
+                ((RagdollPart)_collider.gameObject.GetComponent(typeof(RagdollPart))).GetPartType() == RagdollPart.T_BODY_1 ||
+                ((RagdollPart)_collider.gameObject.GetComponent(typeof(RagdollPart))).GetPartType() == RagdollPart.T_BODY_2)
             {
                 CreateSpikeFloor();
                 StartCoroutine(CreateText());

@@ -16,7 +16,7 @@ public class SpikalityTrigger : MonoBehaviour
     {
         m_bloodManager = GameObject.Find("DecalManager").GetComponent<DecalManager>();
         m_spikality = GameObject.Find("spikality(Clone)").GetComponent<Spikality>();
-        m_bloodList = SkinManager.instance.skin.GetStakeSprites();
+        m_bloodList = SkinManager.instance.skin.GetStakeSprites(0);
         m_bloodSprite = transform.parent.Find("stake_blood").GetComponent<SpriteRenderer>();
     }
 

@@ -104,7 +104,7 @@ public class m_Axe : BaseWeapon
         m_trail0.GetComponent<TrailRenderer>().emitting = false;
         m_trail1.GetComponent<TrailRenderer>().emitting = false;
 
-        ChangeState(Anims.BUILDING_MODE);
+        ChangeState(S_IDLE_BUILDING_MODE);
         m_body.angularVelocity = 0;
         transform.localPosition = new Vector3(0, 0, 0);
         transform.eulerAngles = new Vector3(0, 0, m_initRotation);
@@ -140,7 +140,7 @@ public class m_Axe : BaseWeapon
         m_trail0.GetComponent<TrailRenderer>().emitting = true;
         m_trail1.GetComponent<TrailRenderer>().emitting = true;
 
-        ChangeState(Anims.PLAY_MODE);
+        ChangeState(S_INIT);
         m_body.angularVelocity = m_rotationSpeed * m_direction;
 
         foreach (mAxeBlade blade in m_axeBlades)
@@ -174,11 +174,11 @@ public class m_Axe : BaseWeapon
 
         Debug.Log("mult: " + mult + " avarage: " + totalMagn / totalMags);
 
-        Attack(part);
+        Attack(part, 0);
 
         m_damage = regularDamage;
 
-        ChangeState(Anims.ATTACK_ANIM);
+        ChangeState(S_AIM);
         WeaponSound.PlayAxeHit(_audioSource, 1f);
 
         if (!m_broken)

@@ -340,7 +340,7 @@ public class Spider : MonoBehaviour
             if (OnAnimChangedEvent != null)
                 OnAnimChangedEvent.Invoke("state", RUN);
 
-            SoundManager.PlaySoundWeapon(m_runAudioSource, WeaponSoundType.SPIDER_RUN, 1f, looped: true);
+            SoundManager.PlaySoundWeapon(m_runAudioSource, WeaponSoundType.SPIDER_RUN, 1f, oneShot: false);
 
             m_currActiveTime = MAX_ACTIVE_TIME;
         }
@@ -376,7 +376,7 @@ public class Spider : MonoBehaviour
                     if (OnAnimChangedEvent != null)
                         OnAnimChangedEvent.Invoke("state", RUN);
 
-                    SoundManager.PlaySoundWeapon(m_runAudioSource, WeaponSoundType.SPIDER_RUN, 1f, looped: true);
+                    SoundManager.PlaySoundWeapon(m_runAudioSource, WeaponSoundType.SPIDER_RUN, 1f, oneShot: false);
 
                     return true;
                 }
@@ -503,7 +503,7 @@ public class Spider : MonoBehaviour
                     {
                         Achievement265.Spider();
                     }
-                    Achievement264.RemoveSpider(gameObject);
+                    Achievement264.RemoveSpider(gameObject, false);
                 }
 
                 Achievement165.IncSpider(1);

@@ -39,13 +39,13 @@ public class Trap : BaseWeapon
 	{
 		if (!m_isHolding && m_ammo > 0)
 		{
-            if (m_state != AUTO_ATTACK_STATE)
+            if (m_state != S_AIM)
             {
                 return;
             }
 
             Attack(part, 0f);
-            ChangeState(ATTACK_STATE);
+            ChangeState(S_SHOT_ANIM);
 			m_isHolding = true;
 			m_sensor.SetActive(false);
 			m_animator.SetTrigger("attack");
@@ -62,7 +62,7 @@ public class Trap : BaseWeapon
 	public override void PlayMode()
 	{
 		base.PlayMode();
-        ChangeState(AUTO_ATTACK_STATE);
+        ChangeState(S_AIM);
 	}
 
 	public override void BuildingMode()

@@ -23,7 +23,7 @@ public class Crossbowality : MonoBehaviour
     void        Start()
     {
         m_ragdoll = GameObject.Find("Game").GetComponent<Game>().GetRagdoll();
-        m_mainBody = m_ragdoll.GetPartByType(RagdollPartType.HEAD);
+        m_mainBody = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
 
         if (m_mainBody.GetPosition().x < 0)
         {
@@ -36,9 +36,9 @@ public class Crossbowality : MonoBehaviour
         }
         m_attackEnded = transform.Find("crossbow_bow").GetComponent<AttackEnded>();
         LookAtRagdoll(m_mainBody.gameObject);
-        m_body0 = m_ragdoll.GetPartByType(RagdollPartType.HEAD);
-        m_body1 = m_ragdoll.GetPartByType(RagdollPartType.BODY_TOP);
-        m_body2 = m_ragdoll.GetPartByType(RagdollPartType.BODY_BOTTOM);
+        m_body0 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
+        m_body1 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_1);
+        m_body2 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_2);
 
         m_body0.rigidbody.gravityScale = 0f;
         m_body1.rigidbody.gravityScale = 0f;
@@ -148,13 +148,13 @@ public class Crossbowality : MonoBehaviour
             ragdoll.BreakApart();
 
             Vector2 impuls = new Vector2(Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f));
-            ragdoll.GetPartByType(RagdollPartType.HEAD).SetImpuls(impuls.normalized * 1.0f);
+            ragdoll.GetPartByType(RagdollPart.T_BODY_0).SetImpuls(impuls.normalized * 1.0f);
 
             impuls = new Vector2(Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f));
-            ragdoll.GetPartByType(RagdollPartType.BODY_TOP).SetImpuls(impuls.normalized * 1.0f);
+            ragdoll.GetPartByType(RagdollPart.T_BODY_1).SetImpuls(impuls.normalized * 1.0f);
 
             impuls = new Vector2(Random.Range(-1.0f, 1.0f), Random.Range(-1.0f, 1.0f));
-            ragdoll.GetPartByType(RagdollPartType.BODY_BOTTOM).SetImpuls(impuls.normalized * 1.0f);
+            ragdoll.GetPartByType(RagdollPart.T_BODY_2).SetImpuls(impuls.normalized * 1.0f);
 
             m_arrArrows[m_arrArrows.Count - 1].SetActive(false);
 

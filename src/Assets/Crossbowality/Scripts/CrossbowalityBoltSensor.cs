@@ -16,8 +16,8 @@ public class CrossbowalityBoltSensor : MonoBehaviour
     {
         if (_collider.gameObject.tag == "Player")
         {
-            if (_collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPartType.HEAD ||
-                _collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPartType.BODY_TOP)
+            if (_collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_0 ||
+                _collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_1)
             {
                 if (gameObject.GetComponent<HingeJoint2D>().connectedBody == null)
                 {

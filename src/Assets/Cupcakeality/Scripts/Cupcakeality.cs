@@ -28,7 +28,7 @@ public class Cupcakeality : MonoBehaviour
     {
         m_rigBody = m_cake.GetComponent<Rigidbody2D>();
         m_rigBody.simulated = false;
-        m_ragdollBody = Game.instance.GetRagdoll().GetPartByType(RagdollPartType.HEAD).rigidbody;
+        m_ragdollBody = Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_0).rigidbody;
         m_cakeAnim = m_cake.GetComponentInChildren<Animator>();
         m_particles = new List<ParticleSystem>(m_cakeEffect.GetComponentsInChildren<ParticleSystem>());
         ShowCake(false);
@@ -36,12 +36,12 @@ public class Cupcakeality : MonoBehaviour
         m_text.startPos = new Vector3(0f, 7f, 0f);
         m_text.endPoint = new Vector3(0f, 1f, 0f);
         transform.position = new Vector3(0f, 0f, 0f);
-        if (!GameSave.IsSteamAchievementOpened(SteamAchievementType.FATALITY_CUPCAKE_COMPLETE))
+        if (!GameSave.IsSteamAchievementOpened(GameSave.HM_All))
         {
-			GameSave.OpenSteamAchievement(SteamAchievementType.FATALITY_CUPCAKE_COMPLETE, 0, 0, true, true);
+			GameSave.OpenSteamAchievement(GameSave.HM_All, 0, 0, true, true);
         }
 
-        GameSave.IncFatalityCounter(FatalityType.FATALITY_71);
+        GameSave.IncFatalityCounter(71);
         if (GameObject.Find("GameBackground"))
             GameObject.Find("GameBackground").GetComponent<GameBackground>().UpdateFatalityCounters();
     }

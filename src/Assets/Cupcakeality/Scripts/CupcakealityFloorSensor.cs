@@ -12,9 +12,9 @@ public class CupcakealityFloorSensor : MonoBehaviour
         if (collision.tag == "Player")
         {
         	RagdollPart otherPart = collision.GetComponent<RagdollPart>();
-        	if (otherPart.GetPartType() == RagdollPartType.HEAD ||
-        		otherPart.GetPartType() == RagdollPartType.BODY_BOTTOM ||
-        		otherPart.GetPartType() == RagdollPartType.BODY_TOP)
+        	if (otherPart.GetPartType() == RagdollPart.T_BODY_0 ||
+        		otherPart.GetPartType() == RagdollPart.T_BODY_2 ||
+        		otherPart.GetPartType() == RagdollPart.T_BODY_1)
         	{
         		GetComponentInParent<Cupcakeality>().SetCakeOnFloor();
         		gameObject.SetActive(false);

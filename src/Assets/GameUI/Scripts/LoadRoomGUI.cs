@@ -113,7 +113,7 @@ public class LoadRoomGUI : MonoBehaviour {
         m_labWeaponsText = transform.Find("room_info/lab_weapons").gameObject;
         m_dungeonWeaponsText = transform.Find("room_info/dungeon_weapons").gameObject;
         
-        if (GameMode.GetGameMode() == GameMode.GM_MAIN_MENU)
+        if (GameMode.GetGameMode() == GameMode.M_LAB_STORY)
         {
             m_weaponsCheckLab.gameObject.SetActive(true);
             m_upgradesCheckLab.gameObject.SetActive(true);
@@ -121,7 +121,7 @@ public class LoadRoomGUI : MonoBehaviour {
             m_tNeedWeapons.gameObject.SetActive(true);
             m_tNeedUpgrades.gameObject.SetActive(true);
         }
-        else if (GameMode.GetGameMode() == GameMode.GM_DUNGEON)
+        else if (GameMode.GetGameMode() == GameMode.M_DUNGEON)
         {
             m_weaponsCheckDungeon.gameObject.SetActive(true);
             m_upgradesCheckDungeon.gameObject.SetActive(true);
@@ -241,7 +241,7 @@ public class LoadRoomGUI : MonoBehaviour {
         bool upgradesOk = false;
         bool weaponsOk = false;
 
-        if (GameMode.GetGameMode() == GameMode.GM_MAIN_MENU)
+        if (GameMode.GetGameMode() == GameMode.M_LAB_STORY)
         {
             m_weaponsCheckLab.UpdateIcons(isOpenedWeapons, openedWeapons);
             m_upgradesCheckLab.UpdateIconsFromLists(playerLevels, upgradesLevels, openedWeapons);
@@ -257,7 +257,7 @@ public class LoadRoomGUI : MonoBehaviour {
             upgradesOk = m_upgradesCheckLab.CanBeLoaded();
             weaponsOk = m_weaponsCheckLab.CanBeLoaded();
         }
-        else if (GameMode.GetGameMode() == GameMode.GM_DUNGEON)
+        else if (GameMode.GetGameMode() == GameMode.M_DUNGEON)
         {
             m_weaponsCheckDungeon.UpdateIcons(isOpenedWeapons, openedWeapons);
             m_upgradesCheckDungeon.UpdateIconsFromLists(playerLevels, upgradesLevels, openedWeapons);
@@ -273,7 +273,7 @@ public class LoadRoomGUI : MonoBehaviour {
             upgradesOk = m_upgradesCheckDungeon.CanBeLoaded();
             weaponsOk = m_weaponsCheckDungeon.CanBeLoaded();
         }
-        else if (GameMode.GetGameMode() == GameMode.GM_CUSTOM_ROOM_BUILDER || GameMode.GetGameMode() == GameMode.GM_FREEBUILDER)
+        else if (GameMode.GetGameMode() == GameMode.M_MASTER || GameMode.GetGameMode() == GameMode.M_SANDBOX)
         {
             upgradesOk = true;
             weaponsOk = true;

@@ -65,6 +65,9 @@ public class RagdollPart : CachedTransform {
 	public const int T_BOX_2 = 14;
 	public const int T_BOX_3 = 15;
 	public const int T_BOX_4 = 16;
+
+	public enum AttackType { FISHWEAPON = 21 }
+	public enum DamageTypeBase { SPIDER = 64 }
 	
 	private Rigidbody2D m_rigidbody;
 	private Animator m_animator;

@@ -20,7 +20,7 @@ public class MElectricality : MonoBehaviour
     void Start()
     {
         transform.position = Vector3.zero;
-        m_body0 = Game.instance.GetRagdoll().GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_0);
+        m_body0 = Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_0);
         m_swatter.SetActive(false);
 
         m_text = new FatalityText(m_textPref);
@@ -48,9 +48,9 @@ public class MElectricality : MonoBehaviour
     public void BreakBody()
     {
         Game.instance.GetRagdoll().BreakApart();
-        Game.instance.GetRagdoll().GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_0).SetImpuls(Random.insideUnitCircle.normalized * 0.5f);
-        Game.instance.GetRagdoll().GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_1).SetImpuls(Random.insideUnitCircle.normalized * 0.5f);
-        Game.instance.GetRagdoll().GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_2).SetImpuls(Random.insideUnitCircle.normalized * 0.5f);
+        Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_0).SetImpuls(Random.insideUnitCircle.normalized * 0.5f);
+        Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_1).SetImpuls(Random.insideUnitCircle.normalized * 0.5f);
+        Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_2).SetImpuls(Random.insideUnitCircle.normalized * 0.5f);
     }
 
     private void UpdateOnFloor()
@@ -99,9 +99,9 @@ public class MElectricality : MonoBehaviour
         if (m_ragdollOnFloor) return;
         if (collision.tag == "Player")
         {
-            if(collision.GetComponent<RagdollPart>().GetPartType() == RAGDOLL_BODY_PART_TYPE.TYPE_BODY_0
-                || collision.GetComponent<RagdollPart>().GetPartType() == RAGDOLL_BODY_PART_TYPE.TYPE_BODY_1
-                || collision.GetComponent<RagdollPart>().GetPartType() == RAGDOLL_BODY_PART_TYPE.TYPE_BODY_2)
+            if(collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_0
+                || collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_1
+                || collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_2)
             {
                 m_ragdollOnFloor = true;
             }

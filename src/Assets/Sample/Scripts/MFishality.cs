@@ -135,9 +135,9 @@ public class MFishality : MonoBehaviour
         {
             var ragdoll = Game.instance.GetRagdoll();
             Vector3 projCenter = m_fishColliser.bounds.center;
-            RagdollPart body0 = ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_0);
-            RagdollPart body1 = ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_1);
-            RagdollPart body2 = ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_2);
+            RagdollPart body0 = ragdoll.GetPartByType(RagdollPart.T_BODY_0);
+            RagdollPart body1 = ragdoll.GetPartByType(RagdollPart.T_BODY_1);
+            RagdollPart body2 = ragdoll.GetPartByType(RagdollPart.T_BODY_2);
 
             Vector3 direction0 = body0.GetPosition() - projCenter;
             Vector3 direction1 = body1.GetPosition() - projCenter;

@@ -60,26 +60,26 @@ public class MMaceality : MonoBehaviour
     {
         m_bodyInMouth = true;
 
-        m_ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_0).SetGravityScale(0.0f);
-        m_ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_1).SetGravityScale(0.0f);
-        m_ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_2).SetGravityScale(0.0f);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_0).SetGravityScale(0.0f);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).SetGravityScale(0.0f);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).SetGravityScale(0.0f);
     }
 
     public void BrakeBody()
     {
         m_bodyInMouth = false;
 
-        m_ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_0).SetGravityScale(1.0f);
-        m_ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_1).SetGravityScale(1.0f);
-        m_ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_2).SetGravityScale(1.0f);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_0).SetGravityScale(1.0f);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).SetGravityScale(1.0f);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).SetGravityScale(1.0f);
 
         Game.instance.GetRagdoll().BreakApart();
-        m_ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_0).SetImpuls(Quaternion.Euler(0.0f, 0.0f, Random.Range(0, 360)) * Vector3.up);
-        m_ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_1).SetImpuls(Quaternion.Euler(0.0f, 0.0f, Random.Range(0, 360)) * Vector3.up);
-        m_ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_2).SetImpuls(Quaternion.Euler(0.0f, 0.0f, Random.Range(0, 360)) * Vector3.up);
-        m_ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_0).rigidbody.angularVelocity = Random.Range(50, 100);
-        m_ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_1).rigidbody.angularVelocity = Random.Range(50, 100);
-        m_ragdoll.GetPartByType(RAGDOLL_BODY_PART_TYPE.TYPE_BODY_2).rigidbody.angularVelocity = Random.Range(50, 100);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_0).SetImpuls(Quaternion.Euler(0.0f, 0.0f, Random.Range(0, 360)) * Vector3.up);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).SetImpuls(Quaternion.Euler(0.0f, 0.0f, Random.Range(0, 360)) * Vector3.up);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).SetImpuls(Quaternion.Euler(0.0f, 0.0f, Random.Range(0, 360)) * Vector3.up);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_0).rigidbody.angularVelocity = Random.Range(50, 100);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).rigidbody.angularVelocity = Random.Range(50, 100);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).rigidbody.angularVelocity = Random.Range(50, 100);
 
         for(int i = 0; i < 5; i++){
             DecalManager.instance.SpawnAllBlood(null, m_ragdoll.mainBody.GetPosition(), Quaternion.Euler(0.0f, 0.0f, Random.Range(0, 360)) * Vector3.up, 1.0f, true, true);

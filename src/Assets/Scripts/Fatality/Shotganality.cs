@@ -30,7 +30,7 @@ public class Shotganality : MonoBehaviour
     {
         Game game = GameObject.Find("Game").GetComponent<Game>();
         m_ragdoll = game.GetRagdoll();
-        m_mainBody = m_ragdoll.GetPartByType(RagdollPart.BODY);
+        m_mainBody = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
         m_gun = transform.Find("shotgunality_gun").gameObject;
         m_gunAnim = m_gun.GetComponent<Animator>();
         GameObject dog = transform.Find("shotgunality_dog").gameObject;
@@ -40,8 +40,8 @@ public class Shotganality : MonoBehaviour
         _audioSourceDog = dog.GetComponent<AudioSource>();
 
         m_mainBody.rigidbody.velocity = Vector3.zero;
-        m_ragdoll.GetPartByType(RagdollPart.SHINBONE).rigidbody.velocity = Vector3.zero;
-        m_ragdoll.GetPartByType(RagdollPart.UNDERARM).rigidbody.velocity = Vector3.zero;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).rigidbody.velocity = Vector3.zero;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).rigidbody.velocity = Vector3.zero;
 
         StartCoroutine(SetImpulsTo());
         StartCoroutine(ShowGun());
@@ -91,8 +91,8 @@ public class Shotganality : MonoBehaviour
         dirToCenter.y *= 2f;
 
         m_mainBody.SetImpuls(dirToCenter * 1.5f);
-        Game.instance.GetRagdoll().GetPartByType(RagdollPart.SHINBONE).SetImpuls(dirToCenter * 1.5f);
-        Game.instance.GetRagdoll().GetPartByType(RagdollPart.UNDERARM).SetImpuls(dirToCenter * 1.5f);
+        Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_1).SetImpuls(dirToCenter * 1.5f);
+        Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_2).SetImpuls(dirToCenter * 1.5f);
     }
 
     private IEnumerator ShowGun()

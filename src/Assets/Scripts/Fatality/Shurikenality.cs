@@ -61,9 +61,9 @@ public class Shurikenality : MonoBehaviour
     {
         yield return new WaitForSeconds(0.3f);
         StartCoroutine(StopMovingRagdoll());
-        m_ragdoll.GetPartByType(RagdollPart.BODY).rigidbody.drag = 3;
-        m_ragdoll.GetPartByType(RagdollPart.SHINBONE).rigidbody.drag = 3;
-        m_ragdoll.GetPartByType(RagdollPart.UNDERARM).rigidbody.drag = 3;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_0).rigidbody.drag = 3;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).rigidbody.drag = 3;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).rigidbody.drag = 3;
         Game.instance.SetSpeed(0.25f);
         CreateShuriken();
 
@@ -71,9 +71,9 @@ public class Shurikenality : MonoBehaviour
     private IEnumerator StopMovingRagdoll()
     {
         yield return new WaitForSeconds(0.005f);
-        m_ragdoll.GetPartByType(RagdollPart.BODY).rigidbody.velocity = Vector2.zero;
-        m_ragdoll.GetPartByType(RagdollPart.SHINBONE).rigidbody.velocity = Vector2.zero;
-        m_ragdoll.GetPartByType(RagdollPart.UNDERARM).rigidbody.velocity = Vector2.zero;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_0).rigidbody.velocity = Vector2.zero;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).rigidbody.velocity = Vector2.zero;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).rigidbody.velocity = Vector2.zero;
     }
 
     private void CreateShuriken()
@@ -148,15 +148,15 @@ public class Shurikenality : MonoBehaviour
         yield return new WaitForSeconds(0.02f);
         if (m_ragdoll.mainBody.transform.position.x < 0)
         {
-            m_ragdoll.GetPartByType(RagdollPart.BODY).SetImpuls(new Vector2(UnityEngine.Random.Range(1f, 1.5f), UnityEngine.Random.Range(-0.2f, 0.2f)));
-            m_ragdoll.GetPartByType(RagdollPart.SHINBONE).SetImpuls(new Vector2(UnityEngine.Random.Range(1f, 1.5f), UnityEngine.Random.Range(-0.2f, 0.2f)));
-            m_ragdoll.GetPartByType(RagdollPart.UNDERARM).SetImpuls(new Vector2(UnityEngine.Random.Range(1f, 1.5f), UnityEngine.Random.Range(-0.2f, 0.2f)));
+            m_ragdoll.GetPartByType(RagdollPart.T_BODY_0).SetImpuls(new Vector2(UnityEngine.Random.Range(1f, 1.5f), UnityEngine.Random.Range(-0.2f, 0.2f)));
+            m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).SetImpuls(new Vector2(UnityEngine.Random.Range(1f, 1.5f), UnityEngine.Random.Range(-0.2f, 0.2f)));
+            m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).SetImpuls(new Vector2(UnityEngine.Random.Range(1f, 1.5f), UnityEngine.Random.Range(-0.2f, 0.2f)));
         }
         else
         {
-            m_ragdoll.GetPartByType(RagdollPart.BODY).SetImpuls(new Vector2(UnityEngine.Random.Range(-1.5f, -1f), UnityEngine.Random.Range(-0.2f, 0.2f)));
-            m_ragdoll.GetPartByType(RagdollPart.SHINBONE).SetImpuls(new Vector2(UnityEngine.Random.Range(-1.5f, -1f), UnityEngine.Random.Range(-0.2f, 0.2f)));
-            m_ragdoll.GetPartByType(RagdollPart.UNDERARM).SetImpuls(new Vector2(UnityEngine.Random.Range(-1.5f, -1f), UnityEngine.Random.Range(-0.2f, 0.2f)));
+            m_ragdoll.GetPartByType(RagdollPart.T_BODY_0).SetImpuls(new Vector2(UnityEngine.Random.Range(-1.5f, -1f), UnityEngine.Random.Range(-0.2f, 0.2f)));
+            m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).SetImpuls(new Vector2(UnityEngine.Random.Range(-1.5f, -1f), UnityEngine.Random.Range(-0.2f, 0.2f)));
+            m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).SetImpuls(new Vector2(UnityEngine.Random.Range(-1.5f, -1f), UnityEngine.Random.Range(-0.2f, 0.2f)));
         }
     }
 
@@ -166,9 +166,9 @@ public class Shurikenality : MonoBehaviour
 
         Game.instance.SetSpeed(1f);
 
-        m_ragdoll.GetPartByType(RagdollPart.BODY).rigidbody.drag = 0;
-        m_ragdoll.GetPartByType(RagdollPart.SHINBONE).rigidbody.drag = 0;
-        m_ragdoll.GetPartByType(RagdollPart.UNDERARM).rigidbody.drag = 0;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_0).rigidbody.drag = 0;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).rigidbody.drag = 0;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).rigidbody.drag = 0;
         FatalitySound.PlayFatalitySound(FatalitySoundType.SHURIKENALITY_TEXT, null, 1f, true, 1f);
 
 

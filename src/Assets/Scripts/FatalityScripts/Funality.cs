@@ -50,12 +50,12 @@ public class Funality : MonoBehaviour
         m_ragdoll = Game.instance.GetRagdoll();
         m_parts = m_ragdoll.allPart;
 
-        if (!GameSave.IsSteamAchievementOpened((int)SteamAchievement.FATAL_60))
+        if (!GameSave.IsSteamAchievementOpened(GameSave.HM_Funality))
         {
-            GameSave.OpenSteamAchievement((int)SteamAchievement.FATAL_60, 0, 0, true, true);
+            GameSave.OpenSteamAchievement(GameSave.HM_Funality, 0, 0, true, true);
         }
 
-        GameSave.IncFatalityCounter((int)FatalityType.FUNALITY);
+        GameSave.IncFatalityCounter(75);
         if (GameObject.Find("GameBackground"))
         {
             GameObject.Find("GameBackground").GetComponent<GameBackground>().UpdateFatalityCounters();
@@ -249,9 +249,9 @@ public class Funality : MonoBehaviour
     {
         for (int i = 0; i < m_parts.Count; i++)
         {
-            if (m_parts[i].GetPartType() != (int)RagdollPartType.MAIN_BODY &&
-                m_parts[i].GetPartType() != (int)RagdollPartType.LEFT_BODY &&
-                m_parts[i].GetPartType() != (int)RagdollPartType.RIGHT_BODY)
+            if (m_parts[i].GetPartType() != (int)RagdollPart.T_BODY_0 &&
+                m_parts[i].GetPartType() != (int)RagdollPart.T_BODY_1 &&
+                m_parts[i].GetPartType() != (int)RagdollPart.T_BODY_2)
             {
                 m_parts[i].HideSprite();
             }

@@ -221,7 +221,7 @@ public class HealthGUI : MonoBehaviour
 
         m_damageRecordLine.transform.localPosition = new Vector3(x, m_damageRecordLine.transform.localPosition.y, m_damageRecordLine.transform.localPosition.z);
 
-        if (GameMode.GetInSandbox() == false && GameMode.GetGameMode() != (int)GameModeTypes.DESTROY_MODE)
+        if (GameMode.GetInSandbox() == false && GameMode.GetGameMode() != GameMode.M_DESERT)
             CheckOpenedWeapons(x, false, addNewWeaponBlink);
     }
 

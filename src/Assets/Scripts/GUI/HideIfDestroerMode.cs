@@ -4,7 +4,7 @@ public class HideIfDestroerMode : MonoBehaviour {
 
 	void Start () {
 
-        if (GameMode.GetGameMode() == (int)GameModeTypes.DESTROY_MODE)
+        if (GameMode.GetGameMode() == GameMode.M_DESERT)
         {
             gameObject.SetActive(false);
         }

@@ -5,7 +5,7 @@ public class HideIfInSandbox : MonoBehaviour {
 	void Start () {
 
         if (GameMode.GetInSandbox() ||
-            GameMode.GetGameMode() == (int)GameModeTypes.DESTROY_MODE)
+            GameMode.GetGameMode() == GameMode.M_DESERT)
         {
             gameObject.SetActive(false);
         }

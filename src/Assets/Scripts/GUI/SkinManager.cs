@@ -101,6 +101,19 @@ public partial class SkinManager : MonoBehaviour
 		}
     }
 
+    public void OpenSkin ( SkinEnum _skinType )
+    {
+        if (IsSkinOpen (_skinType)) 
+        {
+            return;
+        }
+        m_openSkinIndex.Add ((int)_skinType);
+        GameSave.SetOpenSkins (m_openSkinIndex);
+
+        m_openSkinAnim = Instantiate (m_openSkinPref, GameObject.Find ("Canvas").transform).GetComponent<Animator> ();
+        StartCoroutine (HideOpenSkin ());
+    }
+
     private void SetSkinInDoor ( SkinEnum _skinId )
     {
         m_currentSkinType = _skinId;

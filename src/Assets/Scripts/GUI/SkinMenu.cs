@@ -85,7 +85,7 @@ public class SkinMenu : MonoBehaviour
     public void PointerEnter(BaseEventData _event)
     {
 
-        if (MyInputManager.instance.currentInput != InputType.MOUSE)
+        if (MyInputManager.instance.currentInput != InputType.KEYBOARD)
         {
             return;
         }

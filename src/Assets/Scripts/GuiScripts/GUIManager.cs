@@ -387,7 +387,7 @@ public class GUIManager : MonoBehaviour {
 
 			if (
 				GameMode.GetGameMode () != 2
-				&& GameMode.GetGameMode () != GameMode.COUNTDOWN_MODE
+				&& GameMode.GetGameMode () != GameMode.M_NONE
 				&& GameMode.GetGameMode () != 5
 			) {
 				m_upgradesButton.SetActive (true);
@@ -467,7 +467,7 @@ public class GUIManager : MonoBehaviour {
 
 	public void CreateTutorial(bool setStage = true)
 	{
-		if( GameMode.GetInSandbox() || GameMode.GetGameMode() == GameMode.COUNTDOWN_MODE) {
+		if( GameMode.GetInSandbox() || GameMode.GetGameMode() == GameMode.M_NONE) {
 			return;
 		}
 
@@ -734,7 +734,7 @@ public class GUIManager : MonoBehaviour {
 		
 	public void UpdateIcons()
 	{
-		if (GameMode.GetGameMode () != GameMode.COUNTDOWN_MODE) {
+		if (GameMode.GetGameMode () != GameMode.M_NONE) {
 			return;
 		}
 

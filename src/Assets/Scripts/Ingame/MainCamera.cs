@@ -209,7 +209,7 @@ public class MainCamera : MonoBehaviour
 
         transform.position += m_shakeOffset;
        
-        if (GameMode.GetGameMode() == (int)SupportMode.DESTROYER)
+        if (GameMode.GetGameMode() == GameMode.M_DESERT)
         {
             UpdateCamPosDestroyerMode();
             m_camera.transform.position = m_newCamPos;
@@ -272,7 +272,7 @@ public class MainCamera : MonoBehaviour
 
             float realVibrationPower = Mathf.Lerp(MIN_GAMEPAD_VIBRATION_POWER, MAX_GAMEPAD_VIBRATION_POWER, _lastShakePower);
             MyInputManager.instance.SetVibrationGamePad(realVibrationPower, realVibrationPower);
-            if (GameMode.GetGameMode() != (int)SupportMode.DESTROYER)
+            if (GameMode.GetGameMode() != GameMode.M_DESERT)
             {
                 transform.position += m_shakeOffset;
             }

@@ -16,7 +16,7 @@ public class AuthorControllerInput : MonoBehaviour {
 
 	void Update ()
     {
-		if (m_mainMenuGUI.isAuthorShow && Controller.GetButton(XInputDotNetPure.ButtonCode.B))
+		if (m_mainMenuGUI.isAuthorShow && Controller.GetButton(Controller.BUTTON_B))
         {
             m_mainMenuGUI.AutorsShow(false);
             EventSystem.current.SetSelectedGameObject(transform.Find("Button").gameObject);

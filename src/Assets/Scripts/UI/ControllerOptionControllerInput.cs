@@ -71,7 +71,7 @@ public class ControllerOptionControllerInput:MonoBehaviour
         {
             return;
         }
-        if(Controller.GetButton(ButtonCode.B))
+        if(Controller.GetButton(Controller.BUTTON_B))
         {
             if (m_mainMenuGUI != null)
             {
@@ -88,8 +88,8 @@ public class ControllerOptionControllerInput:MonoBehaviour
 
     public void UpdateChangeCategory()
     {
-        bool leftButton=Controller.GetButton(ButtonCode.LB);
-        bool rightButton=Controller.GetButton(ButtonCode.RB);
+        bool leftButton=Controller.GetButton(Controller.BUMPER_LEFT);
+        bool rightButton=Controller.GetButton(Controller.BUMPER_RIGHT);
         if (!leftButton && !rightButton)
         {
             m_isButtonPressed = false;

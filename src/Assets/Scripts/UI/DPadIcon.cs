@@ -23,7 +23,7 @@ public class DPadIcon:MonoBehaviour
     
     public void Show(DpadType _type,DpadButton _button,bool _withoutFade=false)
     {
-        if (MyInputManager.instance.currentInput == InputType.MOUSE)
+        if (MyInputManager.instance.currentInput == InputType.KEYBOARD)
         {
             return;
         }

@@ -34,7 +34,7 @@ public class DamageGUICotrollerInput:MonoBehaviour
         {
             return;
         }
-        if (Controller.GetButton(ButtonCode.B))
+        if (Controller.GetButton(Controller.BUTTON_B))
         {
             MyInputManager.instance.OnChangeInput -= UpdateInput;
             GUIManager.instance.HideDamageGUI(true, false);

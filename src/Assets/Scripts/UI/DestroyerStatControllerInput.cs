@@ -35,7 +35,7 @@ public class DestroyerStatControllerInput:MonoBehaviour
         {
             return;
         }
-        if (Controller.GetButton(ButtonCode.B))
+        if (Controller.GetButton(Controller.BUTTON_B))
         {
             MyInputManager.instance.OnChangeInput -= UpdateInput;
             DestroyerModeRecords.instance.DestroyRecordGUI();

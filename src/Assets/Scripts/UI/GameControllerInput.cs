@@ -68,7 +68,7 @@ public class GameControllerInput:MonoBehaviour
             {
                 return;
             }
-            if (Controller.GetButton(ButtonCode.START))
+            if (Controller.GetButton(Controller.BUTTON_START))
             {
                 m_menuClickOffsetCurrent = 0f;
                 if (!Game.instance.pauseMenu.isShowing)
@@ -101,7 +101,7 @@ public class GameControllerInput:MonoBehaviour
         m_changePlayModeOffsetCurrent += Time.deltaTime;
         if (m_changePlayModeOffsetCurrent >= m_changePlayModeOffset)
         {
-            if (Controller.GetButton(ButtonCode.BACK))
+            if (Controller.GetButton(Controller.BUTTON_BACK))
             {
                 if (Game.state == "build")
                 {
@@ -178,11 +178,11 @@ public class GameControllerInput:MonoBehaviour
             return;
         }
 
-        if (!Controller.GetButton(ButtonCode.B))
+        if (!Controller.GetButton(Controller.BUTTON_B))
         {
             m_isDeleteButtonPressed = false;
         }
-        if (Controller.GetButton(ButtonCode.B) && m_placementGrid.IsCurrObjectExist()&& !m_isDeleteButtonPressed)
+        if (Controller.GetButton(Controller.BUTTON_B) && m_placementGrid.IsCurrObjectExist()&& !m_isDeleteButtonPressed)
         {
             m_isDeleteButtonPressed = true;
             m_weaponDeleteWeaponOffsetCurrent = 0f;
@@ -193,7 +193,7 @@ public class GameControllerInput:MonoBehaviour
                 ControllerMouse.instance.IconShow(true);
             }
         }
-        if (Controller.GetButton(ButtonCode.B)  && m_placementGrid.IsObjectUnderMouseExist())
+        if (Controller.GetButton(Controller.BUTTON_B)  && m_placementGrid.IsObjectUnderMouseExist())
         {
             m_isDeleteButtonPressed = true;
             m_placementGrid.DeleteObjectUnderMouse();
@@ -202,7 +202,7 @@ public class GameControllerInput:MonoBehaviour
 
     private void UpdateCreateObject()
     {
-        if (Controller.GetButton(ButtonCode.A))
+        if (Controller.GetButton(Controller.BUTTON_A))
         {
 
         }
@@ -243,7 +243,7 @@ public class GameControllerInput:MonoBehaviour
         {
             return;
         }
-        if(Controller.GetButton(ButtonCode.Y))
+        if(Controller.GetButton(Controller.BUTTON_Y))
         {
             if (!m_weaponWasChanged)
             {
@@ -262,7 +262,7 @@ public class GameControllerInput:MonoBehaviour
     {
         if (m_inputManager.currentMenu == MenuType.SELECTING_WEAPONS)
         {
-            if (Controller.GetButton(ButtonCode.LB) || Controller.GetButton(ButtonCode.RB)||Controller.GetAxis("RightStickX")!=0)
+            if (Controller.GetButton(Controller.BUMPER_LEFT) || Controller.GetButton(Controller.BUMPER_RIGHT)||Controller.GetAxis("RightStickX")!=0)
             {
                 if (!m_placementGrid.IsCurrObjectExist()&&!m_isDeleteButtonPressed)
                 {
@@ -280,7 +280,7 @@ public class GameControllerInput:MonoBehaviour
     
     private void UpdateRotateWeapon()
     {
-        if(Controller.GetButton(ButtonCode.X))
+        if(Controller.GetButton(Controller.BUTTON_X))
         {
             if (!m_rotateButtonClamb)
             {

@@ -45,9 +45,9 @@ public class Discality : MonoBehaviour
                                          
         m_speakerEndAnim = m_speaker0.GetComponent<AttackEnded>();
 
-        m_body0 = m_ragdoll.GetPartByType(RagdollPartType.TORSO);
-        m_body1 = m_ragdoll.GetPartByType(RagdollPartType.HEAD);
-        m_body2 = m_ragdoll.GetPartByType(RagdollPartType.BASTARD);
+        m_body0 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
+        m_body1 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_1);
+        m_body2 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_2);
 
         m_body0.rigidbody.velocity = new Vector2();
         m_body1.rigidbody.velocity = new Vector2();
@@ -172,7 +172,7 @@ public class Discality : MonoBehaviour
     {
         GameObject text = Instantiate(m_text) as GameObject;
         text.transform.position = new Vector3();
-        FatalityName.instance.PlayFatalityName(FatalityNameTypes.DISCALITY);
+        FatalityName.instance.PlayFatalityName(WeaponManager.WEAPON_DISCO);
     }
 
     // Возвращаемся в обычный таймспид

@@ -246,9 +246,9 @@ public class Elementality : MonoBehaviour
 
         rag.BreakApart();
 
-        RagdollPart body0 = rag.GetPartByType(RagdollPartType.TORSO);
-        RagdollPart body1 = rag.GetPartByType(RagdollPartType.HEAD);
-        RagdollPart body2 = rag.GetPartByType(RagdollPartType.BASTARD);
+        RagdollPart body0 = rag.GetPartByType(RagdollPart.T_BODY_0);
+        RagdollPart body1 = rag.GetPartByType(RagdollPart.T_BODY_1);
+        RagdollPart body2 = rag.GetPartByType(RagdollPart.T_BODY_2);
 
         body0.SetImpuls((body1.GetPosition() - body0.GetPosition()).normalized);
         body2.SetImpuls((body1.GetPosition() - body2.GetPosition()).normalized);

@@ -114,7 +114,7 @@ public class Stake : BaseWeapon
 	{
 		yield return new WaitForSeconds(_time);
 		m_inNeedFix = false;
-		if (m_gridElement.GetMyPlacement () == GridElement.BOTTOM || m_gridElement.GetMyPlacement () == GridElement.CEILING) {
+		if (m_gridElement.GetMyPlacement () == GridElement.PLACEMENT_FLOOR || m_gridElement.GetMyPlacement () == GridElement.PLACEMENT_CEILING) {
 			m_targetPart.rigidbody.position = new Vector2 (m_stakeImg.transform.position.x, m_targetPart.rigidbody.position.y);
 		} else {
 			m_targetPart.rigidbody.position = new Vector2 (m_targetPart.rigidbody.position.x, m_stakeImg.transform.position.y);
@@ -215,7 +215,7 @@ public class Stake : BaseWeapon
 		m_maskManager.NeedGenerateMask();
 		Rigidbody2D _rigidbody = _body.GetComponent<Rigidbody2D> ();
 
-		if (m_gridElement.GetMyPlacement () == GridElement.BOTTOM || m_gridElement.GetMyPlacement () == GridElement.CEILING) {
+		if (m_gridElement.GetMyPlacement () == GridElement.PLACEMENT_FLOOR || m_gridElement.GetMyPlacement () == GridElement.PLACEMENT_CEILING) {
 			_body.GetComponent<RagdollPart> ().rigidbody.position = new Vector2 (m_stakeImg.transform.position.x, _body.GetComponent<RagdollPart> ().rigidbody.position.y);
 		} else {
 			_body.GetComponent<RagdollPart> ().rigidbody.position = new Vector2 (_body.GetComponent<RagdollPart> ().rigidbody.position.x, m_stakeImg.transform.position.y);
@@ -314,7 +314,7 @@ public class Stake : BaseWeapon
 		{
 			m_progressor.SetVals (m_ammo, m_maxAmmo);
 
-			if (m_ammo == 0 && GameMode.IsHandMode() && m_gridElement.GetMyPlacement() == GridElement.CEILING) {
+			if (m_ammo == 0 && GameMode.IsHandMode() && m_gridElement.GetMyPlacement() == GridElement.PLACEMENT_CEILING) {
 				Achievement302.Progress();
 			}
 		}

@@ -101,22 +101,22 @@ public class Teleport : BaseWeapon
 		int placement = gameObject.GetComponent<GridElement> ().GetMyPlacement ();
 		switch (placement)
 		{
-		case GridElement.BOTTOM:
+		case GridElement.PLACEMENT_FLOOR:
 			m_direction = Vector2.down;
 			break;
-		case GridElement.CEILING:
+		case GridElement.PLACEMENT_CEILING:
 			m_direction = Vector2.up;
 			break;
-		case GridElement.LEFT:
+		case GridElement.PLACEMENT_L_WALL:
 			m_direction = Vector2.left;
 			break;
-		case GridElement.RIGHT:
+		case GridElement.PLACEMENT_R_WALL:
 			m_direction = Vector2.right;
 			break;
 		}
 
 		Transform runner = transform.Find ("teleportWalls").Find ("wallForDisco");
-		if (placement == GridElement.LEFT || placement == GridElement.RIGHT) {
+		if (placement == GridElement.PLACEMENT_L_WALL || placement == GridElement.PLACEMENT_R_WALL) {
 			runner.localPosition = new Vector3 (-0.17f, runner.localPosition.y, runner.localPosition.z);
 		}
 

@@ -79,22 +79,22 @@ public class Gun : BaseWeapon
     {
         base.Update();
 
-        if (m_attackEnded.IsEnded() && m_state == STATE_ATACKING)
+        if (m_attackEnded.IsEnded() && m_state == S_SHOT_ANIM)
         {
             m_attackEnded.Reset();
             if (m_ammo > 0)
             {
                 m_heartHolderAnimator.SetBool("rotate", true);
-                ChangeState(STATE_MOVED);
+                ChangeState(S_AIM);
                 m_delay = 0;
             }
             else
             {
-                ChangeState(STATE_STOPPED);
+                ChangeState(S_NONE);
             }
         }
 
-        if (m_state != STATE_FATALITY_WAIT)
+        if (m_state != S_FATALITY_WAIT)
         {
             float animTime = GetChardgePrc();
 
@@ -158,7 +158,7 @@ public class Gun : BaseWeapon
         var angle = LightingSegment.GetAngle(aim);
         aim = LightingSegment.SetAngle(aim, angle);
 
-        if (m_gridElement.GetMyPlacement() == (int)(Grid.Placement.BODY) || m_gridElement.GetMyPlacement() == (int)(Grid.Placement.HEAD))
+        if (m_gridElement.GetMyPlacement() == GridElement.PLACEMENT_L_WALL || m_gridElement.GetMyPlacement() == GridElement.PLACEMENT_R_WALL)
         {
             Achievement17.Progress(m_gridElement.GetMyPlacement());
         }

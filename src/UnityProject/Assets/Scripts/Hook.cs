@@ -204,7 +204,7 @@ public class Hook : MovableByPath
                     Attack(m_bodyToAttack, 0);
                     m_ammo += 1;
                 }
-                ChangeState(STATE_BACK_MOVING);
+                ChangeState(S_SHOT_ANIM);
                 m_progressor.SetVals(m_ammo, m_maxAmmo);
 
                 if (m_ammo == 0)

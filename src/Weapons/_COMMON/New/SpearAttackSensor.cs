@@ -26,7 +26,7 @@ public class SpearAttackSensor : MonoBehaviour
 			m_spear != null &&
 			m_spear.HaveAmmo())
 		{
-			if(Game.instance.GetRagdoll().isHanging && !Game.instance.GetRagdoll().IsHangInWeapoinByType((int)BaseWeapon.BaseWeaponType.SPEAR))
+			if(Game.instance.GetRagdoll().isHanging && !Game.instance.GetRagdoll().IsHangInWeapoinByType(WeaponManager.WEAPON_M_SPEAR))
 				return;
 			
 			m_spear.StartAttack();

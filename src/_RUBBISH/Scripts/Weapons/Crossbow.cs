@@ -64,7 +64,7 @@ public class Crossbow : BaseWeapon
         OnShot(_part);
         m_frontAnim.SetTrigger("attack");
         m_backAnim.SetTrigger("attack");
-        this.ChangeState(STATE_WORK);
+        this.ChangeState(S_AIM);
 
         if (m_ammo == 0)
         {
@@ -124,7 +124,7 @@ public class Crossbow : BaseWeapon
 
         base.Attack(_part, 0);
 
-        this.ChangeState(STATE_WORK);
+        this.ChangeState(S_AIM);
         m_ammo++;
         Combo.instance.AddBolt();
 

@@ -119,7 +119,7 @@ public class DeathRay : BaseWeapon
         m_currentDirection = m_gridElement.GetMyPlacement();
 
 
-        if (m_gridElement.GetMyPlacement() == Grid.PLACEMENT_DOWN || m_gridElement.GetMyPlacement() == Grid.PLACEMENT_TOP)
+        if (m_gridElement.GetMyPlacement() == GridElement.PLACEMENT_CEILING || m_gridElement.GetMyPlacement() == GridElement.PLACEMENT_FLOOR)
         {
             m_rayEnd.transform.Find("mainEmittor0").gameObject.SetActive(false);
             m_rayEnd.transform.Find("mainEmittor1").gameObject.SetActive(true);
@@ -252,7 +252,7 @@ public class DeathRay : BaseWeapon
 
             m_attackBody.GetComponent<RagdollPart>().SetImpuls(force * 3f * m_ragdoll.currentScale * m_game.m_timeSpeed);
 
-            if (m_currentDirection == Grid.PLACEMENT_DOWN || m_currentDirection == Grid.PLACEMENT_TOP)
+            if (m_currentDirection == GridElement.PLACEMENT_CEILING || m_currentDirection == GridElement.PLACEMENT_FLOOR)
             {
                 if ((m_ragdoll.mainBody.transform.position.x - transform.position.x) < m_directionFactor * 0.7f)
                 {
@@ -377,7 +377,7 @@ public class DeathRay : BaseWeapon
     {
         switch (m_currentDirection)
         {
-            case Grid.PLACEMENT_TOP:
+            case GridElement.PLACEMENT_FLOOR:
                 m_impulsVector = new Vector3(0, m_impuls, 0);
                 m_scaleRay = 1.0f;
                 m_directionFactor = 1;
@@ -387,7 +387,7 @@ public class DeathRay : BaseWeapon
                     m_attackBody.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePositionY;
                 }
                 break;
-            case Grid.PLACEMENT_DOWN:
+            case GridElement.PLACEMENT_CEILING:
                 m_impulsVector = new Vector3(0, -m_impuls, 0);
                 m_scaleRay = 1.0f;
                 m_directionFactor = -1;
@@ -397,7 +397,7 @@ public class DeathRay : BaseWeapon
                     m_attackBody.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePositionY;
                 }
                 break;
-            case Grid.PLACEMENT_RIGHT:
+            case GridElement.PLACEMENT_L_WALL:
                 m_impulsVector = new Vector3(m_impuls, 0, 0);
                 m_scaleRay = 2.35f;
                 m_directionFactor = -1;
@@ -407,7 +407,7 @@ public class DeathRay : BaseWeapon
                     m_attackBody.GetComponent<Rigidbody2D>().constraints = RigidbodyConstraints2D.FreezePositionX;
                 }
                 break;
-            case Grid.PLACEMENT_LEFT:
+            case GridElement.PLACEMENT_R_WALL:
                 m_impulsVector = new Vector3(-m_impuls, 0, 0);
                 m_scaleRay = 2.35f;
                 m_directionFactor = -1;
@@ -472,7 +472,7 @@ public class DeathRay : BaseWeapon
 
         switch (teleportPlace)
         {
-            case Grid.PLACEMENT_TOP:
+            case GridElement.PLACEMENT_FLOOR:
                 m_teleportLaser.transform.eulerAngles = new Vector3(0, 0, 0);
                 m_scaleTarget = 1.05f;
                 pos.x++;
@@ -481,7 +481,7 @@ public class DeathRay : BaseWeapon
                 m_rayEnd.transform.Find("mainEmittor0").gameObject.SetActive(false);
                 m_rayEnd.transform.Find("mainEmittor1").gameObject.SetActive(true);
                 break;
-            case Grid.PLACEMENT_DOWN:
+            case GridElement.PLACEMENT_CEILING:
                 m_teleportLaser.transform.eulerAngles = new Vector3(0, 0, 180);
                 m_scaleTarget = 1.05f;
                 pos.x--;
@@ -490,7 +490,7 @@ public class DeathRay : BaseWeapon
                 m_rayEnd.transform.Find("mainEmittor0").gameObject.SetActive(false);
                 m_rayEnd.transform.Find("mainEmittor1").gameObject.SetActive(true);
                 break;
-            case Grid.PLACEMENT_RIGHT:
+            case GridElement.PLACEMENT_L_WALL:
                 m_teleportLaser.transform.eulerAngles = new Vector3(0, 0, 270);
                 m_scaleTarget = 2.4f;
                 pos.y-=1;
@@ -499,7 +499,7 @@ public class DeathRay : BaseWeapon
                 m_rayEnd.transform.Find("mainEmittor0").gameObject.SetActive(true);
                 m_rayEnd.transform.Find("mainEmittor1").gameObject.SetActive(false);
                 break;
-            case Grid.PLACEMENT_LEFT:
+            case GridElement.PLACEMENT_R_WALL:
                 m_teleportLaser.transform.eulerAngles = new Vector3(0, 0, 90);
                 m_scaleTarget = 2.4f;
                 pos.y-=1;
@@ -559,16 +559,16 @@ public class DeathRay : BaseWeapon
         Vector2 direction = new Vector3(0, 0);
         switch (m_currentDirection)
         {
-            case Grid.PLACEMENT_TOP:
+            case GridElement.PLACEMENT_FLOOR:
                 direction.Set(0, 1);
                 break;
-            case Grid.PLACEMENT_DOWN:
+            case GridElement.PLACEMENT_CEILING:
                 direction.Set(0, -1);
                 break;
-            case Grid.PLACEMENT_RIGHT:
+            case GridElement.PLACEMENT_L_WALL:
                 direction.Set(1, 0);
                 break;
-            case Grid.PLACEMENT_LEFT:
+            case GridElement.PLACEMENT_R_WALL:
                 direction.Set(-1, 0);
                 break;
         }

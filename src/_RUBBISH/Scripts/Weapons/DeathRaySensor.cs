@@ -15,7 +15,7 @@ public class DeathRaySensor : MonoBehaviour
 
         if (_collider.gameObject.tag == "Player" && !part.isDead)
         {
-            if(Game.instance.GetRagdoll().isHanging && !Game.instance.GetRagdoll().IsHangInWeapoinByType(BaseWeapon.TYPE_DEATHRAY))
+            if(Game.instance.GetRagdoll().isHanging && !Game.instance.GetRagdoll().IsHangInWeapoinByType(WeaponManager.WEAPON_DEATHRAY))
             {
                 return;
             }

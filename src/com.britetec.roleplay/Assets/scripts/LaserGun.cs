@@ -37,7 +37,7 @@ public class LaserGun : BaseWeapon
 			
 			m_damage = m_baseDamage * 1.3f;
 			m_radiusRenderer.m_radius1 = m_attackRadius;
-            m_gridElement.SetMyPlacementMode(Block.PathMode.PATH_ALL);
+            m_gridElement.SetMyPlacementMode(253);
 			
 			break;
 		}
@@ -123,7 +123,7 @@ public class LaserGun : BaseWeapon
 		if(value == true)
 		{
 			if(_audioSource != null)
-				SoundManager.SetIdleSound(_audioSource, BaseWeapon.WeaponSoundType.LASER_IDLE, 0.7f, true);
+				SoundManager.SetIdleSound(_audioSource, WeaponSoundType.LASER_IDLE, 0.7f, true);
 		}
 		else
 		{

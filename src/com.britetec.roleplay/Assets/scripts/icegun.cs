@@ -81,7 +81,7 @@ public class icegun : BaseWeapon
 		if(value == true)
 		{
 			if(_audioSource != null)
-				SoundManager.SetIdleSound(_audioSource, BaseWeapon.WeaponSoundType.ICEGUN_IDLE, 1f, true);
+				SoundManager.SetIdleSound(_audioSource, WeaponSoundType.ICEGUN_IDLE, 1f, true);
 		}
 		else
 		{
@@ -90,7 +90,7 @@ public class icegun : BaseWeapon
 				if(_audioSource.isPlaying == true)
 				{
 					_audioSource.Stop();
-					SoundManager.PlaySoundWeapon(_audioSource, BaseWeapon.WeaponSoundType.ICEGUN_NO_AMMO, 0.2f, true, true);
+					SoundManager.PlaySoundWeapon(_audioSource, WeaponSoundType.ICEGUN_NO_AMMO, 0.2f, true, true);
 				}
 			}
 		}

@@ -17,18 +17,18 @@ public class Laserality : MonoBehaviour
     void Start ()
     {
         m_ragdoll = GameObject.Find("Game").GetComponent<Game>().GetRagdoll();
-        m_mainBody = m_ragdoll.GetPartByType(RagdollPart.TYPE_MAIN_BODY);
+        m_mainBody = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
         m_mainBody.rigidbody.velocity = Vector2.zero;
         m_mainBody.rigidbody.angularVelocity = 0f;
 
-        m_ragdoll.GetPartByType(RagdollPart.TYPE_LEFT_HAND).rigidbody.velocity = Vector2.zero;
-        m_ragdoll.GetPartByType(RagdollPart.TYPE_LEFT_HAND).rigidbody.angularVelocity = 0f;
-        m_ragdoll.GetPartByType(RagdollPart.TYPE_RIGHT_HAND).rigidbody.velocity = Vector2.zero;
-        m_ragdoll.GetPartByType(RagdollPart.TYPE_RIGHT_HAND).rigidbody.angularVelocity = 0f;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).rigidbody.velocity = Vector2.zero;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).rigidbody.angularVelocity = 0f;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).rigidbody.velocity = Vector2.zero;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).rigidbody.angularVelocity = 0f;
 
         m_mainBody.rigidbody.isKinematic = true;
-        m_ragdoll.GetPartByType(RagdollPart.TYPE_LEFT_HAND).rigidbody.isKinematic = true;
-        m_ragdoll.GetPartByType(RagdollPart.TYPE_RIGHT_HAND).rigidbody.isKinematic = true;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).rigidbody.isKinematic = true;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).rigidbody.isKinematic = true;
 
         Vector3 start = m_mainBody.gameObject.transform.TransformPoint(new Vector3(0.1f, -0.1f, 0f));
         transform.position = start;
@@ -132,7 +132,7 @@ public class Laserality : MonoBehaviour
     void ShowBrokenRagdoll()
     {
         m_mainBody.gameObject.SetActive(false);
-        m_ragdoll.GetPartByType(RagdollPart.TYPE_LEFT_HAND).gameObject.SetActive(false);
-        m_ragdoll.GetPartByType(RagdollPart.TYPE_RIGHT_HAND).gameObject.SetActive(false);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).gameObject.SetActive(false);
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).gameObject.SetActive(false);
     }
 }

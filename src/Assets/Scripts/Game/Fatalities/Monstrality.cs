@@ -26,7 +26,7 @@ public class Monstrality : MonoBehaviour {
 
 		transform.position = Vector2.zero;
 
-		m_mainBody = m_ragdoll.GetPartByType(RagdollPart.TYPE_MAIN_BODY);
+		m_mainBody = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
 
         FatalitySound.PlayFatalitySound(FatalitySoundType.MONSTRALITY_START, m_ragdoll.audioSourceMain, 1, true, 1);
 	}
@@ -60,9 +60,9 @@ public class Monstrality : MonoBehaviour {
 
 		Ragdoll ragdoll = m_ragdoll;
 
-		var body0 = ragdoll.GetPartByType(RagdollPart.TYPE_MAIN_BODY);
-		var body1 = ragdoll.GetPartByType(RagdollPart.TYPE_LEFT_HAND);
-		var body2 = ragdoll.GetPartByType(RagdollPart.TYPE_RIGHT_HAND);
+		var body0 = ragdoll.GetPartByType(RagdollPart.T_BODY_0);
+		var body1 = ragdoll.GetPartByType(RagdollPart.T_BODY_1);
+		var body2 = ragdoll.GetPartByType(RagdollPart.T_BODY_2);
 
 		ragdoll.BreakApart();
 

@@ -7,9 +7,9 @@ public class MonstralitySensorFloor : MonoBehaviour
         if(_collider.gameObject.tag == "Player")
         {
 			if (
-				_collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.TYPE_MAIN_BODY ||
-				_collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.TYPE_LEFT_HAND ||
-				_collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.TYPE_RIGHT_HAND
+				_collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_0 ||
+				_collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_1 ||
+				_collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_2
 			)
 			{
 				transform.parent.gameObject.GetComponent<Monstrality>().OnFloor();

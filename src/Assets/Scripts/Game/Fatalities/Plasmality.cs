@@ -16,9 +16,9 @@ public class Plasmality : MonoBehaviour
 	void Start()
 	{
 		m_ragdoll = GameObject.Find("Game").GetComponent<Game>().GetRagdoll();
-		m_body0 = m_ragdoll.GetPartByType(RagdollPart.TYPE_MAIN_BODY);
-		m_body1 = m_ragdoll.GetPartByType(RagdollPart.TYPE_LEFT_HAND);
-		m_body2 = m_ragdoll.GetPartByType(RagdollPart.TYPE_RIGHT_HAND);
+		m_body0 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
+		m_body1 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_1);
+		m_body2 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_2);
 
 		m_body1.rigidbody.velocity = Vector2.zero;
 		m_body1.rigidbody.angularVelocity = Random.Range(2000, 3000);

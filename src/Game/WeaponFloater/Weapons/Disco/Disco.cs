@@ -142,7 +142,7 @@ public class Disco : BaseWeapon {
 	}
 	
 	public void TurnOff() {
-		if (Game.state == "fatality" && FatalityManager.currentFatalityType == FatalityType.TWINS_SAW_HEAD) {
+		if (Game.state == "fatality" && FatalityManager.currentFatalityType == WeaponManager.WEAPON_DISCO) {
 			return;
 		}
 		

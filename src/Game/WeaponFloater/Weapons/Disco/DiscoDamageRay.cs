@@ -221,7 +221,7 @@ public class DiscoDamageRay : MonoBehaviour {
 		if (_collider.gameObject.tag == "Player") {
 			RagdollPart part = _collider.gameObject.GetComponent<RagdollPart>();
 			if (!part.isDead) { 
-				m_disco.ForceAttack(part);
+				m_disco.ForceAttack(part, 0);
 			}
 		}
 	}

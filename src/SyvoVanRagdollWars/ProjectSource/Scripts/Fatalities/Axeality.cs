@@ -246,9 +246,9 @@ public class Axeality : MonoBehaviour
     {
         if (!m_bodyOnFloor && _collider.gameObject.tag == "Player")
         {
-            if (_collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.PartType.BODY ||
-                _collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.PartType.STOMACH ||
-                 _collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.PartType.JOINT)
+            if (_collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_0 ||
+                _collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_1 ||
+                 _collider.gameObject.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_2)
             {
                 m_bodyOnFloor = true;
                 m_updateStoppingBody = true;

@@ -4,7 +4,7 @@ using UnityEngine;
 public class AxealityBlade : MonoBehaviour
 {
     [SerializeField]
-    mAxeBlade.BladeType m_type = mAxeBlade.BladeType.TYPE_1;
+    mAxeBlade.BladeType m_type = mAxeBlade.BladeType.A;
 
     [SerializeField]
     Animator m_blood1;
@@ -34,7 +34,7 @@ public class AxealityBlade : MonoBehaviour
         m_bloodSpriteRenderer1.sprite = null;
         m_bloodSpriteRenderer2.sprite = null;
 
-        if (m_type == mAxeBlade.BladeType.TYPE_1)
+        if (m_type == mAxeBlade.BladeType.A)
         {
             m_bloodBlade = SkinManager.instance.skin.GetDungeonAxeBlade0Sprites();
             m_bloodHandle = SkinManager.instance.skin.GetDungeonAxeHandle0Sprites();
@@ -60,9 +60,9 @@ public class AxealityBlade : MonoBehaviour
 
             SoundManager.PlaySoundWeapon(m_audioSource, WeaponSoundType.AXE_HIT, 0.4f, true, true);
 
-            if (collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.PartType.BODY
-                        || collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.PartType.STOMACH
-                        || collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.PartType.JOINT)
+            if (collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_0
+                        || collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_1
+                        || collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_2)
             {
                 if (!m_ragdollBreak)
                 {

@@ -179,9 +179,9 @@ public class Boomality : MonoBehaviour
 
                     if (!m_ragdollBroken)
                     {
-                        if (part.GetPartType() == RagdollPart.PartType.BODY
-                            || part.GetPartType() == RagdollPart.PartType.STOMACH
-                            || part.GetPartType() == RagdollPart.PartType.JOINT)
+                        if (part.GetPartType() == RagdollPart.T_BODY_0
+                            || part.GetPartType() == RagdollPart.T_BODY_1
+                            || part.GetPartType() == RagdollPart.T_BODY_2)
                         {
                             m_ragdollBroken = true;
 

@@ -131,7 +131,7 @@ public class LoadRoomControllerInput : MonoBehaviour
         if (m_currentButtonOffset >= m_buttonOffset)
         {
             // выход
-            if (Controller.GetButton(JButtons.BCK))
+            if (Controller.GetButton(Controller.BUTTON_B))
             {
                 // если была показана информация комнаты, то вернуться к списку комнат
                 if (m_inRoomInfo)
@@ -154,7 +154,7 @@ public class LoadRoomControllerInput : MonoBehaviour
     private void UpdateCategories()
     {
         // локальные комнаты
-        if (Controller.GetButton(JButtons.LB))
+        if (Controller.GetButton(Controller.BUMPER_LEFT))
         {
             m_loadRoomGUI.ShowLocalRooms();
             m_loadRoomGUI.HideRoomInfo();
@@ -165,7 +165,7 @@ public class LoadRoomControllerInput : MonoBehaviour
             return;
         }
         // комнаты с воркшопа
-        if (Controller.GetButton(JButtons.RB))
+        if (Controller.GetButton(Controller.BUMPER_RIGHT))
         {
             m_loadRoomGUI.ShowWorkshopRooms();
             m_loadRoomGUI.HideRoomInfo();

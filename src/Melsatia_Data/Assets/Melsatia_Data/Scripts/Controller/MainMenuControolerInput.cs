@@ -248,14 +248,14 @@ public class MainMenuControolerInput : MonoBehaviour
         // кнопка выхода
         if (m_isButtonBPressed == true)
         {
-            if (!Controller.GetButton(JButtons.BCK))
+            if (!Controller.GetButton(Controller.BUTTON_B))
             {
                 m_isButtonBPressed = false;
             }
             return;
         }
 
-        if (Controller.GetButton(JButtons.BCK) && m_pauseMenu.isShowing == true)
+        if (Controller.GetButton(Controller.BUTTON_B) && m_pauseMenu.isShowing == true)
         {
             m_currentEventSystem.SetSelectedGameObject(null);
             m_pauseMenu.Hide();            

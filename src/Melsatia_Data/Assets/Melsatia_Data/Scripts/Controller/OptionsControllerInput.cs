@@ -52,7 +52,7 @@ public class OptionsControllerInput : MonoBehaviour
         // ждать отпускания кнопки выхода
         if (m_isButtonBPressed)
         {
-            if (!Controller.GetButton(JButtons.BCK))
+            if (!Controller.GetButton(Controller.BUTTON_B))
             {
                 m_isButtonBPressed = false;
             }
@@ -60,14 +60,14 @@ public class OptionsControllerInput : MonoBehaviour
         }
 
         // главное меню
-        if (m_mainMenuGUI != null && m_mainMenuGUI.isOptionShow == true && Controller.GetButton(JButtons.BCK) == true)
+        if (m_mainMenuGUI != null && m_mainMenuGUI.isOptionShow == true && Controller.GetButton(Controller.BUTTON_B) == true)
         {
             m_mainMenuGUI.ShowOptions(false);
             m_mainMenuGUI.SetSelectedElement("option");
         }
 
         // меню паузы
-        if (m_pauseMenuGUI != null && m_pauseMenuGUI.isOptionShow && Controller.GetButton(JButtons.BCK))
+        if (m_pauseMenuGUI != null && m_pauseMenuGUI.isOptionShow && Controller.GetButton(Controller.BUTTON_B))
         {
             m_pauseMenuGUI.ShowOptions(false);
             m_pauseMenuGUI.SetSelectedElement("option");

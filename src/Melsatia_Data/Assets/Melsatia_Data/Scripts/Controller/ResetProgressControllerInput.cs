@@ -19,7 +19,7 @@ public class ResetProgressControllerInput : MonoBehaviour
 
     void Update()
     {
-        if (Controller.GetButton(JButtons.BCK))
+        if (Controller.GetButton(Controller.BUTTON_B))
         {
             m_func.Invoke();
         }

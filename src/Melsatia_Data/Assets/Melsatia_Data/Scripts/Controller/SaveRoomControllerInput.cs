@@ -21,7 +21,7 @@ public class SaveRoomControllerInput : MonoBehaviour
     // выход назад
     private void UpdateExit()
     {
-        if (Controller.GetButton(JButtons.BCK))
+        if (Controller.GetButton(Controller.BUTTON_B))
         {
             Game.instance.pauseMenu.HideSaveRoomMenu();
             Game.instance.pauseMenu.SetSelectedElement("save_room");

@@ -82,7 +82,7 @@ public class ShareMenuControllerInput : MonoBehaviour
     private void UpdateExit()
     {
         // выход из этого меню
-        if (Controller.GetButton(JButtons.BCK))
+        if (Controller.GetButton(Controller.BUTTON_B))
         {
             m_loadRoomGUI.HideShareRoom();
         }

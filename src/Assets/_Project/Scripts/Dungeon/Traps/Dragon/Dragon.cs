@@ -515,7 +515,7 @@ public class Dragon : BaseWeapon
     {
         base.OnShot(_part, distance);
 
-        ChangeState(MonsterTest.State.DISAPPEAR);
+        ChangeState(S_HIDE);
 
         if (m_isAttackStarting == false)
         {

@@ -118,7 +118,7 @@ public class Handality : MonoBehaviour
         m_magic_hit.SetActive(false);
         m_healMagic.SetActive(false);
 
-        m_centerBody = Game.instance.GetRagdoll().GetPartByType(RagdollPart.TYPE.body1);
+        m_centerBody = Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_1);
     }
 
     public void SetWeapon(GameObject _weap)

@@ -73,9 +73,9 @@ public class MArbaletality : MonoBehaviour
 
         m_bolt.GetComponent<MArbaletalityBolt>().Init(this);
 
-        m_body0 = Game.instance.GetRagdoll().GetPartByType(RagdollPart.TYPE.body0);
-        m_body1 = Game.instance.GetRagdoll().GetPartByType(RagdollPart.TYPE.body1);
-        m_body2 = Game.instance.GetRagdoll().GetPartByType(RagdollPart.TYPE.body2);
+        m_body0 = Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_0);
+        m_body1 = Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_1);
+        m_body2 = Game.instance.GetRagdoll().GetPartByType(RagdollPart.T_BODY_2);
 
         m_body0.rigidbody.velocity = Vector2.zero;
         m_body1.rigidbody.velocity = Vector2.zero;

@@ -40,8 +40,8 @@ public class PitchforkalitySensor : MonoBehaviour
             }
 
             int partType = collision.gameObject.GetComponent<RagdollPart>().GetPartType();
-            if (partType == (int)RagdollPartType.UPPER_LEG_LEFT || partType == (int)RagdollPartType.LOWER_LEG_LEFT ||
-                partType == (int)RagdollPartType.FOOT_LEFT)
+            if (partType == (int)RagdollPart.T_BODY_0 || partType == (int)RagdollPart.T_BODY_1 ||
+                partType == (int)RagdollPart.T_BODY_2)
             {
                 Game.instance.GetRagdoll().BreakApart();
             }

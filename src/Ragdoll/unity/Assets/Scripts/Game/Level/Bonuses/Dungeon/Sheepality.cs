@@ -35,9 +35,9 @@ public class Sheepality : MonoBehaviour
 	void Start()
 	{
 		m_ragdoll = Game.instance.GetRagdoll();
-		m_part0 = m_ragdoll.GetPartByType(RagdollPartType.UPPER_LEG_LEFT);
-		m_part1 = m_ragdoll.GetPartByType(RagdollPartType.LOWER_LEG_LEFT);
-		m_part2 = m_ragdoll.GetPartByType(RagdollPartType.FOOT_LEFT);
+		m_part0 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
+		m_part1 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_1);
+		m_part2 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_2);
 
 		transform.position = Vector3.zero;
 
@@ -199,9 +199,9 @@ public class Sheepality : MonoBehaviour
 	{
 		if (collision.tag == "Player")
 		{
-			if(collision.GetComponent<RagdollPart>().GetPartType() == (int)RagdollPartType.UPPER_LEG_LEFT ||
-				collision.GetComponent<RagdollPart>().GetPartType() == (int)RagdollPartType.LOWER_LEG_LEFT ||
-				collision.GetComponent<RagdollPart>().GetPartType() == (int)RagdollPartType.FOOT_LEFT)
+			if(collision.GetComponent<RagdollPart>().GetPartType() == (int)RagdollPart.T_BODY_0 ||
+				collision.GetComponent<RagdollPart>().GetPartType() == (int)RagdollPart.T_BODY_1 ||
+				collision.GetComponent<RagdollPart>().GetPartType() == (int)RagdollPart.T_BODY_2)
 			{
 				m_ragdollOnFloor = true;
             }

@@ -45,9 +45,9 @@ public class Spiderality : MonoBehaviour
         HandyFunctions.SetAlphaRecursevly(m_spider, 0f);
 
         m_ragdoll = Game.instance.GetRagdoll();
-        m_part0 = m_ragdoll.GetPartByType(RagdollPartType.UPPER_LEG_LEFT);
-        m_part1 = m_ragdoll.GetPartByType(RagdollPartType.LOWER_LEG_LEFT);
-        m_part2 = m_ragdoll.GetPartByType(RagdollPartType.FOOT_LEFT);
+        m_part0 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
+        m_part1 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_1);
+        m_part2 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_2);
 
         m_part0.inWeb = true;
         m_part1.inWeb = true;

@@ -51,7 +51,7 @@ public class Tesla:BaseWeapon
 				
 			case 2:
 				m_maxAmmoMultipler = 1.5f;
-				m_gridElement.SetMyPlacementMode((int)GridElement.PlacementMode.Top);
+				m_gridElement.SetMyPlacementMode(8);
 				break;
 				
 			default:

@@ -1,0 +1,6 @@
+public enum MGuillotinalitySkeletonAnim
+{
+    ANIM_1,
+    ANIM_2,
+    ANIM_3
+}

@@ -1,0 +1,5 @@
+public enum GAME_STATE
+{
+    GAME,
+    MENU
+}

@@ -1,0 +1,7 @@
+public enum SkinEnum
+{
+    Dummy,
+    LogSkin,
+    Robot,
+    Zombi
+}

@@ -1,0 +1,26 @@
+public enum Language
+{
+    EN,
+    ES,
+    DE,
+    FR,
+    IT,
+    PT,
+    SE,
+    TR,
+    RU,
+    UA,
+    CH,
+    PT_BR,
+    PL,
+    KR,
+    HU,
+    JP,
+    NL,
+    BL,
+    RO,
+    CH_T,
+    CT,
+    AR,
+    NULL
+}

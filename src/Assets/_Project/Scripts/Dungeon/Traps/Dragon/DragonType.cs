@@ -1,0 +1,5 @@
+public enum DragonType
+{
+    FIRE,
+    FROST
+}

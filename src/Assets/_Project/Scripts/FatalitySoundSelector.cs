@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class FatalitySoundSelector
+{
+		public  FatalitySoundType   type;
+		public  AudioClip[]         audioClips;
+}

@@ -1,0 +1,4 @@
+public enum DamageSource
+{
+	HM_DISPLAY = 24
+}

@@ -1,0 +1,5 @@
+public enum InputType
+{
+    KEYBOARD,
+    GAMEPAD
+}

@@ -1,0 +1,19 @@
+public enum MenuType
+{
+    MAIN,
+    PAUSE,
+    INGAME,
+    SELECTING_WEAPONS,
+    SPEED,
+    TUTORIAL,
+    DAMAGE,
+    UPGRADE,
+    UPGRADE_CATEGORY,
+    YES_NO_DIALOG,
+    CLEAR_ZONE,
+    SKIN,
+    SAVE,
+    LOAD,
+    SHARE,
+    DESTROYER_STAT
+}

@@ -1,0 +1,6 @@
+public enum SpearType
+{
+	SPEAR,
+	PITCHFORK2,
+	PITCHFORK4
+}

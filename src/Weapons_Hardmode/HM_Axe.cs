@@ -1,0 +1,51 @@
+using UnityEngine;
+
+public class HM_Axe : HM_BaseWeapon
+{
+	private TargetJoint2D m_targetJoint;
+
+	protected override void Start()
+	{
+		base.Start();
+		m_targetJoint = transform.Find("holder").GetComponent<TargetJoint2D>();
+	}
+
+	protected override void Update()
+	{
+		base.Update();
+		Vector2 mousePos = MainCamera.instance.finalCamera.ScreenToWorldPoint(Input.mousePosition);
+		m_targetJoint.target = mousePos;
+	}
+
+	void OnCollisionEnter2D(Collision2D col)
+	{
+		float magnitude = col.relativeVelocity.magnitude;
+		RagdollPart part = col.gameObject.GetComponent<RagdollPart>();
+
+		if (col.gameObject.tag == "Player" && part != null && !part.isDead)
+		{
+			if (magnitude > 5)
+			{
+				DealDamage(part, magnitude);
+			}
+		}
+	}
+
+	void DealDamage(RagdollPart part, float magnitude)
+	{
+		if (m_currAttackDelay <= m_attackDelay || !IsCanBeBought())
+			return;
+
+		Buy();
+		m_currAttackDelay = 0;
+
+		float damage = m_damage * magnitude / 17;
+
+		// 9: the axe of the placement mode (HealthGUI.HandModeToPlacementWeaponId)
+		part.GetRagdoll().DealDamage(part.GetPartType(), damage, 9, default(Vector2), false, gameObject, 0);
+		WeaponSound.PlayAxeHit(_audioSource, 1f);
+
+		GameObject.Find("DecalManager").GetComponent<DecalManager>().
+									 SpawnAllBlood(part, part.transform.position, transform.TransformVector(new Vector3(1, 0, 0)), 1f, true, true);
+	}
+}

@@ -1,0 +1,6 @@
+public enum WeaponFormationType
+{
+	NONE,
+	TRIANGLE,
+	CIRCLE
+}

@@ -1,0 +1,4 @@
+public class CollisiongLayer
+{
+	public const int Enemies = 8;
+}
