@@ -97,11 +97,15 @@ public class SawTilesManager : MonoBehaviour
 	public void ContinuePath(bool canBePlaced)
 	{
 		ClearNewPath();
-		if( m_nodes.Count < 2 )
+		if( m_nodes.Count < 2 || !m_nodes[m_nodes.Count - 1].isInMouse )
 		{
 			return;
 		}
+		LayNewPath(canBePlaced);
+	}
 
+	void LayNewPath(bool canBePlaced)
+	{
 		SawPathNodePlacer from = m_nodes[m_nodes.Count - 2];
 		SawPathNodePlacer to = m_nodes[m_nodes.Count - 1];
 		long toCell = GetCell(to.GetCenterPos());
@@ -167,12 +171,16 @@ public class SawTilesManager : MonoBehaviour
 		}
 	}
 
-	// the node was placed: its path is built and its new tiles are bought
+	// the node was placed (or loaded back): its path is built and its new tiles are bought
 	public void BuildSegment(SawPathNodePlacer node)
 	{
-		if( m_newPath == null || m_nodes.Count < 2 || m_nodes[m_nodes.Count - 1] != node )
+		if( m_nodes.Count < 2 || m_nodes[m_nodes.Count - 1] != node )
 		{
 			return;
+		}
+		if( m_newPath == null )
+		{
+			LayNewPath(true);
 		}
 
 		int newTiles = 0;

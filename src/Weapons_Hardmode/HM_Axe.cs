@@ -22,6 +22,13 @@ public class HM_Axe : HM_BaseWeapon
 		float magnitude = col.relativeVelocity.magnitude;
 		RagdollPart part = col.gameObject.GetComponent<RagdollPart>();
 
+		// HM_Bomb.HitByAxe(true) has no other caller: a bomb struck by the axe and then blowing up counts for Achievement250
+		HM_Bomb bomb = col.gameObject.GetComponentInParent<HM_Bomb>();
+		if (bomb != null)
+		{
+			bomb.HitByAxe(true);
+		}
+
 		if (col.gameObject.tag == "Player" && part != null && !part.isDead)
 		{
 			if (magnitude > 5)
@@ -41,8 +48,8 @@ public class HM_Axe : HM_BaseWeapon
 
 		float damage = m_damage * magnitude / 17;
 
-		// 9: the axe of the placement mode (HealthGUI.HandModeToPlacementWeaponId)
-		part.GetRagdoll().DealDamage(part.GetPartType(), damage, 9, default(Vector2), false, gameObject, 0);
+		// 43 (WEAPON_M_AXE): the type RagdollPart counts for the Armory's axe achievements 238, 241, 242 and 243
+		part.GetRagdoll().DealDamage(part.GetPartType(), damage, WeaponManager.WEAPON_M_AXE, default(Vector2), false, gameObject, 0);
 		WeaponSound.PlayAxeHit(_audioSource, 1f);
 
 		GameObject.Find("DecalManager").GetComponent<DecalManager>().

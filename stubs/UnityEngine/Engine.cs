@@ -135,8 +135,8 @@ namespace UnityEngine
             if (o is GameObject g)
             {
                 bool active = g.activeInHierarchy;
-                foreach (Transform child in g.transform.m_children.ToArray()) DestroyNow(child.gameObject);
                 foreach (Component c in g.m_components.ToArray()) Detach(c, active);
+                foreach (Transform child in g.transform.m_children.ToArray()) DestroyNow(child.gameObject);
                 g.m_destroyed = true;
                 if (g.transform.m_parent != null) g.transform.m_parent.m_children.Remove(g.transform);
                 s_objects.Remove(g);
@@ -207,6 +207,7 @@ namespace UnityEngine
                 g.m_components.Add(copy);
                 map[c] = copy;
             }
+            g.m_transform = (Transform)map[original.transform];
             Transform t = g.transform;
             foreach (Transform child in original.transform.m_children)
             {

@@ -43,7 +43,7 @@ namespace UnityEngine
         public static bool GetKey(string name) { return name == "mouse 0" && GetKey(KeyCode.Mouse0); }
         public static bool GetMouseButtonDown(int button) { return s_down.Contains(KeyCode.Mouse0 + button); }
         public static bool anyKey { get { return s_held.Count > 0; } }
-        public static bool anyKeyDown { get { return s_down.Count > 0; } }
+        public static bool anyKeyDown { get { return s_down.Count > 0 || s_typed.Length > 0; } }
         public static string inputString { get { return s_typed; } }
         public static float GetAxis(string axisName) { return s_axes.TryGetValue(axisName, out float v) ? v : 0f; }
         public static string[] GetJoystickNames() { return new string[0]; }

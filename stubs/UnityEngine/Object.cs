@@ -77,7 +77,7 @@ namespace UnityEngine
         internal bool m_activeSelf = true;
         internal bool m_dontDestroy;
         internal bool m_inScene;
-        Transform m_transform;
+        internal Transform m_transform;
 
         public string tag = "Untagged";
         public int layer;

@@ -59,6 +59,7 @@ namespace UnityEngine
         public Transform Find(string n)
         {
             Transform t = this;
+            if (n.Length == 0) return t;
             foreach (string part in n.Split('/'))
             {
                 t = t.m_children.Find(c => c.name == part);

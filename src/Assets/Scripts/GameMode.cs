@@ -67,6 +67,9 @@ public class GameMode : MonoBehaviour
             case M_HAND:
                 GameSave.LoadHand();
                 break;
+            case M_MASTER:
+                GameSave.LoadMaster();
+                break;
         }
     }
 
@@ -76,6 +79,11 @@ public class GameMode : MonoBehaviour
         {
             case M_LAB_STORY:
                 GameSave.UpdateLabStoryDamageRecord(val);
+                if (GameSave.IsRagdollDestoryedInLab())
+                {
+                    GameSave.labDummyDestroyed = true;
+                    GameSave.OpenSandbox();
+                }
                 break;
             case M_SANDBOX:
                 GameSave.UpdateLabSandboxDamageRecord(val);
@@ -85,6 +93,9 @@ public class GameMode : MonoBehaviour
                 break;
             case M_HAND:
                 GameSave.UpdateHandDamageRecord(val);
+                break;
+            case M_MASTER:
+                GameSave.gameData.m_damageRecordMaster = val;
                 break;
         }
     }

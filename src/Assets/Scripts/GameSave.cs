@@ -1186,7 +1186,7 @@ public class GameSave : MonoBehaviour
 
 	public static bool IsDesertModeAvailable()
 	{
-		if (m_gameData.m_desertAvaible == false && m_gameData.m_damageRecordStory > 16100.0f) {
+		if (m_gameData.m_desertAvaible == false && m_gameData.m_damageRecordStory >= 16100.0f) {
 			OpenDesertMode ();
 		}
 		return m_gameData.m_desertAvaible;

@@ -209,6 +209,12 @@ public class PlacementGrid : MonoBehaviour
 		element.SetMyPlacement( placementType );
 		element.Init();
 
+		// a saw path node loaded back lays its path from the node before it again (tiles are not saved)
+		if( type == 51 )
+		{
+			SawTilesManager.instance.BuildSegment( obj.GetComponent<SawPathNodePlacer>() );
+		}
+
 		if( m_block != null && IsBlockPlacement( placementType ) )
 		{
 			obj.transform.SetParent( m_block.transform, true );
@@ -275,7 +281,7 @@ public class PlacementGrid : MonoBehaviour
 		DontDestroyOnLoad( obj );
 		obj.GetComponent<GridElement>().SetWeaponType( type );
 
-		// a saw path node is numbered before it starts
+		// a saw path node is numbered (after the highest number, as nodes may have been removed) before it starts
 		if( type == 51 )
 		{
 			int id = 1;
@@ -283,7 +289,7 @@ public class PlacementGrid : MonoBehaviour
 			{
 				if( other.GetComponent<GridElement>().GetWeaponType() == 51 )
 				{
-					id++;
+					id = Mathf.Max( id, other.GetComponent<SawPathNodePlacer>().id + 1 );
 				}
 			}
 			obj.GetComponent<SawPathNodePlacer>().AddId( id );

@@ -9,7 +9,7 @@ public class WallManager : MonoBehaviour {
 		m_fakeWall = new GameObject();
 		m_fakeWall.transform.parent = transform;
 		m_fakeWall.name = "fakeWall";
-		if (GameMode.GetGameMode() == GameMode.M_NONE) {
+		if (GameMode.GetGameMode() == GameMode.M_DESERT) {
 			float sizeY = 0f;
 			Vector2 floorOfsset = new Vector2();
 			for (int i = 0; i < m_walls.Length; i++) {

@@ -41,12 +41,47 @@ public class SkinMenu : MonoBehaviour
     private bool m_needUpdateOutline;
 
     #region MonoBehaviour
+    void Start()
+    {
+        m_instance = this;
+
+        m_menu = transform.Find ("menu").gameObject;
+        m_helmets = m_menu.transform.Find ("holder").Find ("helmets").gameObject;
+        m_skins = m_menu.transform.Find ("holder").Find ("skins").gameObject;
+        m_helmetSelectedSprite = m_menu.transform.Find ("categories").Find ("helmets").Find ("selection").gameObject;
+        m_skinsSelectedSprite = m_menu.transform.Find ("categories").Find ("skins").Find ("selection").gameObject;
+        m_helmetText = m_menu.transform.Find ("categories").Find ("helmets").Find ("text").GetComponent<Text> ();
+        m_skinText = m_menu.transform.Find ("categories").Find ("skins").Find ("text").GetComponent<Text> ();
+        m_hintText = m_menu.transform.Find ("hint").GetComponent<Text> ();
+        m_skinMenuControllerInput = m_menu.GetComponent<SkinMenuControllerInput> ();
+
+        m_skinSelectedObjectSprite = CreateItemSprite ("selected");
+        m_skinPointerObjectSprite = CreateItemSprite ("pointer");
+
+        FillHelmets ();
+        ClosingSkins ();
+
+        Localization.Instance.OnChangeLang += UpdateText;
+        UpdateText ();
+    }
+
     void Update()
     {
         UpdateOutline();
     }
 
     #endregion
+    private GameObject CreateItemSprite ( string _name )
+    {
+        GameObject obj = new GameObject ( _name );
+        Image img = obj.AddComponent<Image> ();
+        img.sprite = m_skinSelectedSpritePref;
+        img.raycastTarget = false;
+        obj.transform.SetParent ( m_menu.transform, false );
+        obj.SetActive ( false );
+        return obj;
+    }
+
     private void FillHelmets()
     {
         Transform panel = transform.Find ("menu").Find ("holder").Find ("helmets");

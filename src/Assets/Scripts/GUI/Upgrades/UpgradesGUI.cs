@@ -489,6 +489,7 @@ public class UpgradesGUI : MonoBehaviour {
         {
             euros += DeleteUpgrade(WeaponManager.WEAPON_M_MINE);
             euros += DeleteUpgrade(WeaponManager.WEAPON_M_SHEEP);
+            euros += DeleteUpgrade(WeaponManager.WEAPON_M_FISH);
         }
         else
         {
@@ -563,7 +564,6 @@ public class UpgradesGUI : MonoBehaviour {
             euros += DeleteUpgrade(WeaponManager.WEAPON_M_SPRING);
             euros += DeleteUpgrade(WeaponManager.WEAPON_M_GRAVITY);
             euros += DeleteUpgrade(WeaponManager.WEAPON_M_BLOCK);
-            euros += DeleteUpgrade(WeaponManager.WEAPON_M_FISH);
             euros += DeleteUpgrade(WeaponManager.WEAPON_M_SPIDER_WEB);
         }
         else

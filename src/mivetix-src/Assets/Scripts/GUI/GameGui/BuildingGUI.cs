@@ -131,17 +131,17 @@ public class BuildingGUI : MonoBehaviour
                 m_labGUI.SetActive(false);
                 m_handGUI.SetActive(true);
                 
+                m_otherHandMobile = transform.Find("hand/weapons1").gameObject;
+                m_other2HandMobile = transform.Find("hand/weapons2").gameObject;
+                m_otherBHandMobile = transform.Find("hand/b_other").gameObject;
+                m_otherB2HandMobile = transform.Find("hand/b_other2").gameObject;
+
                 if(GameSave.GetArmoryTutorialProgress() < 9) {
                     m_handGUI.transform.Find("weapons1").gameObject.SetActive(false);
                     m_handGUI.transform.Find("weapons2").gameObject.SetActive(false);
                     m_handGUI.transform.Find("b_other").gameObject.SetActive(false);
                     m_handGUI.transform.Find("b_other2").gameObject.SetActive(false);
                 } else {
-                    m_otherHandMobile = transform.Find("hand/weapons1").gameObject;
-                    m_other2HandMobile = transform.Find("hand/weapons2").gameObject;
-                    m_otherBHandMobile = transform.Find("hand/b_other").gameObject;
-                    m_otherB2HandMobile = transform.Find("hand/b_other2").gameObject;
-                    
                     ShowOtherHand(true);
                 }
                 break;
@@ -180,7 +180,7 @@ public class BuildingGUI : MonoBehaviour
             m_other2 = transform.Find(millitaryName + "/other_2").gameObject;
             m_bOther2 = transform.Find(millitaryName + "/b_other2").GetComponent<Button>();
 
-            if (GameMode.GetGameMode() == 2 || GameMode.GetGameMode() == 3)
+            if (GameMode.GetGameMode() == 2 || GameMode.GetGameMode() == 3 || GameMode.GetGameMode() == 6)
             {
                 m_other2 = transform.Find(millitaryName + "/other_2").gameObject;
                 m_bOther2 = transform.Find(millitaryName + "/b_other2").GetComponent<Button>();

@@ -1,0 +1,251 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+// J4 the Armory (hand mode 5): its money, weapons, unlocks and rounds (issue 9), and its achievements (issue 8).
+public class ArmoryTests : PlayerTest, System.IDisposable
+{
+    GUIAchievement[] slots = new GUIAchievement[3];
+    TotalAchievementsProgress total;
+    HM_WeaponCreater creator;
+    RagdollPart dummy;
+
+    // What building_scene_new holds in mode 5 (scenes and prefabs are not in the repository): Canvas and its GUIs,
+    // the Game, the cameras, the weapon creator with its prefabs, the formation, the price label and the dummy.
+    // Objects whose own Start/Update belong to other jobs get their component disabled. Then Game.Start's GameMode.LoadGame.
+    void LoadArmory(params (HM_WeaponType type, float x)[] icons)
+    {
+        Scene.SetStatic(typeof(GameMode), "m_mode", GameMode.M_HAND);
+        BaseAchievement.InitNEXT_IDForHand();
+
+        var canvas = Scene.Obj("Canvas");
+        var gui = canvas.AddComponent<GUIManager>();
+        Scene.SetStatic(typeof(GUIManager), "m_instance", gui);
+        total = Scene.Child(canvas, "progress").AddComponent<TotalAchievementsProgress>();
+        var baseGUI = Off<BaseGUI>(Scene.Child(canvas, "BaseGUI"));
+        for (int i = 0; i < 3; i++)
+        {
+            var slot = Scene.Child(baseGUI.gameObject, "achievement_" + (i + 1), typeof(Animator));
+            foreach (string c in new[] { "ach_num", "caption", "description", "reward" }) Scene.Child(slot, c, typeof(Text));
+            Scene.Child(slot, "ach_progress"); Scene.Child(slot, "description2_bg");
+            baseGUI.Set("m_ach" + (i + 1), slots[i] = slot.AddComponent<GUIAchievement>());
+        }
+
+        var hw = Scene.Child(canvas, "HandModeWeaponsGUI");
+        foreach (string a in new[] { "formations_avaible", "water_level_avaible" }) Scene.Child(hw, a, typeof(Animator));
+        foreach (string t in new[] { "weapons/gold_weapons", "weapons/name", "water_level/water_level_text", "formations/formation_text" })
+            Scene.Child(hw, t, typeof(Text));
+        foreach (string b in new[] { "t2", "t3", "c2", "c3", "none" }) Scene.Child(hw, "formations/" + b, typeof(Button), typeof(Image));
+        Scene.Child(hw, "water_level").AddComponent<Slider>();
+        hw.SetActive(false);
+        var wheel = hw.AddComponent<HandModeWeaponsGUI>();
+
+        var health = Scene.Child(canvas, "HealthGUI").AddComponent<HealthGUI>();
+        var bar = Scene.Child(health.gameObject, "health_bar").AddComponent<RectTransform>();
+        bar.sizeDelta = new Vector2(1000f, 10f);
+        var weaponsHand = Scene.Child(health.gameObject, "weapons_hand");
+        foreach (var icon in icons)
+        {
+            var go = Scene.Child(weaponsHand, icon.type.ToString());
+            go.transform.localPosition = new Vector3(icon.x, 0f);
+            go.AddComponent<WeaponUnlockIcon>().m_hmWeaponId = icon.type;
+        }
+        health.Set("m_weaponsHand", weaponsHand).Set("_greenBarTransform", bar).Set("m_handModeWeaponsGUI", wheel)
+              .Set("m_damageRecordLine", Scene.Child(health.gameObject, "damage_record"));
+        gui.Set("m_achievementsProgress", total).Set("m_baseGUI", baseGUI).Set("m_handModeWeaponsGUI", wheel)
+           .Set("m_healthGUI", health.gameObject)
+           .Set("m_upgradesGUI", Off<UpgradesGUI>(Scene.Child(canvas, "UpgradesGUI")).gameObject)
+           .Set("m_buildingGUI", Off<BuildingGUI>(Scene.Child(canvas, "BuildingGUI")).gameObject);
+
+        var game = Off<Game>(Scene.Obj("Game"));
+        Scene.SetStatic(typeof(Game), "_instance", game);
+        var dialog = Scene.Obj("BuyFullVersionDialog");
+        foreach (string b in new[] { "playHolder/play", "buyHolder/buy", "adsHolder/ads" }) Scene.Child(dialog, b, typeof(Button));
+        game.Set("m_endStartsDialogPref", dialog);
+        var cam = Off<MainCamera>(Scene.Obj("Main Camera", typeof(Camera)));
+        cam.Set("m_camera", cam.GetComponent<Camera>());
+        Scene.SetStatic(typeof(MainCamera), "m_instance", cam);
+        var decals = Off<DecalManager>(Scene.Obj("DecalManager"));
+        decals.Set("m_bloodHolder", Scene.Child(decals.gameObject, "blood_holder"));
+        var pools = Scene.Obj("PoolManager").AddComponent<PoolManager>();
+        foreach (string f in new[] { "bloodDecalPool", "bloodParticlesPool" })
+        {
+            var blood = Scene.Obj("blood");
+            Scene.Child(blood, "sprite", typeof(SpriteRenderer));
+            blood.AddComponent<BloodDecal>();
+            blood.SetActive(false);
+            var pool = Scene.Child(pools.gameObject, f).AddComponent<Pool>();
+            pool.m_prefab = blood;
+            pools.Set(f, pool);
+        }
+        Scene.SetStatic(typeof(SkinManager), "m_instance", Off<SkinManager>(Scene.Obj("SkinManager")));
+
+        Scene.Obj("HM_WeaponPrice", typeof(TextMesh), typeof(HM_WeaponPrice));
+        Scene.Obj("HM_WeaponFormation", typeof(HM_WeaponFormation));
+        creator = Scene.Obj("HM_WeaponCreater").AddComponent<HM_WeaponCreater>();
+        var prefabs = new List<GameObject>();
+        foreach (var w in new[] { HM_WeaponType.AXE, HM_WeaponType.MINIGUN })
+        {
+            var p = Scene.Obj(w.ToString());
+            Scene.Child(p, "holder", typeof(TargetJoint2D));
+            p.AddComponent(w == HM_WeaponType.AXE ? typeof(HM_Axe) : typeof(HM_BaseWeapon));
+            p.GetComponent<HM_BaseWeapon>().Set("m_type", w).m_price = 50;
+            prefabs.Add(p);
+        }
+        creator.Set("m_weaponPrefs", prefabs);
+
+        var ragdoll = Off<Ragdoll>(Scene.Obj("ragdoll"));
+        dummy = Off<RagdollPart>(Scene.Obj("part", typeof(BoxCollider2D)));
+        dummy.gameObject.tag = "Player";
+        dummy.SetRagdoll(ragdoll);
+        Engine.Frame();
+
+        GameMode.LoadGame();
+        Engine.Frame();
+    }
+
+    // the singletons this scene set, and the round's state, back to a fresh player's for the tests that follow
+    public new void Dispose()
+    {
+        foreach (var t in new[] { typeof(GUIManager), typeof(MainCamera), typeof(SkinManager), typeof(PoolManager),
+                                  typeof(HM_WeaponCreater), typeof(HM_WeaponFormation), typeof(HM_WeaponPrice) })
+            Scene.SetStatic(t, "m_instance", null);
+        Scene.SetStatic(typeof(Game), "_instance", null);
+        Game.state = Game.BUILD_MODE;
+        base.Dispose();
+    }
+
+    static T Off<T>(GameObject go) where T : Behaviour
+    {
+        T c = go.AddComponent<T>();
+        c.enabled = false;
+        return c;
+    }
+
+    static void FreshSave(int handRecord = 0)
+    {
+        GameSave.gameData = new GameData { m_damageRecordHand = handRecord };
+        Scene.SetStatic(typeof(GameSave), "m_completedAchievements", new bool[305]);
+    }
+
+    Collision2D AxeHit()
+    {
+        return new Collision2D { collider = dummy.GetComponent<BoxCollider2D>(), relativeVelocity = new Vector2(10f, 0f) };
+    }
+
+    [Fact]
+    public void ArmoryPaysItsBonusesUnlocksSellsWeaponUsesAndGivesBackTheRoundsSpending()
+    {
+        FreshSave(4025);
+        GameSave.gameData.m_box1Destroyed = true;
+        GameSave.CompleteAchievement(216);
+        LoadArmory((HM_WeaponType.FORMATION, 100f), (HM_WeaponType.WATER_LEVEL, 200f), (HM_WeaponType.MINIGUN, 300f),
+                   (HM_WeaponType.SPIDER, 900f));
+
+        // $500 + $1500 for a record of half the bar + $100 for box 1 + $100 for the first achievement
+        Assert.Equal(2200, PlayerMoney.GetDollars());
+        Assert.True(GameSave.handModeFormationsOpened && GameSave.handModeWaterLevelOpened);
+        Assert.DoesNotContain((int)HM_WeaponType.SPIDER, GameSave.GetOpenedHandModeWeapons());
+        Assert.Contains((int)HM_WeaponType.MINIGUN, GameSave.GetOpenedHandModeWeapons());
+
+        // the axe from the wheel (no gold weapon), then a round (Game.StartGame): each hit costs the axe's price
+        Game.instance.goldWeaponsArmory = 1;
+        creator.CreateAxe();
+        GameObject axe = creator.currentWeapon;
+        Assert.Equal(HM_WeaponType.AXE, creator.currentWeaponType);
+        Assert.Equal("$50", HM_WeaponPrice.instance.GetComponent<TextMesh>().text);
+        Assert.Equal(1, Game.instance.goldWeaponsArmory);
+        Game.state = Game.PLAY_MODE;
+        PlayerMoney.SaveMoneyHandMode();
+        Engine.Run(0.3f);
+        axe.SendMessage("OnCollisionEnter2D", AxeHit());
+        Assert.Equal(2150, PlayerMoney.GetDollars());
+
+        // a dagger thrown (HM_Dagger.Attack) flies 20 m: the second achievement pays $100 in the round
+        var dagger = Dagger();
+        dagger.RealAttack();
+        dagger.transform.position = new Vector3(21f, 0f);
+        Engine.Frame();
+        Engine.Frame();
+        Assert.Equal(2250, PlayerMoney.GetDollars());
+
+        // the round ends (Game.AfterClearScreen): the spending comes back, the reward stays; the record is kept
+        PlayerMoney.LoadMoneyHandMode();
+        Assert.Equal(2300, PlayerMoney.GetDollars());
+        GameMode.UpdateDamageRecord(8050);
+        GameSave.Save();
+        FreshSave();
+        GameMode.LoadGame();
+        Assert.Equal(8050, GameSave.GetDamageRecordHand());
+        Assert.Equal(500 + 3000 + 100 + 200, PlayerMoney.GetDollars());
+    }
+
+    HM_Dagger Dagger()
+    {
+        var dagger = Scene.Obj("dagger", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(HM_Dagger));
+        Scene.Child(dagger, "img", typeof(SpriteRenderer));
+        Engine.Frame();
+        return dagger.GetComponent<HM_Dagger>();
+    }
+
+    [Fact]
+    public void ArmoryRefusesAHitWithoutMoneyAndAGoldWeaponWithoutGoldOrTheFullVersion()
+    {
+        FreshSave();
+        LoadArmory();
+        creator.CreateAxe();
+        GameObject axe = creator.currentWeapon;
+        PlayerMoney.LoadMoney(49, 0);
+        Engine.Run(0.3f);
+        axe.SendMessage("OnCollisionEnter2D", AxeHit());
+        Assert.Equal(49, PlayerMoney.GetDollars());
+
+        Game.instance.goldWeaponsArmory = 0;
+        Assert.Null(creator.CreateWeapon(HM_WeaponType.MINIGUN));
+        Assert.Same(axe, creator.currentWeapon);
+        Transform dialog = GameObject.Find("Canvas").transform.Find("BuyFullVersionDialog(Clone)");
+        Assert.NotNull(dialog.Find("buyHolder/buy"));
+
+        // with the full version no gold is spent; a formation's first shot needs the money of all its weapons
+        GameSave.gameData.m_mobileFullVersionBought = true;
+        HM_BaseWeapon minigun = creator.CreateWeapon(HM_WeaponType.MINIGUN).GetComponent<HM_BaseWeapon>();
+        HM_WeaponFormation.instance.FormationTriangle(2);
+        Assert.Equal(2, HM_WeaponFormation.instance.objs.Count);
+        PlayerMoney.LoadMoney(149, 0);
+        Assert.False(minigun.IsCanBeBought());
+        PlayerMoney.LoadMoney(150, 0);
+        Assert.True(minigun.IsCanBeBought());
+        Assert.True(HM_WeaponFormation.instance.objs[0].GetComponent<HM_BaseWeapon>().IsCanBeBought());
+    }
+
+    [Fact]
+    public void DaggerHitsCompleteTheFirstArmoryAchievementPayItOnceAndSaveIt()
+    {
+        FreshSave();
+        LoadArmory();
+        Assert.Equal(500, PlayerMoney.GetDollars());
+        Assert.Equal("$100", slots[0].transform.Find("reward").GetComponent<Text>().text);
+        Transform progress = slots[0].transform.Find("ach_progress");
+
+        // a round's hits count in that round only
+        for (int hit = 1; hit <= 4; hit++) HitHead();
+        Assert.Equal(0.8f, progress.localScale.x, 3);
+        GUIManager.instance.ResetAchievements();
+        HitHead();
+        Assert.Equal(0.2f, progress.localScale.x, 3);
+
+        for (int hit = 2; hit <= 5; hit++) HitHead();
+        Engine.Frame();
+        Assert.Equal(600, PlayerMoney.GetDollars());
+        Assert.Equal(1u, GameSave.GetCompletedHandAchievementNum());
+        Assert.Equal(217, GameSave.GetNextAchievementId(216));
+        Assert.Equal(1f / 76f, total.GetPrc(), 4);
+    }
+
+    void HitHead()
+    {
+        Dagger().SendMessage("OnTriggerEnter2D", dummy.GetComponent<BoxCollider2D>());
+        Engine.Frame();
+    }
+}
