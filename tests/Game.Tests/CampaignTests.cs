@@ -116,15 +116,14 @@ public class CampaignTests : PlayerTest
         GameSave.Save();
     }
 
-    // The save as the main menu leaves it (written anew, or as a visit before left it), the mode chosen, the
-    // campaign's achievement order (none yet out of the campaigns), and building_scene_new
+    // The save as the main menu leaves it (written anew, or as a visit before left it), the mode chosen with the
+    // campaign's achievement order, and building_scene_new (its singletons new, also on a later visit)
     void Enter(int mode, Action<GameData> save, Action wire = null, params string[] more)
     {
         if (save != null) Save(save);
         Scene.SetStatic(typeof(GameMode), "m_mode", mode);
         if (mode == GameMode.M_LAB_STORY) BaseAchievement.InitNEXT_IDForLab();
-        else if (mode == GameMode.M_DUNGEON) BaseAchievement.InitNEXT_IDForDungeon();
-        else BaseAchievement.ACHIEVEMENTS_ORDER.Clear();
+        if (mode == GameMode.M_DUNGEON) BaseAchievement.InitNEXT_IDForDungeon();
         foreach (var (type, field) in new[] { (typeof(SkinManager), "m_instance"), (typeof(HelmetManager), "m_instanceSingleton"),
             (typeof(MyInputManager), "m_instance"), (typeof(FullStartsManager), "m_instance"), (typeof(DecalManager), "m_instance") })
             Scene.SetStatic(type, field, null);
