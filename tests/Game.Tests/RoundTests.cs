@@ -9,8 +9,6 @@ using Xunit;
 // and drops the dummy as Game.CreateRagdoll/StartGame do, and delivers a bullet's collision with a part as physics would.
 public class RoundTests : PlayerTest
 {
-    static readonly string[] Parts = { "head", "body/body0", "body/body1", "body/body2", "legL/legL0", "legL/legL1",
-        "legR/legR0", "legR/legR1", "armL/armL0", "armL/armL1", "armR/armR0", "armR/armR1" };
 
     GameObject m_assets;
     Ragdoll m_ragdoll;
@@ -100,20 +98,7 @@ public class RoundTests : PlayerTest
         Engine.Frame();
 
         // the dummy (Game.CreateRagdoll) and its drop (Game.StartGame)
-        var ragdoll = Scene.Obj("ragdoll", typeof(Ragdoll));
-        Scene.Child(ragdoll, "sound", typeof(AudioSource));
-        Scene.Child(ragdoll, "soundIdle", typeof(AudioSource));
-        foreach (string path in Parts)
-        {
-            var part = Scene.Child(ragdoll, path, typeof(RagdollPart), typeof(Rigidbody2D), typeof(Animator), typeof(PolygonCollider2D));
-            part.tag = "Player";
-            foreach (string c in new[] { "ice_sparks", "poison_part", "voodoo_big", "voodoo_small", "lighting", "blood", "air" })
-                Scene.Child(part, c, typeof(ParticleSystem));
-            Scene.Child(part, "blood", typeof(ParticleBloodSwitcher));
-            foreach (string c in new[] { "bullets", "blades", "needle" }) Scene.Child(part, c, typeof(Animator));
-            foreach (string c in new[] { "fire_img", "ice", "poison", "web", "helmet/staticHelmet" }) Scene.Child(part, c, typeof(SpriteRenderer));
-            part.GetComponent<RagdollPart>().Set("m_outlineObj", Scene.Child(part, "outline"));
-        }
+        var ragdoll = Scene.Ragdoll(new GameObject("ragdoll"));
         game.Set("m_guiManager", gui).Set("m_healthGUI", m_health)
             .Set("m_damagesManager", damages.GetComponent<DamagesManager>())
             .Set("m_fatalityManager", GameObject.Find("FatalityManager").GetComponent<FatalityManager>())

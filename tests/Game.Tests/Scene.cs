@@ -32,6 +32,30 @@ public static class Scene
         return t.gameObject;
     }
 
+    /// <summary>The dummy's twelve parts, as its prefab names them.</summary>
+    public static readonly string[] RagdollParts = { "head", "body/body0", "body/body1", "body/body2", "legL/legL0", "legL/legL1",
+        "legR/legR0", "legR/legR1", "armL/armL0", "armL/armL1", "armR/armR0", "armR/armR1" };
+
+    /// <summary>What the dummy's prefab holds: a Ragdoll with its sounds and its parts, each with the children RagdollPart finds.</summary>
+    public static GameObject Ragdoll(GameObject ragdoll)
+    {
+        ragdoll.AddComponent<Ragdoll>();
+        Child(ragdoll, "sound", typeof(AudioSource));
+        Child(ragdoll, "soundIdle", typeof(AudioSource));
+        foreach (string path in RagdollParts)
+        {
+            GameObject part = Child(ragdoll, path, typeof(RagdollPart), typeof(Rigidbody2D), typeof(Animator), typeof(PolygonCollider2D));
+            part.tag = "Player";
+            foreach (string c in new[] { "ice_sparks", "poison_part", "voodoo_big", "voodoo_small", "lighting", "blood", "air" })
+                Child(part, c, typeof(ParticleSystem));
+            Child(part, "blood", typeof(ParticleBloodSwitcher));
+            foreach (string c in new[] { "bullets", "blades", "needle" }) Child(part, c, typeof(Animator));
+            foreach (string c in new[] { "fire_img", "ice", "poison", "web", "helmet/staticHelmet" }) Child(part, c, typeof(SpriteRenderer));
+            part.GetComponent<RagdollPart>().Set("m_outlineObj", Child(part, "outline"));
+        }
+        return ragdoll;
+    }
+
     /// <summary>Sets a field, private or inherited, as the Inspector would; returns the target.</summary>
     public static T Set<T>(this T target, string field, object value)
     {

@@ -137,8 +137,6 @@ public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
         return grid.CreateObject(type, Quaternion.identity, new Vector3(x, -4.3f, 0f), false);
     }
 
-    static readonly string[] Parts = { "head", "body/body0", "body/body1", "body/body2", "legL/legL0", "legL/legL1",
-        "legR/legR0", "legR/legR1", "armL/armL0", "armL/armL1", "armR/armR0", "armR/armR1" };
 
     // What a round adds to the building scene (as RoundTests builds it): the managers the dummy reaches, the health bar
     // with a weapon icon at x = 900 of its 1000, the damage stats, and the dummy's prefab (Game.ragdoll_prefab).
@@ -208,20 +206,7 @@ public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
         gui.Set("m_healthGUI", health).Set("m_damageGUI", stats).Set("m_combo", combo.GetComponent<Combo>());
         health.GetComponent<HealthGUI>().StartInit();
 
-        GameObject ragdoll = Scene.Child(assets, "ragdoll", typeof(Ragdoll));
-        Scene.Child(ragdoll, "sound", typeof(AudioSource));
-        Scene.Child(ragdoll, "soundIdle", typeof(AudioSource));
-        foreach (string path in Parts)
-        {
-            GameObject part = Scene.Child(ragdoll, path, typeof(RagdollPart), typeof(Rigidbody2D), typeof(Animator), typeof(PolygonCollider2D));
-            part.tag = "Player";
-            foreach (string c in new[] { "ice_sparks", "poison_part", "voodoo_big", "voodoo_small", "lighting", "blood", "air" })
-                Scene.Child(part, c, typeof(ParticleSystem));
-            Scene.Child(part, "blood", typeof(ParticleBloodSwitcher));
-            foreach (string c in new[] { "bullets", "blades", "needle" }) Scene.Child(part, c, typeof(Animator));
-            foreach (string c in new[] { "fire_img", "ice", "poison", "web", "helmet/staticHelmet" }) Scene.Child(part, c, typeof(SpriteRenderer));
-            part.GetComponent<RagdollPart>().Set("m_outlineObj", Scene.Child(part, "outline"));
-        }
+        GameObject ragdoll = Scene.Ragdoll(Scene.Child(assets, "ragdoll"));
         Scene.Child(ragdoll, "body/body0/number", typeof(MeshRenderer), typeof(TextMesh), typeof(RagdollNumber));
         game.ragdoll_prefab = ragdoll;
         game.Set("m_healthGUI", health.GetComponent<HealthGUI>()).Set("m_damagesManager", damages.GetComponent<DamagesManager>())
