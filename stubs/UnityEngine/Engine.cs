@@ -24,7 +24,7 @@ namespace UnityEngine
         /// <summary>Raised after a scene was loaded, with its name (the host prints it).</summary>
         public static event Action<string> SceneLoaded;
 
-        class Timer { public MonoBehaviour owner; public string method; public float at, repeat = -1f; public Action action; }
+        class Timer { public MonoBehaviour owner; public string method; public float at; public Action action; }
 
         /// <summary>Forgets every object, timer and pending load: a new player, for the tests.</summary>
         public static void Reset()
@@ -80,7 +80,6 @@ namespace UnityEngine
             s_pendingScene = null;
             foreach (GameObject g in s_objects.Where(g => g.transform.parent == null && !g.m_dontDestroy).ToArray()) DestroyNow(g);
             activeScene = scene;
-            Time.SceneLoaded();
             SceneLoaded?.Invoke(scene);
         }
 
@@ -282,15 +281,10 @@ namespace UnityEngine
         // ---- Invoke ----
         internal static void After(float seconds, Action action) { s_timers.Add(new Timer { at = Time.time + seconds, action = action }); }
 
-        internal static void Invoke(MonoBehaviour owner, string method, float time, float repeat)
+        internal static void Invoke(MonoBehaviour owner, string method, float time)
         {
-            s_timers.Add(new Timer { owner = owner, method = method, at = Time.time + time, repeat = repeat });
+            s_timers.Add(new Timer { owner = owner, method = method, at = Time.time + time });
         }
-        internal static void CancelInvoke(MonoBehaviour owner, string method)
-        {
-            s_timers.RemoveAll(t => t.owner == owner && (method == null || t.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method) { return s_timers.Any(t => t.owner == owner && t.method == method); }
 
         static void RunTimers()
         {
@@ -298,7 +292,7 @@ namespace UnityEngine
             {
                 if (t.at > Time.time || !s_timers.Contains(t)) continue;
                 if (t.owner != null && !t.owner.isActiveAndEnabled) { if (t.owner.m_destroyed) s_timers.Remove(t); continue; }
-                if (t.repeat > 0f) t.at += t.repeat; else s_timers.Remove(t);
+                s_timers.Remove(t);
                 if (t.action != null) t.action(); else Call(t.owner, t.method);
             }
         }

@@ -32,8 +32,6 @@ namespace UnityEngine
         public static void Release(KeyCode key) { s_held.Remove(key); }
         /// <summary>The player types text: Input.inputString holds it for one frame.</summary>
         public static void Type(string text) { s_typed += text; }
-        /// <summary>The player moves a pad axis or stick.</summary>
-        public static void SetAxis(string axisName, float value) { s_axes[axisName] = value; }
 
         internal static void EndFrame() { s_down.Clear(); s_typed = ""; }
         internal static void Reset() { s_held.Clear(); s_down.Clear(); s_axes.Clear(); s_touches.Clear(); s_typed = ""; mousePosition = Vector3.zero; }

@@ -14,23 +14,19 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float timeSinceLevelLoad { get { return time - s_levelLoad; } }
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
         public static int frameCount { get; private set; }
-        static float s_levelLoad;
 
         internal static void Advance(float dt)
         {
             frameCount++;
-            unscaledDeltaTime = dt; unscaledTime += dt;
+            unscaledTime += dt;
             deltaTime = dt * timeScale; time += deltaTime;
         }
-        internal static void SceneLoaded() { s_levelLoad = time; }
         internal static void Reset()
         {
-            time = deltaTime = unscaledTime = unscaledDeltaTime = s_levelLoad = 0f;
+            time = deltaTime = unscaledTime = 0f;
             fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0;
         }
     }
@@ -62,13 +58,9 @@ namespace UnityEngine
         public static bool isMobilePlatform { get { return false; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
         public static int targetFrameRate = -1;
-        /// <summary>The last address OpenURL was asked to open (no browser here).</summary>
-        public static string lastOpenedURL { get; private set; }
-        public static bool isQuitting { get; private set; }
-        public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("OpenURL " + url); }
+        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
         public static void Quit()
         {
-            isQuitting = true;
             foreach (MonoBehaviour b in Engine.SceneObjects().ToArray().SelectMany(g => g.m_components.ToArray()).OfType<MonoBehaviour>())
                 Engine.Call(b, "OnApplicationQuit");
         }
@@ -115,12 +107,8 @@ namespace UnityEngine
         {
             return Values.TryGetValue(key, out string v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out float r) ? r : defaultValue;
         }
-        public static string GetString(string key) { return GetString(key, ""); }
-        public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out string v) ? v : defaultValue; }
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void SetInt(string key, int value) { Set(key, value.ToString()); }
         public static void SetFloat(string key, float value) { Set(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-        public static void SetString(string key, string value) { Set(key, value); }
         static void Set(string key, string value) { Values[key] = value; Save(); }
         public static void Save()
         {
