@@ -44,63 +44,40 @@ public class FatalitySound : MonoBehaviour
 			return;
 		}
 
-		if (_instance == null)
+		AudioClip clip = PrepareClip(ref audioSource, soundConst, isRandomPitch ? 0.1f : 0f, defaultPitch);
+		if (clip != null)
 		{
-			if (NEED_DEBUG_LOG)
-			{
-				Debug.Log("FatalitySound.PlayFatalitySound ERROR _instance == null");
-			}
-
-			return;
+			audioSource.PlayOneShot(clip, volume);
 		}
-
-		if (audioSource == null)
-		{
-			audioSource = _instance._audioSource;
-		}
-
-		if (audioSource == null)
-		{
-			if (NEED_DEBUG_LOG)
-			{
-				Debug.Log("FatalitySound.PlayFatalitySound ERROR audioSource is null");
-			}
-
-			return;
-		}
-
-		AudioClip[] audioClips = _instance.GetAudioClipByEnum(soundConst);
-
-		if (audioClips == null || audioClips.Length == 0)
-		{
-			Debug.Log("FatalitySound.PlayFatalitySound ERROR no clips for " + soundConst);
-			return;
-		}
-
-		if (isRandomPitch)
-		{
-			audioSource.pitch = Random.Range(0.9f, 1.1f);
-		}
-		else
-		{
-			audioSource.pitch = defaultPitch;
-		}
-
-		int randomClipIndex = Random.Range(0, audioClips.Length);
-		audioSource.PlayOneShot(audioClips[randomClipIndex], volume);
 	}
 
 	public static void SetIdleSound(AudioSource audioSource, FatalitySoundType soundConst, float volume = 1,
 		bool isRandomPitch = true, float defaultPitch = 1)
 	{
+		AudioClip clip = PrepareClip(ref audioSource, soundConst, isRandomPitch ? 0.05f : 0f, defaultPitch);
+		if (clip == null)
+		{
+			return;
+		}
+
+		audioSource.clip = clip;
+		audioSource.loop = true;
+		audioSource.volume = volume;
+		audioSource.Play();
+	}
+
+	// one of the type's clips, with the AudioSource to play it on (this object's when none is given) and its pitch set:
+	// random around 1 by pitchRange, else defaultPitch; null when there is no instance, source or clip
+	private static AudioClip PrepareClip(ref AudioSource audioSource, FatalitySoundType soundConst, float pitchRange, float defaultPitch)
+	{
 		if (_instance == null)
 		{
 			if (NEED_DEBUG_LOG)
 			{
-				Debug.Log("FatalitySound.SetIdleSound ERROR _instance == null");
+				Debug.Log("FatalitySound ERROR _instance == null");
 			}
 
-			return;
+			return null;
 		}
 
 		if (audioSource == null)
@@ -112,34 +89,22 @@ public class FatalitySound : MonoBehaviour
 		{
 			if (NEED_DEBUG_LOG)
 			{
-				Debug.Log("FatalitySound.SetIdleSound ERROR audioSource is null");
+				Debug.Log("FatalitySound ERROR audioSource is null");
 			}
 
-			return;
+			return null;
 		}
 
 		AudioClip[] audioClips = _instance.GetAudioClipByEnum(soundConst);
 
 		if (audioClips == null || audioClips.Length == 0)
 		{
-			Debug.Log("FatalitySound.SetIdleSound ERROR no clips for " + soundConst);
-			return;
+			Debug.Log("FatalitySound ERROR no clips for " + soundConst);
+			return null;
 		}
 
-		if (isRandomPitch)
-		{
-			audioSource.pitch = Random.Range(0.95f, 1.05f);
-		}
-		else
-		{
-			audioSource.pitch = defaultPitch;
-		}
-
-		int randomClipIndex = Random.Range(0, audioClips.Length);
-		audioSource.clip = audioClips[randomClipIndex];
-		audioSource.loop = true;
-		audioSource.volume = volume;
-		audioSource.Play();
+		audioSource.pitch = pitchRange > 0f ? Random.Range(1f - pitchRange, 1f + pitchRange) : defaultPitch;
+		return audioClips[Random.Range(0, audioClips.Length)];
 	}
 
 	// back to building: the idle sound a fatality left on this object's AudioSource stops
