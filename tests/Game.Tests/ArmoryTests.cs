@@ -32,6 +32,7 @@ public class ArmoryTests : PlayerTest, System.IDisposable
             baseGUI.Set("m_ach" + (i + 1), slots[i] = slot.AddComponent<GUIAchievement>());
         }
 
+        foreach (string t in new[] { "combo/Text", "combo/boltText" }) Scene.Child(canvas, t, typeof(Text));
         var hw = Scene.Child(canvas, "HandModeWeaponsGUI");
         foreach (string a in new[] { "formations_avaible", "water_level_avaible" }) Scene.Child(hw, a, typeof(Animator));
         foreach (string t in new[] { "weapons/gold_weapons", "weapons/name", "water_level/water_level_text", "formations/formation_text" })
@@ -54,7 +55,7 @@ public class ArmoryTests : PlayerTest, System.IDisposable
         health.Set("m_weaponsHand", weaponsHand).Set("_greenBarTransform", bar).Set("m_handModeWeaponsGUI", wheel)
               .Set("m_damageRecordLine", Scene.Child(health.gameObject, "damage_record"));
         gui.Set("m_achievementsProgress", total).Set("m_baseGUI", baseGUI).Set("m_handModeWeaponsGUI", wheel)
-           .Set("m_healthGUI", health.gameObject)
+           .Set("m_healthGUI", health.gameObject).Set("m_combo", Scene.Child(canvas, "combo", typeof(Animator), typeof(Combo)).GetComponent<Combo>())
            .Set("m_upgradesGUI", Off<UpgradesGUI>(Scene.Child(canvas, "UpgradesGUI")).gameObject)
            .Set("m_buildingGUI", Off<BuildingGUI>(Scene.Child(canvas, "BuildingGUI")).gameObject);
 
@@ -99,6 +100,7 @@ public class ArmoryTests : PlayerTest, System.IDisposable
         dummy = Off<RagdollPart>(Scene.Obj("part", typeof(BoxCollider2D)));
         dummy.gameObject.tag = "Player";
         dummy.SetRagdoll(ragdoll);
+        game.Set("m_ragdollScript", ragdoll.Set("m_body0", dummy)).Set("m_damagesManager", Off<DamagesManager>(Scene.Obj("DamagesManager")));
         Engine.Frame();
 
         GameMode.LoadGame();
@@ -138,13 +140,13 @@ public class ArmoryTests : PlayerTest, System.IDisposable
     public void ArmoryPaysItsBonusesUnlocksSellsWeaponUsesAndGivesBackTheRoundsSpending()
     {
         FreshSave(4025);
-        GameSave.gameData.m_box1Destroyed = true;
         GameSave.CompleteAchievement(216);
         LoadArmory((HM_WeaponType.FORMATION, 100f), (HM_WeaponType.WATER_LEVEL, 200f), (HM_WeaponType.MINIGUN, 300f),
-                   (HM_WeaponType.SPIDER, 900f));
+                   (HM_WeaponType.BOX_1, 400f), (HM_WeaponType.SPIDER, 900f));
+        GameObject box = Box1();
 
-        // $500 + $1500 for a record of half the bar + $100 for box 1 + $100 for the first achievement
-        Assert.Equal(2200, PlayerMoney.GetDollars());
+        // $500 + $1500 for a record of half the bar + $100 for the first achievement
+        Assert.Equal(2100, PlayerMoney.GetDollars());
         Assert.True(GameSave.handModeFormationsOpened && GameSave.handModeWaterLevelOpened);
         Assert.DoesNotContain((int)HM_WeaponType.SPIDER, GameSave.GetOpenedHandModeWeapons());
         Assert.Contains((int)HM_WeaponType.MINIGUN, GameSave.GetOpenedHandModeWeapons());
@@ -160,17 +162,23 @@ public class ArmoryTests : PlayerTest, System.IDisposable
         PlayerMoney.SaveMoneyHandMode();
         Engine.Run(0.3f);
         axe.SendMessage("OnCollisionEnter2D", AxeHit());
-        Assert.Equal(2150, PlayerMoney.GetDollars());
+        Assert.Equal(2050, PlayerMoney.GetDollars());
 
         // a dagger thrown (HM_Dagger.Attack) flies 20 m: the second achievement pays $100 in the round
         var dagger = Dagger();
         dagger.RealAttack();
-        dagger.transform.position = new Vector3(21f, 0f);
+        dagger.transform.position += new Vector3(20f, 0f);
         Engine.Frame();
         Engine.Frame();
+        Assert.Equal(2150, PlayerMoney.GetDollars());
+
+        // box 1, joined to the dummy in the round, broken by a blow as the axe deals it: it pays $100 and is gone
+        Game.instance.GetRagdoll().DealDamage(RagdollPart.T_BOX_1, 500f, WeaponManager.WEAPON_M_AXE, default(Vector2), false, axe);
+        Engine.Frame();
+        Assert.True(GameSave.gameData.m_box1Destroyed && box == null);
         Assert.Equal(2250, PlayerMoney.GetDollars());
 
-        // the round ends (Game.AfterClearScreen): the spending comes back, the reward stays; the record is kept
+        // the round ends (Game.AfterClearScreen): the spending comes back, the reward and box money stay; the record is kept
         PlayerMoney.LoadMoneyHandMode();
         Assert.Equal(2300, PlayerMoney.GetDollars());
         GameMode.UpdateDamageRecord(8050);
@@ -179,6 +187,27 @@ public class ArmoryTests : PlayerTest, System.IDisposable
         GameMode.LoadGame();
         Assert.Equal(8050, GameSave.GetDamageRecordHand());
         Assert.Equal(500 + 3000 + 100 + 200, PlayerMoney.GetDollars());
+    }
+
+    // box 1 as its prefab holds it, with the money and pop it spawns (prefabs under an inactive holder), made as
+    // Game.Update does in building (TryCreateBoxes) once the wheel opened it; it shows after BoxAppearFX's delay
+    GameObject Box1()
+    {
+        var prefabs = Scene.Obj("prefabs");
+        prefabs.SetActive(false);
+        var box = Scene.Part(Scene.Child(prefabs, "box1")).AddComponent<HM_Box>();
+        Scene.Child(box.gameObject, "circle_progressor", typeof(MeshFilter), typeof(MeshRenderer), typeof(CircleProgressor));
+        Scene.Child(box.gameObject, "art/fake_target");
+        Scene.Child(box.gameObject, "art/h_cube_eye/h_cube_eye", typeof(Animator));
+        Scene.Child(box.gameObject, "art/h_cube_eye", typeof(HM_Box_eye));
+        Off<DestroyAfterTime>(Scene.Child(box.gameObject, "audioSource", typeof(AudioSource)));
+        box.m_boxMoney_prefab = Scene.Child(prefabs, "money", typeof(MeshRenderer), typeof(TextMesh), typeof(BoxMoney));
+        Scene.Child(box.m_boxMoney_prefab, "shadow", typeof(MeshRenderer), typeof(TextMesh));
+        box.m_popFX = Scene.Child(prefabs, "pop");
+        creator.m_box1Pref = box.gameObject;
+        creator.m_BoxAppearFX = Scene.Child(prefabs, "appear", typeof(BoxAppearFX));
+        Game.instance.TryCreateBoxes(true);
+        return Game.instance.hmBoxes[0];
     }
 
     HM_Dagger Dagger()

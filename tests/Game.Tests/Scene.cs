@@ -42,18 +42,22 @@ public static class Scene
         ragdoll.AddComponent<Ragdoll>();
         Child(ragdoll, "sound", typeof(AudioSource));
         Child(ragdoll, "soundIdle", typeof(AudioSource));
-        foreach (string path in RagdollParts)
-        {
-            GameObject part = Child(ragdoll, path, typeof(RagdollPart), typeof(Rigidbody2D), typeof(Animator), typeof(PolygonCollider2D));
-            part.tag = "Player";
-            foreach (string c in new[] { "ice_sparks", "poison_part", "voodoo_big", "voodoo_small", "lighting", "blood", "air" })
-                Child(part, c, typeof(ParticleSystem));
-            Child(part, "blood", typeof(ParticleBloodSwitcher));
-            foreach (string c in new[] { "bullets", "blades", "needle" }) Child(part, c, typeof(Animator));
-            foreach (string c in new[] { "fire_img", "ice", "poison", "web", "helmet/staticHelmet" }) Child(part, c, typeof(SpriteRenderer));
-            part.GetComponent<RagdollPart>().Set("m_outlineObj", Child(part, "outline"));
-        }
+        foreach (string path in RagdollParts) Part(Child(ragdoll, path));
         return ragdoll;
+    }
+
+    /// <summary>A RagdollPart as a prefab holds it (the dummy's parts, the Armory's boxes): its components and the children it finds.</summary>
+    public static GameObject Part(GameObject part)
+    {
+        foreach (Type t in new[] { typeof(RagdollPart), typeof(Rigidbody2D), typeof(Animator), typeof(PolygonCollider2D) }) part.AddComponent(t);
+        part.tag = "Player";
+        foreach (string c in new[] { "ice_sparks", "poison_part", "voodoo_big", "voodoo_small", "lighting", "blood", "air" })
+            Child(part, c, typeof(ParticleSystem));
+        Child(part, "blood", typeof(ParticleBloodSwitcher));
+        foreach (string c in new[] { "bullets", "blades", "needle" }) Child(part, c, typeof(Animator));
+        foreach (string c in new[] { "fire_img", "ice", "poison", "web", "helmet/staticHelmet" }) Child(part, c, typeof(SpriteRenderer));
+        part.GetComponent<RagdollPart>().Set("m_outlineObj", Child(part, "outline"));
+        return part;
     }
 
     /// <summary>Sets a field, private or inherited, as the Inspector would; returns the target.</summary>
