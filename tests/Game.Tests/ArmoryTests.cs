@@ -107,17 +107,6 @@ public class ArmoryTests : PlayerTest, System.IDisposable
         Engine.Frame();
     }
 
-    // the singletons this scene set, and the round's state, back to a fresh player's for the tests that follow
-    public new void Dispose()
-    {
-        foreach (var t in new[] { typeof(GUIManager), typeof(MainCamera), typeof(SkinManager), typeof(PoolManager),
-                                  typeof(HM_WeaponCreater), typeof(HM_WeaponFormation), typeof(HM_WeaponPrice) })
-            Scene.SetStatic(t, "m_instance", null);
-        Scene.SetStatic(typeof(Game), "_instance", null);
-        Game.state = Game.BUILD_MODE;
-        base.Dispose();
-    }
-
     static T Off<T>(GameObject go) where T : Behaviour
     {
         T c = go.AddComponent<T>();

@@ -19,9 +19,6 @@ public class BuildRoomTests : PlayerTest
         Scene.SetStatic(typeof(GameMode), "m_mode", 1);
         GameSave.Load();
         GameSave.gameData.m_tutorialProgress = 8;
-        Scene.SetStatic(typeof(UpgradesGUI), "m_weaponsLevels", new int[77]);
-        Scene.SetStatic(typeof(MyInputManager), "m_instance", null);
-        Scene.SetStatic(typeof(Outline), "m_instance", null);
         Game.state = "build";
         PlayerMoney.LoadMoney(dollars, 0);
         WeaponsCounter.Init();

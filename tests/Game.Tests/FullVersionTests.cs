@@ -6,31 +6,17 @@ using UnityEngine.UI;
 using Xunit;
 
 // J16: the buy dialog for premium weapons — the full-version purchase (IAPManager) and the rewarded ad for starts (AdsManager).
-public class FullVersionTests : PlayerTest, IDisposable
+public class FullVersionTests : PlayerTest
 {
     public FullVersionTests()
     {
         Scene.SetStatic(typeof(GameMode), "m_mode", GameMode.M_LAB_STORY);
-        Scene.SetStatic(typeof(GameSave), "m_gameData", new GameData());   // Load keeps the data in memory when no save exists
         GameSave.Load();
-        Scene.SetStatic(typeof(Game), "_instance", null);
-        Scene.SetStatic(typeof(FullStartsManager), "m_instance", null);
-    }
-
-    void IDisposable.Dispose()
-    {   // a fresh process's lock list (empty until GUIManager.Init) and no bought full version, for the other tests
-        Scene.SetStatic(typeof(LockWeaponForMobile), "m_lockWeapon", new bool[77]);
-        Scene.SetStatic(typeof(GameSave), "m_gameData", new GameData());
-        Scene.SetStatic(typeof(IAPManager), "_hasFullVersion", false);
-        Dispose();
     }
 
     [Fact]
     public void PremiumWeaponsBringTheBuyDialogTheStoreRefusesUntilTheTestAcceptsThenTheyUnlockAndStaySaved()
     {
-        Scene.SetStatic(typeof(IAPManager), "_instance", null);
-        Scene.SetStatic(typeof(IAPManager), "_hasFullVersion", false);
-        Scene.SetStatic(typeof(Game), "m_countStarts", 0);
         Scene.Obj("IAPManager", typeof(IAPManager));     // the store initialises with full_version, unowned
 
         // the building scene: Game with its dialog prefab, Canvas, PlacementGrid, the starts counter
@@ -85,8 +71,6 @@ public class FullVersionTests : PlayerTest, IDisposable
     [Fact]
     public void NoAdGivesNothingARewardedAdWatchedInTheMenuGivesFourStarts()
     {
-        Scene.SetStatic(typeof(AdsManager), "_instance", null);
-        Scene.SetStatic(typeof(AdsManager), "m_nextAdType", AD_TO_SHOW_TYPE.NONE);
         Scene.Obj("AdsManager", typeof(AdsManager));
         Engine.Frame();                                          // Start: asks AdMob for a rewarded video, none loads
 

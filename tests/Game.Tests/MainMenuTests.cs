@@ -13,7 +13,6 @@ public class MainMenuTests : PlayerTest
     public MainMenuTests()
     {
         Scene.SetStatic(typeof(GameMode), "m_mode", GameMode.M_NONE);
-        Scene.SetStatic(typeof(GameSave), "m_completedAchievements", new bool[305]);
         Scene.Obj("GameSave", typeof(GameSave)); // Awake: a new save in the temp folder
     }
 

@@ -15,7 +15,6 @@ public class RoomsTests : PlayerTest
         Scene.SetStatic(typeof(GameMode), "m_mode", GameMode.M_LAB_STORY);
         GameSave.Load();
         GameSave.gameData.m_tutorialProgress = 8;
-        Scene.SetStatic(typeof(MyInputManager), "m_instance", null);
         Game.state = "build";
         PlayerMoney.LoadMoney(100, 0);
         WeaponsCounter.Init();

@@ -25,8 +25,6 @@ public class RoundTests : PlayerTest
     {
         Scene.SetStatic(typeof(GameMode), "m_mode", mode);
         GameSave.Load();
-        Scene.SetStatic(typeof(HelmetManager), "m_instanceSingleton", null);
-        Scene.SetStatic(typeof(SkinManager), "m_instance", null);
         PlayerMoney.LoadMoney(75, 0);
         m_assets = Scene.Obj("assets");
         m_assets.SetActive(false);
