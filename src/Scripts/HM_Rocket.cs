@@ -164,7 +164,7 @@ public class HM_Rocket : HM_BaseRangedWeapon {
         Functions.ExplotionDamageAndImpulse(Game.instance.GetRagdoll(), transform.position, m_expotionRadius, m_damageImpulse, m_damage, (int)ItemType.items_rocket, gameObject);
 
         GameObject cloneExplosion = PoolManager.instance.rocketBulletExplosionPool.GetObject();
-        PoolManager.instance.ReturnToPool(PoolManager.instance.mineCenterExplosionPool, cloneExplosion, cloneExplosion.GetComponent<ParticleSystem>().main.duration);
+        PoolManager.instance.ReturnToPool(PoolManager.instance.rocketBulletExplosionPool, cloneExplosion, cloneExplosion.GetComponent<ParticleSystem>().main.duration);
         cloneExplosion.transform.position = transform.position;
 
         if (Game.instance.GetRagdoll().isDead())

@@ -171,33 +171,39 @@ public class SawTilesManager : MonoBehaviour
 		}
 	}
 
-	// the node was placed (or loaded back): its path is built and its new tiles are bought
-	public void BuildSegment(SawPathNodePlacer node)
+	// the node was placed (or loaded back): its path is built and, if pay, its new tiles are bought; false, and
+	// nothing built, when the player can't pay them (a loaded game has them paid)
+	public bool BuildSegment(SawPathNodePlacer node, bool pay = true)
 	{
 		if( m_nodes.Count < 2 || m_nodes[m_nodes.Count - 1] != node )
 		{
-			return;
+			return true;
 		}
 		if( m_newPath == null )
 		{
 			LayNewPath(true);
 		}
 
-		int newTiles = 0;
+		int cost = ( pay && !GameMode.GetInSandbox() ) ? TILE_COST * m_newPath.tiles.FindAll(tile => !tile.placed).Count : 0;
+		if( !PlayerMoney.CanBuy(cost) )
+		{
+			UISounds.NoMoney();
+			return false;
+		}
 		foreach( SawTile tile in m_newPath.tiles )
 		{
 			if( !tile.placed )
 			{
 				tile.Place();
-				newTiles++;
 			}
 		}
-		PlayerMoney.IncDollars(-TILE_COST * newTiles);
+		PlayerMoney.IncDollars(-cost);
 
 		m_paths.Add(m_newPath);
 		m_pathNodes[m_newPath] = new SawPathNodePlacer[] { m_nodes[m_nodes.Count - 2], node };
 		m_newPath = null;
 		m_tilesChanged = true;
+		return true;
 	}
 
 	void RemovePath(SawPath path)

@@ -186,7 +186,7 @@ public class BuildRoomTests : PlayerTest
     }
 
     [Fact]
-    public void SawPathTilesAreBoughtLaidAgainOnLoadAndGoWithTheirNode()
+    public void SawPathTilesAreBoughtOnlyWhenPaidLaidAgainOnLoadAndGoWithTheirNode()
     {
         PlacementGrid grid = Room(200);
         SawTiles();
@@ -212,8 +212,16 @@ public class BuildRoomTests : PlayerTest
         Click(2.25f, -0.25f, KeyCode.Mouse0 + 1);
         Assert.Empty(PlacedTiles());
         Assert.Equal(95 + 5 + 9 * 10, PlayerMoney.GetDollars());
+        PlayerMoney.LoadMoney(19, 0); // a path the player can't pay for is refused: its node goes back, no $ is spent
+        grid.CreateObjectInMousePos(SAW_NODE);
+        Click(0.25f, 1.75f);
+        Click(0, 0, KeyCode.Mouse0 + 1);
+        Engine.Frame();
+        Assert.Equal((19, 2, 0), (PlayerMoney.GetDollars(), grid.GetObjects().Count, PlacedTiles().Length));
+        PlayerMoney.LoadMoney(100, 0);
         grid.CreateObjectInMousePos(SAW_NODE); // a new node is numbered after the highest
         Click(0.25f, 1.75f);
+        Assert.Equal(100 - 5 - 5 * 10 - 5, PlayerMoney.GetDollars()); // and the next node, in the mouse
         Assert.Equal(new[] { 1, 3, 4 }, grid.GetObjects().Select(o => o.GetComponent<SawPathNodePlacer>().id));
     }
 }

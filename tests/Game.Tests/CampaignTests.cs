@@ -114,6 +114,7 @@ public class CampaignTests : PlayerTest
         Scene.SetStatic(typeof(GameSave), "m_completedAchievements", data.m_completedAchievements);
         GameSave.gameData = data;
         GameSave.Save();
+        GameSave.Load(); // the game's start, in the main menu
     }
 
     // The save as the main menu leaves it (written anew, or as a visit before left it), the mode chosen with the

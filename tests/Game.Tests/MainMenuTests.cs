@@ -123,6 +123,7 @@ public class MainMenuTests : PlayerTest
         d.m_damageRecordStory = 1610; d.m_damageRecordSandbox = 5000; d.m_damageRecordDungeon = 3220;
         d.m_damageRecordHand = 805; d.m_damageRecordMaster = 4830; d.m_euros = 2; d.m_eurosDungeon = 4;
         GameSave.Save();
+        GameSave.Load(); // the game's start, in the main menu
         HealthGUI health = BuildingScene();
         PlayerMoney.LoadMoney(1, 5); // left from the mode played before
         Scene.SetStatic(typeof(GameMode), "m_mode", mode);
@@ -198,6 +199,7 @@ public class MainMenuTests : PlayerTest
             Assert.Equal(Language.DE, Localization.currentLanguage);
             Assert.Equal("SPRACHE", At<Text>(O + "t_language").text);
             Assert.Equal("JA", At<Text>(D + "confirm_reset_progress/yes/Text").text);
+            Assert.Equal(("LABOR", "MUSIK"), (At<Text>(B + "play/Text").text, At<Text>(O + "t_music").text));
             Assert.Equal((int)Language.DE, At<Dropdown>(O + "lang").value);
             Assert.Equal(0.5f, At<Slider>(O + "allSound").value, 3);
             Assert.Equal(0.25f, At<Slider>(O + "music").value, 3);
@@ -213,7 +215,8 @@ public class MainMenuTests : PlayerTest
         Assert.Equal("Да", Localization.GetText("yes_txt", Language.RU));
         Assert.Equal("نعم", Localization.GetText("yes_txt", Language.AR));
         Assert.Equal("Laboratory", Localization.GetText("laboratory"));
-        Assert.Equal("translate error", Localization.GetText("laboratory", Language.FR));
+        Assert.Equal("Laboratoire", Localization.GetText("laboratory", Language.FR));
+        Assert.Equal("translate error", Localization.GetText("ach_1", Language.FR));
         Assert.Equal("<text: no_such_key not found>", Localization.GetText("no_such_key"));
     }
 }

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 // J15: the main menu resets the Lab, the Dungeon or the Armory: that mode's achievements, upgrades, money and record
-// are cleared and saved, its room file is deleted, and the other modes keep theirs.
+// are cleared and saved, its room file is deleted, and the other modes keep theirs; on a brand-new save too.
 public class ResetProgressTests : PlayerTest
 {
     static int[][] Progress()
@@ -22,19 +22,23 @@ public class ResetProgressTests : PlayerTest
     [InlineData(0, "ShowResetProgressMenu")]
     [InlineData(1, "ShowResetDungeonProgressMenu")]
     [InlineData(2, "ShowResetHandProgressMenu")]
-    public void ResetClearsThatModeOnly(int mode, string show)
+    [InlineData(1, "ShowResetDungeonProgressMenu", true)]
+    public void ResetClearsThatModeOnly(int mode, string show, bool brandNewSave = false)
     {
         Scene.SetStatic(typeof(GameMode), "m_mode", GameMode.M_MAIN_MENU);
         GameSave.Load();
-        GameSave.SetUpgrades(Enumerable.Repeat(1, 77).ToArray());
-        foreach (int a in new[] { 0, 117, 118, 215, 216, 291 }) GameSave.CompleteAchievement(a);
-        GameData d = GameSave.gameData;
-        d.m_euros = d.m_eurosDungeon = 5;
-        d.m_dollars = d.m_dollarsDungeon = 500;
-        d.m_damageRecordStory = d.m_damageRecordDungeon = d.m_damageRecordHand = 900;
-        d.m_box1Destroyed = true;
-        GameSave.OpenHandModeWeapon(3);
-        GameSave.Save();
+        if (!brandNewSave)
+        {
+            GameSave.SetUpgrades(Enumerable.Repeat(1, 77).ToArray());
+            foreach (int a in new[] { 0, 117, 118, 215, 216, 291 }) GameSave.CompleteAchievement(a);
+            GameData d = GameSave.gameData;
+            d.m_euros = d.m_eurosDungeon = 5;
+            d.m_dollars = d.m_dollarsDungeon = 500;
+            d.m_damageRecordStory = d.m_damageRecordDungeon = d.m_damageRecordHand = 900;
+            d.m_box1Destroyed = true;
+            GameSave.OpenHandModeWeapon(3);
+            GameSave.Save();
+        }
         string[] rooms = { GameSave.GetLabRoomFileName(), GameSave.GetDungeonRoomFileName(), GameSave.GetHandRoomFileName() };
         foreach (string r in rooms) File.WriteAllText(r, "");
         int[][] expected = Progress();

@@ -4,7 +4,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J12: the skin menu of the building scene: an open hat or skin is picked, saved and worn; a closed one is refused.
+// J12: the skin menu of the building scene: an open hat or skin is picked, saved and worn (again after a restart); a
+// closed one is refused. The tutorial's end opens hat 9 at the next load.
 public class SkinsTests : PlayerTest
 {
     [Fact]
@@ -15,7 +16,8 @@ public class SkinsTests : PlayerTest
             Scene.SetStatic(type, field, null);
         GameSave.gameData = new GameData();
         GameSave.Load();
-        GameSave.SetOpenHats(new List<int> { 3 });
+        GameSave.OpenSteamAchievement(GameSave.A_TUTORIAL_COMPLETED, 0, 0, true, true);
+        GameSave.Load();
 
         // What building_scene_new holds: input, the grid, the dummy (its head wears the hat), the door, the managers.
         Scene.Obj("MyInputManager", typeof(MyInputManager));
@@ -37,7 +39,7 @@ public class SkinsTests : PlayerTest
         Scene.Child(Scene.Obj("GameBackground"), "door/holder/border/body/GameObject/helmetDrop");
 
         var hats = new List<Sprite>();
-        for (int i = 0; i < 6; i++) hats.Add(Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero));
+        for (int i = 0; i < 10; i++) hats.Add(Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero));
         Scene.Obj("HelmetManager", typeof(HelmetManager)).GetComponent<HelmetManager>().Set("m_helmetsPref", hats);
         var skins = new List<Skin>();
         for (int i = 0; i < 4; i++) skins.Add(Scene.Obj("skin" + i, typeof(Skin)).GetComponent<Skin>().Set("m_type", (SkinEnum)i));
@@ -52,7 +54,7 @@ public class SkinsTests : PlayerTest
         panel.SetActive(false);
         foreach (string p in new[] { "bot/ok", "bot/okController", "categories/helmets/selection", "categories/skins/selection" }) Scene.Child(panel, p);
         foreach (string p in new[] { "hint", "categories/helmets/text", "categories/skins/text" }) Scene.Child(panel, p, typeof(Text));
-        for (int i = 0; i < 6; i++) Scene.Child(panel, "holder/helmets/" + i, typeof(Button), typeof(SkinHelmButton));
+        for (int i = 0; i < 10; i++) Scene.Child(panel, "holder/helmets/" + i, typeof(Button), typeof(SkinHelmButton));
         for (int i = 0; i < 4; i++) Scene.Child(panel, "holder/skins/" + i + "/skin", typeof(Image)).transform.parent.gameObject.AddComponent<Button>();
         Engine.Frame();
 
@@ -65,7 +67,7 @@ public class SkinsTests : PlayerTest
             SkinMenu.instance.PointerEnter(pointer);
             if (isHat) SkinMenu.instance.ClickHelmet(pointer); else SkinMenu.instance.ClickSkin(pointer);
         }
-        Pick("3", true);
+        Pick("9", true);
         Pick("4", true);
         SkinMenu.instance.ShowSkins();
         Pick("1", false);
@@ -75,8 +77,17 @@ public class SkinsTests : PlayerTest
 
         Assert.False(panel.activeSelf);
         GameSave.Load();
-        Assert.Equal((3, 1), (GameSave.GetCurrentHat(), GameSave.GetCurrentSkin()));
-        Assert.Same(hats[3], hat.sprite);
+        Assert.Equal((9, 1), (GameSave.GetCurrentHat(), GameSave.GetCurrentSkin()));
+        Assert.Same(hats[9], hat.sprite);
+        Assert.Same(skins[1], head.GetComponent<SkinSwitcher>().Get("m_skin"));
+
+        // A restart: a new SkinManager wears the saved skin on the next dummy.
+        Object.Destroy(GameObject.Find("SkinManager"));
+        Scene.SetStatic(typeof(SkinManager), "m_instance", null);
+        head.GetComponent<SkinSwitcher>().SetSkin(skins[0]);
+        Scene.Obj("SkinManager", typeof(SkinManager)).GetComponent<SkinManager>().Set("m_skins", skins).Set("m_openSkinPref", popup);
+        Engine.Frame();
+        SkinManager.instance.SetCurrentSkin(false);
         Assert.Same(skins[1], head.GetComponent<SkinSwitcher>().Get("m_skin"));
 
         // Half of the achievements open the Zombi skin (TotalAchievementsProgress): it is saved, announced and can be worn.
@@ -90,5 +101,27 @@ public class SkinsTests : PlayerTest
         Assert.Equal(SkinEnum.Zombi, SkinManager.instance.skinType);
         Engine.Run(2.1f);
         Assert.Null(GameObject.Find("Canvas").transform.Find("open_skin(Clone)"));
+    }
+
+    // An open hat isn't opened (saved, announced) twice; an achievement with a count is recorded at its goal only.
+    [Fact]
+    public void AnOpenHatIsNotOpenedTwiceAndACountedAchievementWaitsForItsGoal()
+    {
+        GameSave.Load();
+        Transform canvas = Scene.Obj("Canvas").transform;
+        var popup = new GameObject("open_hat", typeof(Animator));
+        popup.SetActive(false);
+        Scene.Obj("HelmetManager", typeof(HelmetManager)).GetComponent<HelmetManager>().Set("m_openHatPref", popup);
+        Engine.Frame();
+        HelmetManager.instance.OpenHelmet(5);
+        HelmetManager.instance.OpenHelmet(5);
+        GameSave.Load();
+        Assert.Equal(new List<int> { 0, 5 }, GameSave.GetOpenHats());
+        Assert.Equal(1, canvas.childCount);
+
+        GameSave.OpenSteamAchievement(2, 59, 60, false, true);
+        Assert.False(GameSave.gameData.m_completedSteamAchievements[2]);
+        GameSave.OpenSteamAchievement(2, 60, 60, false, true);
+        Assert.True(GameSave.gameData.m_completedSteamAchievements[2]);
     }
 }

@@ -334,6 +334,7 @@ public class GameSave : MonoBehaviour
 		}
 		
 		if (!isOk) {
+			m_gameData.m_upgrades = new List<int> (new int[77]);
 			PlayerMoney.ResetMoney ();
 			Save ();
 		} else {
@@ -1292,6 +1293,14 @@ public class GameSave : MonoBehaviour
 
 	public static void OpenSteamAchievement(int id, int param1 = 0, int param2 = 0, bool doSave = true, bool giveHat = true)
 	{
+		if (param1 < param2 || m_gameData.m_completedSteamAchievements [id]) {
+			return;
+		}
+		m_gameData.m_completedSteamAchievements [id] = true;
+		CheckAllFatalitiesOpened ();
+		if (doSave) {
+			Save ();
+		}
 	}
 
 	private static void CheckAllFatalitiesOpened()

@@ -212,7 +212,7 @@ public class PlacementGrid : MonoBehaviour
 		// a saw path node loaded back lays its path from the node before it again (tiles are not saved)
 		if( type == 51 )
 		{
-			SawTilesManager.instance.BuildSegment( obj.GetComponent<SawPathNodePlacer>() );
+			SawTilesManager.instance.BuildSegment( obj.GetComponent<SawPathNodePlacer>(), pay );
 		}
 
 		if( m_block != null && IsBlockPlacement( placementType ) )

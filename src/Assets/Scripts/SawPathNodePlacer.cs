@@ -112,14 +112,13 @@ public class SawPathNodePlacer : BaseWeapon
     #region Placement
     public override void Place()
     {
-        if(SawTilesManager.instance.CheckNodeOnDuplicate())
+        if(SawTilesManager.instance.CheckNodeOnDuplicate() || !SawTilesManager.instance.BuildSegment(this))
         {
             GameObject.Find("PlacementGrid").GetComponent<PlacementGrid>().DeleteObject(gameObject);
             SawTilesManager.instance.RemoveIdFromAllNodes(m_myId);
         }
         else
         {
-            SawTilesManager.instance.BuildSegment(this);
             GUIManager.instance.ShowGrid();
         }
     }

@@ -39,7 +39,7 @@ public partial class SkinManager : MonoBehaviour
             m_openSkinIndex.Add ((int)SkinEnum.LogSkin);
         }
         m_currentSkinType = SkinEnum.LogSkin;
-        m_currentSkinType = SkinEnum.Dummy;
+        m_currentSkinType = IsSkinOpen((SkinEnum)GameSave.GetCurrentSkin()) ? (SkinEnum)GameSave.GetCurrentSkin() : SkinEnum.Dummy;
     }
 
     void Update()

@@ -131,6 +131,14 @@ public class HelmetManager : MonoBehaviour {
 		if (_id == 0) { //стартовый пропускаем
 			return;
 		}
+		if (IsHelmetOpen (_id)) {
+			return;
+		}
+		m_openHelmetsIndex.Add (_id);
+		GameSave.SetOpenHats (m_openHelmetsIndex);
+
+		m_openHelmetAnim = Instantiate (m_openHatPref, GameObject.Find ("Canvas").transform).GetComponent<Animator> ();
+		StartCoroutine (HideOpenHelmet ());
 	}
 
 	private IEnumerator HideOpenHelmet() {
