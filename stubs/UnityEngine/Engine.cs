@@ -31,7 +31,7 @@ namespace UnityEngine
         {
             s_objects.Clear(); s_toDestroy.Clear(); s_timers.Clear(); s_pendingScene = null; s_fixedTime = 0f;
             Time.Reset(); activeScene = ""; SceneLoaded = null;
-            Input.Reset();
+            Input.Reset(); Resources.Reset();
         }
 
         /// <summary>Runs frames of dt seconds until the given game time has passed.</summary>

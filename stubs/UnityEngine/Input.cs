@@ -1,5 +1,6 @@
 // Stand-in for Unity's UnityEngine.Input: no keyboard, mouse, touch screen or pad is read here. The host or a test
-// says what the player does (Press, Release, Type, mousePosition) and the game's scripts read it back as from Unity.
+// says what the player does (Press, Release, Type, mousePosition, Touch, Lift) and the game's scripts read it back as
+// from Unity.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,6 +33,10 @@ namespace UnityEngine
         public static void Release(KeyCode key) { s_held.Remove(key); }
         /// <summary>The player types text: Input.inputString holds it for one frame.</summary>
         public static void Type(string text) { s_typed += text; }
+        /// <summary>The player puts a finger on the screen at position (pixels): a touch until Lift.</summary>
+        public static void Touch(Vector2 position) { s_touches.Add(new Touch { position = position }); }
+        /// <summary>The player lifts the finger put down last.</summary>
+        public static void Lift() { s_touches.RemoveAt(s_touches.Count - 1); }
 
         internal static void EndFrame() { s_down.Clear(); s_typed = ""; }
         internal static void Reset() { s_held.Clear(); s_down.Clear(); s_axes.Clear(); s_touches.Clear(); s_typed = ""; mousePosition = Vector3.zero; }

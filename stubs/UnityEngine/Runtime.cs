@@ -1,6 +1,7 @@
 // Stand-in for Unity's runtime services that src/ calls: Time, Application, Debug, PlayerPrefs (kept in a file under
-// Application.persistentDataPath, which the GAME_DATA_PATH environment variable sets), Resources (text assets read
-// from src/Assets/Resources/, everything else a blank placeholder), SceneManager, Input, Screen and the attributes.
+// Application.persistentDataPath, which the GAME_DATA_PATH environment variable sets), Resources (what the host or a
+// test registered at a path, else text assets read from src/Assets/Resources/, else a blank placeholder), SceneManager,
+// Input, Screen and the attributes.
 // Unity is the host engine and is not rebuilt; written from the callers.
 using System;
 using System.Collections.Generic;
@@ -125,6 +126,13 @@ namespace UnityEngine
 
     public static class Resources
     {
+        static readonly Dictionary<string, Object[]> s_registered = new Dictionary<string, Object[]>();
+
+        /// <summary>The host or a test gives what a path holds, as the project's assets would: the prefab (or other
+        /// asset) Load hands out, or a folder's objects for LoadAll.</summary>
+        public static void Register(string path, params Object[] assets) { s_registered[path.TrimEnd('/')] = assets; }
+        internal static void Reset() { s_registered.Clear(); }
+
         /// <summary>Where text assets are read from: src/Assets/Resources/, found upwards from the working folder or the binaries.</summary>
         public static string root
         {
@@ -151,12 +159,17 @@ namespace UnityEngine
         public static Object Load(string path) { return Load(path, typeof(GameObject)); }
         public static Object Load(string path, Type systemTypeInstance)
         {
+            if (s_registered.TryGetValue(path.TrimEnd('/'), out Object[] assets)) return assets[0];
             string file = TextFile(path);
             if (file != null) return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
             return Placeholder(systemTypeInstance, path);
         }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-        public static T[] LoadAll<T>(string path) where T : Object { return new[] { (T)Placeholder(typeof(T), path) }; }
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            if (s_registered.TryGetValue(path.TrimEnd('/'), out Object[] assets)) return assets.Cast<T>().ToArray();
+            return new[] { (T)Placeholder(typeof(T), path) };
+        }
         public static void UnloadAsset(Object assetToUnload) { }
         public static void UnloadUnusedAssets() { }
 

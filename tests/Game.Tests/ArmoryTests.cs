@@ -11,8 +11,9 @@ public class ArmoryTests : PlayerTest, System.IDisposable
     HM_WeaponCreater creator;
     RagdollPart dummy;
 
-    // What building_scene_new holds in mode 5 (scenes and prefabs are not in the repository): Canvas and its GUIs,
-    // the Game, the cameras, the weapon creator with its prefabs, the formation, the price label and the dummy.
+    // What building_scene_new holds in mode 5 (scenes and prefabs are not in the repository): Canvas and its GUIs and
+    // the tutorial's prefab, the Game (its game area as its Start sets it), the cameras, the weapon creator with its
+    // prefabs, the formation, the price label and the dummy.
     // Objects whose own Start/Update belong to other jobs get their component disabled. Then Game.Start's GameMode.LoadGame.
     void LoadArmory(params (HM_WeaponType type, float x)[] icons)
     {
@@ -64,13 +65,17 @@ public class ArmoryTests : PlayerTest, System.IDisposable
         var dialog = Scene.Obj("BuyFullVersionDialog");
         foreach (string b in new[] { "playHolder/play", "buyHolder/buy", "adsHolder/ads" }) Scene.Child(dialog, b, typeof(Button));
         game.Set("m_endStartsDialogPref", dialog);
+        game.Set("m_gameArea", new Bounds(new Vector3(0, -0.25f), new Vector3(19.2f, 8.6f)));
+        Scene.Child(canvas, "tutorial_holder");
+        gui.m_tutorialPrefab_mobileArmory = Scene.Obj("tutorial");
+        for (int i = 0; i <= 6; i++) Scene.Child(gui.m_tutorialPrefab_mobileArmory, i.ToString());
         var cam = Off<MainCamera>(Scene.Obj("Main Camera", typeof(Camera)));
         cam.Set("m_camera", cam.GetComponent<Camera>());
         Scene.SetStatic(typeof(MainCamera), "m_instance", cam);
         var decals = Off<DecalManager>(Scene.Obj("DecalManager"));
-        decals.Set("m_bloodHolder", Scene.Child(decals.gameObject, "blood_holder"));
+        decals.Set("m_bloodHolder", Scene.Child(decals.gameObject, "blood_holder")).Set("m_boxPaperSplash", Scene.Obj("splash"));
         var pools = Scene.Obj("PoolManager").AddComponent<PoolManager>();
-        foreach (string f in new[] { "bloodDecalPool", "bloodParticlesPool" })
+        foreach (string f in new[] { "bloodDecalPool", "bloodParticlesPool", "explosionDecalPool" })
         {
             var blood = Scene.Obj("blood");
             Scene.Child(blood, "sprite", typeof(SpriteRenderer));
@@ -94,6 +99,12 @@ public class ArmoryTests : PlayerTest, System.IDisposable
             p.GetComponent<HM_BaseWeapon>().Set("m_type", w).m_price = 50;
             prefabs.Add(p);
         }
+        var held = Scene.Obj("prefabs");
+        held.SetActive(false);
+        var dagger = Scene.Child(held, "DAGGER", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(HM_Dagger));
+        Scene.Child(dagger, "img", typeof(SpriteRenderer));
+        dagger.GetComponent<HM_Dagger>().Set("m_type", HM_WeaponType.DAGGER).m_price = 50;
+        prefabs.Add(dagger);
         creator.Set("m_weaponPrefs", prefabs);
 
         var ragdoll = Off<Ragdoll>(Scene.Obj("ragdoll"));
@@ -153,19 +164,35 @@ public class ArmoryTests : PlayerTest, System.IDisposable
         axe.SendMessage("OnCollisionEnter2D", AxeHit());
         Assert.Equal(2050, PlayerMoney.GetDollars());
 
-        // a dagger thrown (HM_Dagger.Attack) flies 20 m: the second achievement pays $100 in the round
-        var dagger = Dagger();
-        dagger.RealAttack();
-        dagger.transform.position += new Vector3(20f, 0f);
+        // the dagger from the wheel at the tutorial's step 3: two fingers on the screen throw a copy (HM_Dagger.Attack)
+        // for its price and the tutorial goes on to step 4; the copy flies 20 m (the second achievement pays $100) and
+        // strikes box 1 with its damage, the trigger as physics delivers it
+        GameSave.SetArmoryTutorialProgress(3);
+        creator.CreateDagger();
+        Engine.Run(0.3f);
+        Input.mousePosition = new Vector3(960f, 540f);
+        Input.Touch(new Vector2(960f, 540f));
+        Input.Touch(new Vector2(1000f, 540f));
+        Engine.Frame();
+        Input.Lift();
+        Input.Lift();
+        Assert.Equal(4, GameSave.GetArmoryTutorialProgress());
+        GameObject thrown = creator.GetHMWeapons(HM_WeaponType.DAGGER)[1];
+        thrown.transform.position += new Vector3(20f, 0f);
         Engine.Frame();
         Engine.Frame();
-        Assert.Equal(2150, PlayerMoney.GetDollars());
+        Assert.Equal(2100, PlayerMoney.GetDollars());
+        thrown.SendMessage("OnTriggerEnter2D", box.GetComponent<Collider2D>());
+        Assert.Equal(120f, box.GetComponent<RagdollPart>().GetDamage());
 
-        // box 1, joined to the dummy in the round, broken by a blow as the axe deals it: it pays $100 and is gone
+        // box 1, joined to the dummy in the round, broken by a blow as the axe (from the wheel again) deals it: it pays
+        // $100 and is gone
+        creator.CreateAxe();
+        axe = creator.currentWeapon;
         Game.instance.GetRagdoll().DealDamage(RagdollPart.T_BOX_1, 500f, WeaponManager.WEAPON_M_AXE, default(Vector2), false, axe);
         Engine.Frame();
         Assert.True(GameSave.gameData.m_box1Destroyed && box == null);
-        Assert.Equal(2250, PlayerMoney.GetDollars());
+        Assert.Equal(2200, PlayerMoney.GetDollars());
 
         // the round ends (Game.AfterClearScreen): the spending comes back, the reward and box money stay; the record is kept
         PlayerMoney.LoadMoneyHandMode();
@@ -259,6 +286,32 @@ public class ArmoryTests : PlayerTest, System.IDisposable
         Assert.Equal(1u, GameSave.GetCompletedHandAchievementNum());
         Assert.Equal(217, GameSave.GetNextAchievementId(216));
         Assert.Equal(1f / 76f, total.GetPrc(), 4);
+    }
+
+    // the rocket (HM_RocketLauncher's HM_Rocket.Go) explodes on the dummy: its explosion comes from the rockets' pool
+    // and goes back to it when its particles end
+    [Fact]
+    public void ARocketsExplosionGoesBackToItsPool()
+    {
+        FreshSave();
+        LoadArmory();
+        var explosion = Scene.Obj("explosion", typeof(ParticleSystem));
+        explosion.SetActive(false);
+        var pool = Scene.Child(PoolManager.instance.gameObject, "rocketBulletExplosionPool").AddComponent<Pool>();
+        pool.m_prefab = explosion;
+        PoolManager.instance.Set("rocketBulletExplosionPool", pool);
+        var rocket = Scene.Obj("rocket", typeof(Rigidbody2D), typeof(AudioSource), typeof(HM_Rocket));
+        foreach (string fire in new[] { "fire", "fire2", "c_fire", "c_fire2" }) Scene.Child(rocket, fire, typeof(SelfDestroyIn));
+        Game.instance.GetRagdoll().Set("m_arrPartOfRagdoll", new List<RagdollPart> { dummy, dummy });
+        Off<PlacementGrid>(Scene.Obj("PlacementGrid"));
+        Scene.Obj("MyInputManager", typeof(MyInputManager));
+        Engine.Frame();
+        rocket.GetComponent<HM_Rocket>().Go(rocket.GetComponent<AudioSource>());
+        rocket.SendMessage("OnTriggerEnter2D", dummy.GetComponent<BoxCollider2D>());
+        Assert.True(pool.transform.GetChild(0).gameObject.activeSelf);
+        Engine.Run(explosion.GetComponent<ParticleSystem>().main.duration + 0.1f);
+        Assert.False(pool.transform.GetChild(0).gameObject.activeSelf);
+        Assert.Same(pool.transform.GetChild(0).gameObject, pool.GetObject());
     }
 
     void HitHead()

@@ -334,9 +334,10 @@ public class CampaignTests : PlayerTest
         Assert.Equal(50000, GameSave.GetDamageRecordSandbox());
     }
 
-    // J6: in the Desert the records follow the dummy's body as physics moves it: highest, furthest right, turns,
-    // path, top speed and time in the air (until a part touches the floor's trigger); when it lies still the stats
-    // panel comes and the records beaten are saved, the others kept
+    // J6: in the Desert (DestroyerMode's prefab, loaded from Resources, makes the sand, hills and clouds) the records
+    // follow the dummy's body as physics moves it: highest, furthest right, turns, path, top speed and time in the air
+    // (until a part touches the floor's trigger); when it lies still the stats panel comes and the records beaten are
+    // saved, the others kept
     [Fact]
     public void DesertRecordsFollowTheFlightAndTheBeatenOnesAreSaved()
     {
@@ -353,8 +354,15 @@ public class CampaignTests : PlayerTest
             floor.size = new Vector2(19.2f, 1);
             m_scene["DestroyerModeRecords"].GetComponent<DestroyerModeRecords>().Set("m_recordLinePref", Asset("recordLine"))
                 .Set("m_textPref", Asset("recordText")).Set("m_recordGUIPref", Asset("recordGUI"));
+            Asset("DestroyerMode").GetComponent<DestroyerMode>().Set("m_skyPref", Asset("blank")).Set("m_starsList", new List<Sprite> { null })
+                .Set("m_miniMapPref", Asset("miniMap"));
+            Asset("miniMap").GetComponent<MiniMap>().Set("m_iconPref", Asset("blank")).Set("m_recordLinePref", Asset("blank"));
+            Resources.Register("DestroyerMode/pref/DestroyerMode", Asset("DestroyerMode"));
+            Resources.Register("DestroyerMode/pref/sand", Enumerable.Repeat(Asset("blank"), 8).ToArray());
+            Resources.Register("DestroyerMode/pref/sign", Asset("sign"));
         }, "Main Camera:MainCamera", "Main Camera/{Final Camera:Camera,GIF Camera:Camera,Plane,audioListner}", "walls:WallManager+BoxCollider2D",
-            "DestroyerModeRecords:DestroyerModeRecords", "assets/{recordLine:SpriteRenderer,recordText:TextMesh}",
+            "DestroyerModeRecords:DestroyerModeRecords",
+            "assets/{recordLine:SpriteRenderer,recordText:TextMesh,DestroyerMode:DestroyerMode,miniMap:MiniMap,sign:MeshRenderer+TextMesh}",
             "assets/recordGUI{:RectTransform,/exitButton:Button,/statText:Text,/stat/{bestText,currentText}:Text}", STAT + "/{{left,right,center,isRecord}:Text,line}");
         StartRound();
         RagdollPart body = m_game.GetRagdoll().mainBody;
@@ -375,6 +383,13 @@ public class CampaignTests : PlayerTest
         GameData saved = GameSave.gameData;
         Assert.Equal("20 20 -30 312 90 48.41 34 1.1", string.Join(" ", saved.m_topRecord, saved.m_rightRecord, saved.m_leftRecord, saved.m_clockwiseRecord,
             saved.m_counterClockwiseRecord, Math.Round(saved.m_distanceTraveledRecord, 2), saved.m_maxSpeedRecord, saved.m_flightTimeRecord));
+
+        // Stop: DestroyerMode's desert is set back and the door brings the next dummy
+        Ragdoll first = m_game.GetRagdoll();
+        EndRound();
+        Find(DOOR).GetComponent<BackgroundDoor>().CreateRagdoll();
+        Assert.NotSame(first, m_game.GetRagdoll());
+        Assert.Equal(80, m_game.DesertMode().transform.Find("cloudsHolder").childCount);
     }
 
     // J7: Master has its own money (15000 and its record's share) and its own room: a block bought and placed is saved
