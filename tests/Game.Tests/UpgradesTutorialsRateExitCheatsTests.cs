@@ -406,6 +406,7 @@ public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
         gui.HideUpgradesGUI();
         Scene.Obj("GameSave", typeof(GameSave));
         Assert.Equal(10, GameSave.GetTutorialProgress());
+        Assert.Contains(9, GameSave.GetOpenHats()); // the tutorial's achievement opens hat 9 at the next load
 
         // a save at the round's end (4) resumes before the round (3)
         GameSave.SetTutorialProgress2(4);
