@@ -203,7 +203,8 @@ public class AdsManager : MonoBehaviour {
         {
           print("HandleOnAdClosed event received.");
           ExitPause();
-          interstitial.Destroy();
+          if (interstitial != null)
+            interstitial.Destroy();
           interstitial = null;
           m_waitTime = 0;
     }
@@ -290,9 +291,12 @@ public class AdsManager : MonoBehaviour {
 
 	private void Awake()
 		{
-		DontDestroyOnLoad (gameObject);
 		if (_instance != null)
+		{
+			Destroy (gameObject);
 			return;
+		}
+		DontDestroyOnLoad (gameObject);
 
 		_instance = this;
 
