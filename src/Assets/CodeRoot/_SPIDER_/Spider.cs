@@ -315,7 +315,7 @@ public class Spider : MonoBehaviour
             return;
         }
 
-        if(m_targetPart.inFullWeb)
+        if(m_targetPart != null && m_targetPart.inFullWeb)
         {
             m_webedParts.Add(m_targetPart);
         }
@@ -532,7 +532,8 @@ public class Spider : MonoBehaviour
 				m_partsInWeb.Clear ();
 
 				//добавить в список атакованых кусков ящика, на случай если он разбился, а spider нет
-				m_partsInWeb.Add (m_targetPart);
+				if (m_targetPart != null)
+					m_partsInWeb.Add (m_targetPart);
 			} 
         }
     }
