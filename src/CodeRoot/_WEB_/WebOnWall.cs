@@ -35,7 +35,8 @@ public class WebOnWall : MonoBehaviour
 
         part.GetRagdoll().inWebOnWall += 1;
 
-        if(transform.eulerAngles.z == 270)
+        int z = Mathf.RoundToInt(transform.eulerAngles.z) % 360;
+        if(z == 270)
         {
             m_onRoof = true;
 
@@ -45,7 +46,7 @@ public class WebOnWall : MonoBehaviour
             {
                 Achievement245.Complete();
             }
-        }else if(transform.eulerAngles.z == 90 && GameMode.IsHandMode() && m_part.GetRagdoll().IsInWater() && m_part.IsBoxPartType() == false)
+        }else if(z == 90 && GameMode.IsHandMode() && m_part.GetRagdoll().IsInWater() && m_part.IsBoxPartType() == false)
         {
             Achievement246.Complete();
         }

@@ -19,13 +19,14 @@ public class ColdweaponalityArrow : MonoBehaviour
 	}
 	private void FindDirection ()
 	{
-		if (transform.eulerAngles.z == 0)
+		int z = Mathf.RoundToInt(transform.eulerAngles.z) % 360;
+		if (z == 0)
 			m_dir = KeyCode.RightArrow;
-		else if (transform.eulerAngles.z == 90)
+		else if (z == 90)
 			m_dir = KeyCode.UpArrow;
-		else if (transform.eulerAngles.z == 180)
+		else if (z == 180)
 			m_dir = KeyCode.LeftArrow;
-		else if (transform.eulerAngles.z == 270)
+		else if (z == 270)
 			m_dir = KeyCode.DownArrow;
 	}
 
