@@ -69,7 +69,7 @@ public class FishalitySensor : MonoBehaviour
 			//Collide with wall or other stuff then change velocity
             ContactPoint2D[] contactPoints = new ContactPoint2D[10];
             collision.GetContacts(contactPoints);
-            m_fishality.ChangeVelocity(contactPoints[0].normal,collision.transform.TransformPoint(collision.collider.bounds.center));
+            m_fishality.ChangeVelocity(contactPoints[0].normal,collision.collider.bounds.center);
             Debug.DrawLine(contactPoints[0].point,contactPoints[0].point+contactPoints[0].normal);
 			SoundManager.PlayFishBounce(m_audioSource,0.5f);
 		}
