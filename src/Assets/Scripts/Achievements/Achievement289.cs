@@ -15,7 +15,7 @@ public class Achievement289 : BaseAchievement
     }
     public override void Update()
     {
-        m_curProgress = m_goblins + m_fishes + m_monsters;
+        m_curProgress = Mathf.Min(m_goblins, VAL) + Mathf.Min(m_fishes, VAL) + Mathf.Min(m_monsters, VAL);
 
         if (m_curProgress >= m_maxProgress)
         {
