@@ -167,6 +167,9 @@ public class Achievement17 : BaseAchievement {
             m_progress = 0;
         }
     }
+    public override void OnWeaponAttack(int type, UnityEngine.GameObject weapon) {
+        OnWeaponAttack(type);
+    }
 }
 public class Achievement18 : BaseAchievement {
     private static int m_progress;
