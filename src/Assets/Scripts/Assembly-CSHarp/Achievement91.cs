@@ -41,11 +41,12 @@ public class Achievement91 : BaseAchievement
   {
     if (type == 17)
     {
+      bool wasStarted = Achievement91.m_started;
       Achievement91.m_started = true;
       Ragdoll ragdoll = Game.instance.GetRagdoll();
       if (ragdoll == null)
         return;
-      if ((double) ragdoll.GetPos().y < (double) Achievement91.m_initPos.y)
+      if (!wasStarted || (double) ragdoll.GetPos().y < (double) Achievement91.m_initPos.y)
         Achievement91.m_initPos = ragdoll.GetPos();
     }
     else
