@@ -78,7 +78,12 @@ public class Shotganality : MonoBehaviour
 
     private void OnMouseDown()
     {
-        Achievement75.Progress();
+        if (!m_isDogLaugh)
+        {
+            return;
+        }
+        m_isDogLaugh = false;
+        StartCoroutine(LookAtDog());
     }
 
     private IEnumerator SetImpulsTo()
