@@ -73,6 +73,11 @@ public class Functions : MonoBehaviour
                 //Растояние
                 distance = Vector3.Distance(center, posMonster);
 
+                if (distance < 1f)
+                    distance = 1f;
+
+                if (distance > radius) { continue; }
+
                 //Направление
                 direction = new Vector2(posMonster.x - center.x, posMonster.y - center.y);
                 direction.Normalize();
