@@ -485,6 +485,7 @@ public class SkinMenu : MonoBehaviour
 
         GameObject tempItem = null;
         currCol -= (int)_direction.y;
+        pattern += (int)_direction.x;
 
         if ( currCol < 0 )
         {
@@ -535,6 +536,10 @@ public class SkinMenu : MonoBehaviour
                 {
                     currCol = rows - 1;
                 }
+            }
+            if (currCol == rows -1 && pattern == columns-1) 
+            {
+                pattern --;
             }
             tempItem = m_helmetsArray [columns * currCol + pattern];
         }
