@@ -7,6 +7,7 @@ public class MinalityMine : MonoBehaviour
 	private GameObject m_explosion;
 	private GameObject m_boom;
 	private Minality m_minality;
+	private bool m_stuck;
 
 	void Start()
 	{
@@ -15,8 +16,9 @@ public class MinalityMine : MonoBehaviour
 
 	void OnTriggerEnter2D(Collider2D _collider)
 	{
-		if (_collider.gameObject.GetComponent<RagdollPart>() != null)
+		if (!m_stuck && _collider.gameObject.GetComponent<RagdollPart>() != null)
 		{
+			m_stuck = true;
 			StartCoroutine( Stick(_collider.gameObject) );
 		}
 	}
