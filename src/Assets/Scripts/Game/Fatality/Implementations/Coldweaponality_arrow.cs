@@ -22,19 +22,20 @@ public class Coldweaponality_arrow : MonoBehaviour
 	
 	void FindDirection()
 	{
-		if( transform.eulerAngles.z == 0 )
+		int angle = Mathf.RoundToInt( transform.eulerAngles.z ) % 360;
+		if( angle == 0 )
 		{
 			m_dir = KeyCode.RightArrow;
 		}
-		else if( transform.eulerAngles.z == 90 )
+		else if( angle == 90 )
 		{
 			m_dir = KeyCode.UpArrow;
 		}
-		else if( transform.eulerAngles.z == 180 )
+		else if( angle == 180 )
 		{
 			m_dir = KeyCode.LeftArrow;
 		}
-		else if( transform.eulerAngles.z == 270 )
+		else if( angle == 270 )
 		{
 			m_dir = KeyCode.DownArrow;
 		}
