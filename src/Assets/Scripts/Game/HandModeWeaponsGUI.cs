@@ -34,6 +34,8 @@ public class HandModeWeaponsGUI : MonoBehaviour
 
     private Text m_weaponName = null;
 
+    private HM_WeaponType? m_selectedWeapon = null;
+
     void Start()
     {
         Init();
@@ -105,6 +107,7 @@ public class HandModeWeaponsGUI : MonoBehaviour
     public void SelectWeapon(HM_WeaponType type)
     {
         Init();
+        m_selectedWeapon = type;
         for (int i = 0; i < m_weaponsButtons.Count; i++)
         {
             bool select = type == m_weaponsButtons[i].m_weaponType;
@@ -140,7 +143,7 @@ public class HandModeWeaponsGUI : MonoBehaviour
 
             if (select)
             {
-                m_weaponsButtons[i].GetComponent<Button>().interactable = true;
+                m_weaponsButtons[i].GetComponent<Button>().interactable = m_selectedWeapon != type;
                 m_weaponsButtons[i].RestoreSpriteState();
                 m_weaponsButtons[i].locked = false;
 
