@@ -72,7 +72,7 @@ public class VirtualKeyboardKey : MonoBehaviour
         switch (m_keyType)
         {
             case SpecialKey.NOT_SPECIAL:
-                if (VirtualKeyboard.instance.isCaps)
+                if (VirtualKeyboard.instance.isCaps && m_capsChar != string.Empty)
                 {
                     VirtualKeyboard.instance.Print(m_capsChar);
                 }
