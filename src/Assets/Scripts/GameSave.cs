@@ -430,7 +430,7 @@ public class GameSave : MonoBehaviour
 	{
 		BinaryFormatter bf = new BinaryFormatter();
 		RoomData roomDataObject = JsonUtility.FromJson <RoomData>(roomData);
-		string fileName = roomDataObject.m_roomName;
+		string fileName = Path.GetFileName (roomDataObject.m_roomName);
 
 		if (fileName == string.Empty) {
 			fileName = "no_name";
