@@ -577,7 +577,9 @@ public class GridElement : MonoBehaviour
 	{
 		if( !m_radiusRenderer )
 		{
-			m_radiusRenderer = transform.Find( "radius_renderer" ).gameObject;
+			Transform tr = transform.Find( "radius_renderer" );
+			if( tr )
+				m_radiusRenderer = tr.gameObject;
 		}
 
 		if( m_radiusRenderer )
@@ -714,7 +716,8 @@ public class GridElement : MonoBehaviour
 
 				if( Outline.instance.isShowing == true )
 				{
-					m_selection.SetActive( true );
+					if( m_selection )
+						m_selection.SetActive( true );
 
 					GetComponent<BaseWeapon>().ShowOutline();
 				}
@@ -732,7 +735,8 @@ public class GridElement : MonoBehaviour
 		{
 			if( Outline.instance.isShowing == true )
 			{
-				m_selection.SetActive( false );
+				if( m_selection )
+					m_selection.SetActive( false );
 
 				Outline.instance.Hide();
 
@@ -745,14 +749,16 @@ public class GridElement : MonoBehaviour
 
 	public void SetNextWeaponColor()
 	{
-		m_selection.GetComponent<SelectionRenderer>().NextWeaponColor();
+		if( m_selection )
+			m_selection.GetComponent<SelectionRenderer>().NextWeaponColor();
 	}
 
 	//--------------------------------------------------------------------------------------------------
 
 	public void ResetColor()
 	{
-		m_selection.GetComponent<SelectionRenderer>().ResetColor();
+		if( m_selection )
+			m_selection.GetComponent<SelectionRenderer>().ResetColor();
 	}
 
 	//--------------------------------------------------------------------------------------------------
