@@ -78,6 +78,7 @@ public class MeshQuad : MonoBehaviour
 	public void SetMaterial(Material _mat)
 	{
 		m_material = _mat;
+		gameObject.GetComponent<MeshRenderer>().sharedMaterial = m_material;
 	}
 
 
