@@ -80,10 +80,10 @@ public class RadiusRenderer : MonoBehaviour
             int nextNext = i + 2;
 
             if (next >= m_vertCount)
-                next -= m_vertCount;
+                next = DEGREES_TO_DRAW < 360 ? m_vertCount - 1 : next - m_vertCount;
 
             if (nextNext >= m_vertCount)
-                nextNext -= m_vertCount;
+                nextNext = DEGREES_TO_DRAW < 360 ? m_vertCount - 1 : nextNext - m_vertCount;
 
             if ( i % 2  > 0)
             {
