@@ -149,11 +149,15 @@ public partial class SkinManager : MonoBehaviour
 
     IEnumerator HideOpenSkin()
     {
+        Animator anim = m_openSkinAnim;
         yield return new WaitForSeconds( 1f );
-        m_openSkinAnim.SetTrigger("hide");
+        anim.SetTrigger("hide");
         yield return new WaitForSeconds ( 1f );
-        Destroy ( m_openSkinAnim.gameObject );
-        m_openSkinAnim = null;
+        Destroy ( anim.gameObject );
+        if (m_openSkinAnim == anim)
+        {
+            m_openSkinAnim = null;
+        }
     }
 
     public void SetCurrentSkin ( bool _inDoor )

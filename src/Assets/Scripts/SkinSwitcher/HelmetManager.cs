@@ -142,11 +142,14 @@ public class HelmetManager : MonoBehaviour {
 	}
 
 	private IEnumerator HideOpenHelmet() {
+		Animator anim = m_openHelmetAnim;
 		yield return new WaitForSeconds (1f);
-		m_openHelmetAnim.SetTrigger("hide");
+		anim.SetTrigger("hide");
 		yield return new WaitForSeconds (1f);
-		Destroy (m_openHelmetAnim.gameObject);
-		m_openHelmetAnim = null;
+		Destroy (anim.gameObject);
+		if (m_openHelmetAnim == anim) {
+			m_openHelmetAnim = null;
+		}
 	}
 
 	public void RemoveCoroutines() {
