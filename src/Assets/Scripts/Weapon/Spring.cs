@@ -257,7 +257,8 @@ public class Spring : BaseWeapon
         if (m_bloodList != null)
         {
             m_bloodProgress = 0;
-            m_bloodSprite.sprite = null;
+            if (m_bloodSprite != null)
+                m_bloodSprite.sprite = null;
             m_bloodList.Clear();
             m_bloodList = null;
         }
@@ -495,9 +496,10 @@ public class Spring : BaseWeapon
 
         Attack(_part, 0);
 
-        m_bloodProgress += (float)m_maxAmmo / (float)m_bloodList.Count;
+        m_bloodProgress += (float)m_bloodList.Count / (float)m_maxAmmo;
 
-        m_bloodSprite.sprite = m_bloodList[Mathf.CeilToInt(m_bloodProgress)];
+        if (m_bloodSprite != null)
+            m_bloodSprite.sprite = m_bloodList[Mathf.Clamp(Mathf.CeilToInt(m_bloodProgress) - 1, 0, m_bloodList.Count - 1)];
 
         if (m_ammo == 0 && m_lvl > 1)
         {
