@@ -60,7 +60,10 @@ public class WeaponInfoForUpgrade : MonoBehaviour
         if (m_button.interactable)
         {
             m_upgradesGUI.SetWeaponUpgradeDescription(m_weaponId, true);
-            m_selection.SetActive(true);
+            if (m_selection != null)
+            {
+                m_selection.SetActive(true);
+            }
             UISounds.PlayGuiButton();
         }
     }
