@@ -142,7 +142,7 @@ public class RagdollDamageChecker
             {
                 if (m_collectingDamageType == null)
                 {
-                    m_collectingDamageType = GetArrayByWeaponType(weaponType);
+                    m_collectingDamageType = GetArrayByWeaponType(n_type);
                 }
                 else
                 {
