@@ -390,7 +390,7 @@ public class WaterPool : BaseWeapon
 		if(playSound)
 			SoundManager.PlayWaterSplash (1);
 		
-		RaycastHit2D hit = Physics2D.Raycast (_body.position, transform.position.normalized);
+		RaycastHit2D hit = Physics2D.Raycast (_body.position, ((Vector2)transform.position + new Vector2 (1.5f, -1.5f) - _body.position).normalized);
 		Vector3 pointHit = hit.point;
 		
 		if (hit.point.y > transform.position.y) {
