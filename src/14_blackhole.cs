@@ -216,7 +216,11 @@ public class Blackhole : BaseWeapon
 
 	public void RemoveRigidBody(Rigidbody2D body)
 	{
-		m_bodies.Remove(body);
+		if (m_bodies.Remove(body) && body != null)
+		{
+			body.gravityScale = 1;
+			body.drag = 0;
+		}
 	}
 
 	private void DealDamageToAllParts()

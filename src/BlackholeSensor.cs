@@ -38,7 +38,7 @@ public class BlackholeSensor : MonoBehaviour
 
 	void OnTriggerExit2D(Collider2D _collision)
 	{
-		if (CheckTag(this.tag))
+		if (CheckTag(_collision.gameObject.tag))
 			m_blackhole.RemoveRigidBody(_collision.gameObject.GetComponent<Rigidbody2D>());
 	}
 
