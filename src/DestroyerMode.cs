@@ -801,6 +801,8 @@ public class DestroyerMode : MonoBehaviour
         UnloadResources();
         Destroy(m_sky);
         m_sky = null;
+        Destroy(m_stars);
+        m_stars = null;
     }
 
     public void Reset()
@@ -865,6 +867,8 @@ public class DestroyerMode : MonoBehaviour
         m_effects.Clear();
 
         CreateEffect();
+
+        m_createdNum++;
     }
 
     private void CreateMoon()
