@@ -425,7 +425,7 @@ public class BaseWeapon : CachedTransform
             float num2 = initRotation + (360f - m_weaponObj.transform.eulerAngles.z);
             float num3 = 0f;
             num3 = ((!(Mathf.Abs(num) < Mathf.Abs(num2))) ? num2 : num);
-            if (num3 == 0f)
+            if (Mathf.Abs(num3) < 0.01f)
             {
                 ChangeState(6);
                 int myPlacement = m_gridElement.GetMyPlacement();
