@@ -75,7 +75,7 @@ public class HandyFunctions {
 		int count = t.childCount;
 		for(int i = 0; i < count; i++)
 		{
-			SetSortingLayerRecursively(t.GetChild(i).gameObject, name);
+			SetSortingLayerRecursively(t.GetChild(i).gameObject, name, layerOffset);
 		}
 	}
 	
