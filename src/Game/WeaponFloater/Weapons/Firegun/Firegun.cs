@@ -58,6 +58,7 @@ public class Firegun : BaseWeapon {
 			m_fire2.transform.eulerAngles = new Vector3(-ang, 90, 0);
 		} else {
 			m_fire.transform.eulerAngles = new Vector3(360 - m_weaponObj.transform.eulerAngles.z, 90, 0);
+			m_fire2.transform.eulerAngles = new Vector3(360 - m_weaponObj.transform.eulerAngles.z, 90, 0);
 		}
 	}
 
