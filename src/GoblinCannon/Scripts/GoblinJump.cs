@@ -64,7 +64,7 @@ public class GoblinJump : GoblinBaseState
 
             if(Physics2D.gravity.x != 0f)
             {
-                if(m_prevPos.x < goblin.transform.position.x)
+                if((goblin.transform.position.x - m_prevPos.x) * Physics2D.gravity.x > 0f)
                 {
                     goblin.ChangeState(GoblinState.FALL_DOWN);
                     return;
