@@ -156,7 +156,7 @@ public class RocketBullet : CachedTransform
 
         m_explosion.transform.position = new Vector3(cachedTransform.position.x, cachedTransform.position.y, -1f);
 
-        PoolManager.instance.ReturnToPool(PoolManager.instance.rocketBulletExplosionPool, m_explosion, m_explosion.GetComponent<ParticleSystem>().main.duration);
+        PoolManager.instance.ReturnToPool(Game.state == "fatality" ? PoolManager.instance.rocketBulletExplosionFatalityPool : PoolManager.instance.rocketBulletExplosionPool, m_explosion, m_explosion.GetComponent<ParticleSystem>().main.duration);
         
 
         if (Game.instance.GetRagdoll().isDead())
