@@ -142,7 +142,7 @@ public class Suriken : MonoBehaviour {
         }
         if(parent != null)
         {
-            if (parent.name == "axeSensor" || parent)
+            if (parent.name == "axeSensor")
             {
                 return true;
             }
