@@ -25,7 +25,7 @@ public class ClearZoneControllerInput : MonoBehaviour
 
     void OnDisable()
     {
-
+        MyInputManager.instance.OnChangeInput -= UpdateInput;
     }
 
     private void UpdateInput(InputType _type)

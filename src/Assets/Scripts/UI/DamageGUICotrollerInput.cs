@@ -15,6 +15,7 @@ public class DamageGUICotrollerInput:MonoBehaviour
         m_exitButtonController = transform.Find("b_hideController").gameObject;
         m_exitButtonMouse = transform.Find("b_hide").gameObject;
         SetExitButton();
+        MyInputManager.instance.OnChangeInput -= UpdateInput;
         MyInputManager.instance.OnChangeInput += UpdateInput;
     }
 
