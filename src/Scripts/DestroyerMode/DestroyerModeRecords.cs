@@ -325,6 +325,7 @@ public class DestroyerModeRecords : MonoBehaviour
 
     public void DestroyRecordGUI()
     {
+        Localization.Instance.OnChangeLang -= TextUpdate;
         Destroy(m_recordGUI);
         m_recordGUI = null;
         m_recordGUIWasDeleted = true;
