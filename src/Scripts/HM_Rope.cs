@@ -61,6 +61,8 @@ public class HM_Rope : HM_BaseWeapon
 
             if(m_posInBodySet)
                 m_points.Add(m_connectedBody.transform.TransformPoint(m_locPosInBody));
+            else
+                m_points.Add(m_mousePos);
             
             if(m_posInWallSet)
                 m_points.Add(m_posInWall);
@@ -91,7 +93,7 @@ public class HM_Rope : HM_BaseWeapon
         if (m_pointCount < 2 && Input.GetMouseButtonDown(0))
         {
             bool boom = false;
-            for (int i = 0; i < m_parts.Count; ++i)
+            for (int i = 0; !m_posInBodySet && i < m_parts.Count; ++i)
             {
                 
                 if (m_parts[i].GetComponent<PolygonCollider2D>().bounds.Contains(m_mousePos))
@@ -105,7 +107,7 @@ public class HM_Rope : HM_BaseWeapon
                 }
             }
 
-            if (!boom)
+            if (!boom && !m_posInWallSet)
             {
                 for (int i = 0; i < m_walls.Count; ++i)
                 {
