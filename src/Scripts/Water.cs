@@ -482,13 +482,14 @@ public class Water : MonoBehaviour
         {
             m_borderMesh.vertices = m_borderVertices;
             m_borderMesh.triangles = m_borderTriangles;
+            m_borderMesh.uv = m_borderUV;
             m_borderMesh.RecalculateBounds();
         }
         else
         {
             m_borderMesh2.vertices = m_borderVertices;
             m_borderMesh2.triangles = m_borderTriangles;
-            m_borderMesh.uv = m_borderUV;
+            m_borderMesh2.uv = m_borderUV;
             m_borderMesh2.RecalculateBounds();
         }
 		
