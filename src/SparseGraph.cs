@@ -531,7 +531,7 @@ public class SparseGraph
                     {
                         float newG = gCosts[node] + (adges[i].GetCost());
 
-                        totalHeuristicCost += Vector2.Distance(m_nodes[to].GetPos(), m_nodes[target].GetPos());
+                        totalHeuristicCost = Vector2.Distance(m_nodes[to].GetPos(), m_nodes[target].GetPos());
 
                         if (searchFrontier[to] == null)
                         {
@@ -554,6 +554,11 @@ public class SparseGraph
                     }
                 }
             }
+        }
+
+        if (!found)
+        {
+            return new List<int>();
         }
 
         int currNodeId = shortestPathTree[target].from;
