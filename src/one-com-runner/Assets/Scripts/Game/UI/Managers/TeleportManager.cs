@@ -747,6 +747,9 @@ public class TeleportManager : MonoBehaviour {
 		int toSide = m_targetTeleport.GetComponent<GridElement>().GetMyPlacement();
 		addVecAgle.Set(0,0);
 
+		if(_rigidbody == null)
+			return;
+
 			if(m_directon.x == 0){
 				addVecAgle.x += -_rigidbody.velocity.normalized.x * m_directon.y;
 			}
