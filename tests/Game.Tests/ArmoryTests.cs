@@ -314,6 +314,49 @@ public class ArmoryTests : PlayerTest, System.IDisposable
         Assert.Same(pool.transform.GetChild(0).gameObject, pool.GetObject());
     }
 
+    // the rope from the wheel (HM_Rope), a wall clicked first: it is drawn from the wall to the mouse, and the click on
+    // the dummy then ties the wall's joint to the dummy's body
+    [Fact]
+    public void TheRopeIsTiedFromAWallToTheDummy()
+    {
+        FreshSave();
+        LoadArmory();
+        var walls = Scene.Obj("walls", typeof(BoxCollider2D));
+        Off<WallManager>(walls);
+        walls.transform.position = new Vector3(-9f, 0f);
+        walls.GetComponent<BoxCollider2D>().size = new Vector2(1f, 10f);
+        var body = dummy.gameObject.AddComponent<Rigidbody2D>();
+        dummy.gameObject.AddComponent<PolygonCollider2D>().points = new[] { new Vector2(-1f, -1f), new Vector2(1f, -1f), new Vector2(1f, 1f), new Vector2(-1f, 1f) };
+        Game.instance.GetRagdoll().Set("m_arrNotDeadPartOfRagdoll", new List<RagdollPart> { dummy });
+        var prefabs = Scene.Obj("prefabs");
+        prefabs.SetActive(false);
+        var prefab = Scene.Child(prefabs, "ROPE", typeof(HM_Rope));
+        prefab.GetComponent<HM_Rope>().Set("m_type", HM_WeaponType.ROPE).Set("m_pointGO", Scene.Child(prefab, "point"))
+            .Set("m_rope", Scene.Child(prefab, "line")).Set("m_wallObj", Scene.Child(prefab, "wall", typeof(DistanceJoint2D)));
+        ((List<GameObject>)creator.Get("m_weaponPrefs")).Add(prefab);
+        Game.instance.goldWeaponsArmory = 1;
+        creator.CreateRope();
+        GameObject rope = creator.currentWeapon;
+        Engine.Frame();
+
+        Camera cam = MainCamera.instance.finalCamera;
+        void Click(Vector3 at)
+        {
+            Input.mousePosition = cam.WorldToScreenPoint(at);
+            Input.Press(KeyCode.Mouse0);
+            Engine.Frame();
+            Input.Release(KeyCode.Mouse0);
+        }
+        Click(new Vector3(-9f, 1f));
+        Input.mousePosition = cam.WorldToScreenPoint(new Vector3(-5f, 1f));
+        Engine.Frame();
+        Assert.Equal(-7f, rope.transform.Find("line").position.x, 3);
+        Click(Vector3.zero);
+        var joint = rope.transform.Find("wall").GetComponent<DistanceJoint2D>();
+        Assert.True(joint.enabled);
+        Assert.Same(body, joint.connectedBody);
+    }
+
     void HitHead()
     {
         Dagger().SendMessage("OnTriggerEnter2D", dummy.GetComponent<BoxCollider2D>());

@@ -390,6 +390,10 @@ public class CampaignTests : PlayerTest
         Find(DOOR).GetComponent<BackgroundDoor>().CreateRagdoll();
         Assert.NotSame(first, m_game.GetRagdoll());
         Assert.Equal(80, m_game.DesertMode().transform.Find("cloudsHolder").childCount);
+        // the next round plays on the desert as it was set back: its first stretch of signs is not built twice
+        m_game.LoadGameScene();
+        Engine.Run(0.5f);
+        Assert.Equal(40, m_game.DesertMode().transform.Find("signsHolder").childCount);
     }
 
     // J7: Master has its own money (15000 and its record's share) and its own room: a block bought and placed is saved

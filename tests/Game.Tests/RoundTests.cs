@@ -208,4 +208,40 @@ public class RoundTests : PlayerTest
         Assert.Equal(170f, m_ragdoll.DealDamage(RagdollPart.T_HEAD, 100, 9, Vector2.zero), 3);
         Assert.Equal(100f, m_ragdoll.DealDamage(RagdollPart.T_HEAD, 100, 5, Vector2.zero), 3);
     }
+
+    // Sandbox collects the damage of one kind of weapon: a weapon counted as another (2 as 1) sets the kind, and a
+    // weapon of another kind then fails it
+    [Fact]
+    public void InSandboxAWeaponOfAnotherKindFailsTheKindCollected()
+    {
+        StartRound(GameMode.M_SANDBOX);
+
+        m_ragdoll.DealDamage(RagdollPart.T_HEAD, 1, 2, Vector2.zero);
+        Assert.False(RagdollDamageChecker.isFailOnThisPlay);
+        m_ragdoll.DealDamage(RagdollPart.T_HEAD, 1, 9, Vector2.zero);
+        Assert.True(RagdollDamageChecker.isFailOnThisPlay);
+    }
+
+    // an achievement counts only what it asks for: four of each of three kinds of monsters (289), two wall guns with no
+    // other weapon between them (17)
+    [Fact]
+    public void AchievementsCountOnlyWhatTheyAskFor()
+    {
+        var monsters = new Achievement289();
+        monsters.Init();
+        for (int i = 0; i < 12; i++) Achievement289.ProgressGoblins();
+        monsters.Update();
+        Assert.False(monsters.IsCompleted());
+        for (int i = 0; i < 4; i++) { Achievement289.ProgressFishes(); Achievement289.ProgressMonsters(); }
+        monsters.Update();
+        Assert.True(monsters.IsCompleted());
+
+        BaseAchievement guns = new Achievement17();
+        guns.Init();
+        Achievement17.Progress(GridElement.PLACEMENT_L_WALL);
+        guns.OnWeaponAttack(9, null);
+        Achievement17.Progress(GridElement.PLACEMENT_R_WALL);
+        guns.Update();
+        Assert.False(guns.IsCompleted());
+    }
 }
