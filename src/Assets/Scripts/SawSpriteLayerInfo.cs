@@ -1,7 +1,0 @@
-using UnityEngine;
-
-public class SawSpriteLayerInfo
-{
-    public SpriteRenderer sprite;
-    public int orderInLayer;
-}
