@@ -12,7 +12,7 @@ public class HM_Box : MonoBehaviour
 	public GameObject m_popFX;
 	public float m_maxHealth = 500;
 	private int m_money = 100;
-	public int m_partType = (int)(RagdollPart.T_BOX_1);
+	public int m_partType = RagdollPart.T_BOX_1;
 
 	private Ragdoll m_ragdoll;
 	private RagdollPart m_part;
@@ -43,7 +43,7 @@ public class HM_Box : MonoBehaviour
 	{
 		m_part = GetComponent<RagdollPart> ();
 		m_part.Init (m_maxHealth, m_partType);
-		if (m_partType != (int)(RagdollPart.T_BOX_4))
+		if (m_partType != RagdollPart.T_BOX_4)
 		{
 			m_progressor = transform.Find ("circle_progressor").GetComponent <CircleProgressor> ();
 			m_progressor.SetLayer ("Ragdoll", 8);
@@ -51,13 +51,13 @@ public class HM_Box : MonoBehaviour
 		
 		switch (m_partType)
 		{
-		case (int)(RagdollPart.T_BOX_1) : m_money = MONEY_BOX_1;
+		case RagdollPart.T_BOX_1 : m_money = MONEY_BOX_1;
 			break;
-		case (int)(RagdollPart.T_BOX_2) : m_money = MONEY_BOX_2;
+		case RagdollPart.T_BOX_2 : m_money = MONEY_BOX_2;
 			break;
-		case (int)(RagdollPart.T_BOX_3) : m_money = MONEY_BOX_3;
+		case RagdollPart.T_BOX_3 : m_money = MONEY_BOX_3;
 			break;
-		case (int)(RagdollPart.T_BOX_4) :
+		case RagdollPart.T_BOX_4 :
 
 			{
 				
@@ -97,7 +97,7 @@ public class HM_Box : MonoBehaviour
 	void Update ()
 	{
 
-		if (m_partType != (int)(RagdollPart.T_BOX_4))
+		if (m_partType != RagdollPart.T_BOX_4)
 		{
 			m_progressor.SetVals ((int)m_part.m_health, (int)m_part.GetMaxHealth ());
 		}
@@ -187,13 +187,13 @@ public class HM_Box : MonoBehaviour
 
 			switch (m_partType)
 			{
-			case (int)(RagdollPart.T_BOX_1) :	GameSave.gameData.m_box1Destroyed = true;
+			case RagdollPart.T_BOX_1 :	GameSave.gameData.m_box1Destroyed = true;
 				break;
-			case (int)(RagdollPart.T_BOX_2) : GameSave.gameData.m_box2Destroyed = true;
+			case RagdollPart.T_BOX_2 : GameSave.gameData.m_box2Destroyed = true;
 				break;
-			case (int)(RagdollPart.T_BOX_3) : GameSave.gameData.m_box3Destroyed = true;
+			case RagdollPart.T_BOX_3 : GameSave.gameData.m_box3Destroyed = true;
 				break;
-			case (int)(RagdollPart.T_BOX_4) : GameSave.gameData.m_box4Destroyed = true;
+			case RagdollPart.T_BOX_4 : GameSave.gameData.m_box4Destroyed = true;
 				break;
 			}
 

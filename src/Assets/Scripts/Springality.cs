@@ -196,14 +196,14 @@ public class Springality : MonoBehaviour
 
         // Head
         Vector2 impuls = new Vector2(Random.Range(-1, 2), Random.Range(-1, 2));
-        ragdoll.GetPartByType((int)RagdollPart.T_BODY_0).SetImpuls(impuls.normalized * Random.Range(2, 4));
+        ragdoll.GetPartByType(RagdollPart.T_BODY_0).SetImpuls(impuls.normalized * Random.Range(2, 4));
 
         // Hands
         impuls.Set(Random.Range(-1, 2), Random.Range(-1, 2));
-        ragdoll.GetPartByType((int)RagdollPart.T_BODY_1).SetImpuls(impuls.normalized * Random.Range(2, 4));
+        ragdoll.GetPartByType(RagdollPart.T_BODY_1).SetImpuls(impuls.normalized * Random.Range(2, 4));
 
         impuls.Set(Random.Range(-1, 2), Random.Range(-1, 2));
-        ragdoll.GetPartByType((int)RagdollPart.T_BODY_2).SetImpuls(impuls.normalized * Random.Range(2, 4));
+        ragdoll.GetPartByType(RagdollPart.T_BODY_2).SetImpuls(impuls.normalized * Random.Range(2, 4));
 
 
         //Генерим кровищу

@@ -29,7 +29,7 @@ public class Stakality : MonoBehaviour
         m_bloodManager = GameObject.Find("DecalManager").GetComponent<DecalManager>();
 
         m_ragdoll = GameObject.Find("ragdoll").GetComponent<Ragdoll>();
-        m_mainBody = m_ragdoll.GetPartByType((int)RagdollPart.T_BODY_0);
+        m_mainBody = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
         m_mainBody.rigidbody.constraints = RigidbodyConstraints2D.FreezePositionX | RigidbodyConstraints2D.FreezeRotation;
 
         Vector3 pos = Vector3.zero;
@@ -121,9 +121,9 @@ public class Stakality : MonoBehaviour
     /// </summary>
     public void ConnectBody()
     {
-        m_ragdoll.GetPartByType((int)RagdollPart.T_BODY_0).gameObject.GetComponent<SpriteRenderer>().enabled = false;
-        m_ragdoll.GetPartByType((int)RagdollPart.T_BODY_1).gameObject.GetComponent<SpriteRenderer>().enabled = false;
-        m_ragdoll.GetPartByType((int)RagdollPart.T_BODY_2).gameObject.GetComponent<SpriteRenderer>().enabled = false;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_0).gameObject.GetComponent<SpriteRenderer>().enabled = false;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_1).gameObject.GetComponent<SpriteRenderer>().enabled = false;
+        m_ragdoll.GetPartByType(RagdollPart.T_BODY_2).gameObject.GetComponent<SpriteRenderer>().enabled = false;
     }
 
     /// <summary>

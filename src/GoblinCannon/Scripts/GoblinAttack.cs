@@ -66,38 +66,38 @@ public class GoblinAttack : GoblinBaseState
 
         switch(part.GetPartType())
         {
-            case (int)RagdollPart.T_BODY_0:
-            case (int)RagdollPart.T_HEAD:
-            case (int)RagdollPart.T_BODY_1:
-            case (int)RagdollPart.T_BODY_2:
+            case RagdollPart.T_BODY_0:
+            case RagdollPart.T_HEAD:
+            case RagdollPart.T_BODY_1:
+            case RagdollPart.T_BODY_2:
             {
                 attackPos.x = -0.15f;
                 break;
             }
-            case (int)RagdollPart.T_ARM_L_0:
-            case (int)RagdollPart.T_ARM_L_1:
-            case (int)RagdollPart.T_ARM_R_0:
-            case (int)RagdollPart.T_ARM_R_1:
+            case RagdollPart.T_ARM_L_0:
+            case RagdollPart.T_ARM_L_1:
+            case RagdollPart.T_ARM_R_0:
+            case RagdollPart.T_ARM_R_1:
             {
                 attackPos.x = -0.1f;
                 break;
             }
-            case (int)RagdollPart.T_LEG_L_0:
+            case RagdollPart.T_LEG_L_0:
             {
                 attackPos.x = -0.2f;
                 break;
             }
-            case (int)RagdollPart.T_LEG_L_1:
-            case (int)RagdollPart.T_LEG_R_0:
-            case (int)RagdollPart.T_LEG_R_1:
+            case RagdollPart.T_LEG_L_1:
+            case RagdollPart.T_LEG_R_0:
+            case RagdollPart.T_LEG_R_1:
             {
                 attackPos.x = -0.3f;
                 break;
             }
-            case (int)RagdollPart.T_BOX_1:
-            case (int)RagdollPart.T_BOX_2:
-            case (int)RagdollPart.T_BOX_3:
-            case (int)RagdollPart.T_BOX_4:
+            case RagdollPart.T_BOX_1:
+            case RagdollPart.T_BOX_2:
+            case RagdollPart.T_BOX_3:
+            case RagdollPart.T_BOX_4:
             {
                 attackPos.Normalize();
                 attackPos *= 0.4f;

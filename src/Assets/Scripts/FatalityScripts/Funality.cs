@@ -249,9 +249,9 @@ public class Funality : MonoBehaviour
     {
         for (int i = 0; i < m_parts.Count; i++)
         {
-            if (m_parts[i].GetPartType() != (int)RagdollPart.T_BODY_0 &&
-                m_parts[i].GetPartType() != (int)RagdollPart.T_BODY_1 &&
-                m_parts[i].GetPartType() != (int)RagdollPart.T_BODY_2)
+            if (m_parts[i].GetPartType() != RagdollPart.T_BODY_0 &&
+                m_parts[i].GetPartType() != RagdollPart.T_BODY_1 &&
+                m_parts[i].GetPartType() != RagdollPart.T_BODY_2)
             {
                 m_parts[i].HideSprite();
             }

@@ -9,7 +9,7 @@ public class FunalityTeleportSensor : MonoBehaviour
     {
         if(collision.tag == "Player")
         {
-            if (collision.GetComponent<RagdollPart>().GetPartType() == (int)RagdollPart.T_BODY_1)
+            if (collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_1)
             {
                 m_funality.SetCameraFollow(true);
             }

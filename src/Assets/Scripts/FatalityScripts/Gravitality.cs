@@ -26,9 +26,9 @@ public class Gravitality : MonoBehaviour
         m_ragdoll = Game.instance.GetRagdoll();
         m_bloodManager = Game.instance.decalManager;
         m_ragdoll.BreakApart();
-        m_body0 = m_ragdoll.GetPartByType((int)RagdollPart.T_BODY_0);
-        m_body1 = m_ragdoll.GetPartByType((int)RagdollPart.T_BODY_1);
-        m_body2 = m_ragdoll.GetPartByType((int)RagdollPart.T_BODY_2);
+        m_body0 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_0);
+        m_body1 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_1);
+        m_body2 = m_ragdoll.GetPartByType(RagdollPart.T_BODY_2);
         m_body0.rigidbody.gravityScale = 0f;
         m_body1.rigidbody.gravityScale = 0f;
         m_body2.rigidbody.gravityScale = 0f;

@@ -20,9 +20,9 @@ public class GravitalityWave : MonoBehaviour
         RagdollPart body = _collider.gameObject.GetComponent<RagdollPart>();
         if (body != null)
         {
-            if (body.GetPartType() == (int)RagdollPart.T_BODY_0
-                || body.GetPartType() == (int)RagdollPart.T_BODY_1
-                || body.GetPartType() == (int)RagdollPart.T_BODY_2)
+            if (body.GetPartType() == RagdollPart.T_BODY_0
+                || body.GetPartType() == RagdollPart.T_BODY_1
+                || body.GetPartType() == RagdollPart.T_BODY_2)
             {
                 if (m_canTear)
                 {

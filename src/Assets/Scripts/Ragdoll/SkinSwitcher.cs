@@ -69,7 +69,7 @@ public class SkinSwitcher : MonoBehaviour
     private void SwitchPart()
     {   
         int GeteDmgLvl = m_part.damageLvl;
-        if (m_part.GetPartType() == (int)RagdollPart.T_HEAD && GeteDmgLvl == 0)
+        if (m_part.GetPartType() == RagdollPart.T_HEAD && GeteDmgLvl == 0)
         {
             if (m_needSwitchEmotion) 
             {
@@ -85,9 +85,9 @@ public class SkinSwitcher : MonoBehaviour
         {
             m_spriteRenderer.sprite = m_skin.GetSprite (m_part.GetPartType (), GeteDmgLvl);
         }            
-        else if (m_part.GetPartType() != (int)RagdollPart.T_BODY_0 && 
-            m_part.GetPartType() != (int)RagdollPart.T_BODY_1 
-            && m_part.GetPartType() != (int)RagdollPart.T_BODY_2 )
+        else if (m_part.GetPartType() != RagdollPart.T_BODY_0 && 
+            m_part.GetPartType() != RagdollPart.T_BODY_1 
+            && m_part.GetPartType() != RagdollPart.T_BODY_2 )
         {
             m_spriteRenderer.sprite = m_skin.GetSprite (m_part.GetPartType (), GeteDmgLvl);
         }

@@ -69,7 +69,7 @@ public class HelmetManager : MonoBehaviour {
 
 		} else {
 			Game game = Game.instance;
-			game.GetRagdoll().GetPartByType((int)RagdollPart.T_HEAD).transform.Find("helmet").Find("staticHelmet").gameObject.GetComponent<SpriteRenderer>().sprite = m_helmets[m_currentHelmet];
+			game.GetRagdoll().GetPartByType(RagdollPart.T_HEAD).transform.Find("helmet").Find("staticHelmet").gameObject.GetComponent<SpriteRenderer>().sprite = m_helmets[m_currentHelmet];
 		}
 	}
 
@@ -84,7 +84,7 @@ public class HelmetManager : MonoBehaviour {
 
 		Game game = Game.instance;
 
-		GameObject staticHelmetGO = game.GetRagdoll().GetPartByType((int)RagdollPart.T_HEAD).transform.Find("helmet").Find("staticHelmet").gameObject;
+		GameObject staticHelmetGO = game.GetRagdoll().GetPartByType(RagdollPart.T_HEAD).transform.Find("helmet").Find("staticHelmet").gameObject;
 		GameObject brokenHelmetGO = Instantiate (m_brokenHelmets[m_currentHelmet]);
  		m_helmetSpriteRenderer = brokenHelmetGO.GetComponent<SpriteRenderer>();
 
@@ -169,12 +169,12 @@ public class HelmetManager : MonoBehaviour {
 		if (SkinManager.instance.skinType == SkinEnum.Robot) { // убираем все каски для Робота
 			GameObject.Find("GameBackground").transform.Find("door").Find("holder").Find("border").Find("body").Find("GameObject").Find("helmetDrop").gameObject.SetActive(false);
 			if (game.GetRagdoll () != null) {
-				game.GetRagdoll ().GetPartByType ((int)RagdollPart.T_HEAD).transform.Find ("helmet").Find ("staticHelmet").gameObject.SetActive (false);
+				game.GetRagdoll ().GetPartByType (RagdollPart.T_HEAD).transform.Find ("helmet").Find ("staticHelmet").gameObject.SetActive (false);
 			}
 		} else {
 			GameObject.Find("GameBackground").transform.Find("door").Find("holder").Find("border").Find("body").Find("GameObject").Find("helmetDrop").gameObject.SetActive(true);
-			if (game.GetRagdoll () != null && game.GetRagdoll ().GetPartByType ((int)RagdollPart.T_HEAD).transform.Find ("helmet").Find ("staticHelmet") != null) {
-				game.GetRagdoll ().GetPartByType ((int)RagdollPart.T_HEAD).transform.Find ("helmet").Find ("staticHelmet").gameObject.SetActive (true);
+			if (game.GetRagdoll () != null && game.GetRagdoll ().GetPartByType (RagdollPart.T_HEAD).transform.Find ("helmet").Find ("staticHelmet") != null) {
+				game.GetRagdoll ().GetPartByType (RagdollPart.T_HEAD).transform.Find ("helmet").Find ("staticHelmet").gameObject.SetActive (true);
 			}
 		}
 	}

@@ -166,7 +166,7 @@ public class Wheel : BaseWeapon
         }
         if (!flag)
             return;
-        this.m_ragdoll.onWheel = (Wheel) null;
+        this.m_ragdoll.onWheel = null;
     } //end FixedUpdate()
 
     private void DamageAllParts()
@@ -236,7 +236,7 @@ public class Wheel : BaseWeapon
         if (!((Object) part.GetRagdoll().onWheel == (Object) this) && !((Object) part.GetRagdoll().onWheel == (Object) null) && !part.IsBoxPartType() || this.m_ammo <= 0)
             return;
         if (!part.IsBoxPartType())
-            part.GetRagdoll().onWheel = (Wheel) this;
+            part.GetRagdoll().onWheel = this;
         if (!this.m_inHold)
         {
             --this.m_ammo;
@@ -301,7 +301,7 @@ public class Wheel : BaseWeapon
 
     private void ReleaseRagdoll()
     {
-        this.m_ragdoll.onWheel = (Wheel) null;
+        this.m_ragdoll.onWheel = null;
         this.m_inHold = false;
         this.m_parts.Clear();
         for (int index = 0; index < m_newRagdollJoints.Count; ++index)

@@ -122,7 +122,7 @@ public class Bombality : MonoBehaviour
 	{
         if( !_isMainBody )
 		{
-			m_target = m_ragdoll.GetPartByType( (int)RagdollPart.T_BODY_2 ).gameObject;
+			m_target = m_ragdoll.GetPartByType( RagdollPart.T_BODY_2 ).gameObject;
 		}
         else
 		{
@@ -236,21 +236,21 @@ public class Bombality : MonoBehaviour
 				{
 					force.x = force.x * -1;
 				}
-				ragdoll.GetPartByType( (int)RagdollPart.T_BODY_0 ).SetImpuls( force );
+				ragdoll.GetPartByType( RagdollPart.T_BODY_0 ).SetImpuls( force );
 
                 force.Set(UnityEngine.Random.Range(1, 2), UnityEngine.Random.Range(1.0f, 1.5f));
                 if ( UnityEngine.Random.Range( 0,100 ) > 50 )
 				{
 					force.x = force.x * -1;
 				}
-				ragdoll.GetPartByType( (int)RagdollPart.T_BODY_1 ).SetImpuls( force );
+				ragdoll.GetPartByType( RagdollPart.T_BODY_1 ).SetImpuls( force );
 				
                 force.Set(UnityEngine.Random.Range(1, 2), UnityEngine.Random.Range(1.0f, 1.5f));
                 if ( UnityEngine.Random.Range( 0,100 ) > 50 )
 				{
 					force.x = force.x * -1;
 				}
-				ragdoll.GetPartByType( (int)RagdollPart.T_BODY_2 ).SetImpuls( force );
+				ragdoll.GetPartByType( RagdollPart.T_BODY_2 ).SetImpuls( force );
 			}
 			yield return null;
 		}

@@ -175,7 +175,7 @@ public class Coldweaponality : MonoBehaviour
 	{
 		m_sword = Instantiate( m_swordPrev );
 
-		var pos = Game.instance.GetRagdoll().GetPartByType( (int)RagdollPart.T_BODY_1 ).transform.position;
+		var pos = Game.instance.GetRagdoll().GetPartByType( RagdollPart.T_BODY_1 ).transform.position;
 		pos.y = 15;
 		m_sword.transform.position = pos;
 
@@ -271,7 +271,7 @@ public class Coldweaponality : MonoBehaviour
 
 		weapon.transform.position = pos;
 
-		var target = Game.instance.GetRagdoll().GetPartByType( (int)RagdollPart.T_BODY_0).transform.position;
+		var target = Game.instance.GetRagdoll().GetPartByType( RagdollPart.T_BODY_0).transform.position;
 		m_weaponsObj.Add( weapon );
 		var force = GetForceForThrow( weapon.transform.position, target );
 		force *= 2;
@@ -295,7 +295,7 @@ public class Coldweaponality : MonoBehaviour
 	private void CheckRagdollPos()
 	{
 		var ragdoll = Game.instance.GetRagdoll();
-		RagdollPart ragdollHead = ragdoll.GetPartByType( (int)RagdollPart.T_BODY_0 );
+		RagdollPart ragdollHead = ragdoll.GetPartByType( RagdollPart.T_BODY_0 );
 	
 		if( ragdollHead.transform.position.x < -7.0f )
 		{

@@ -40,8 +40,8 @@ public class PitchforkalitySensor : MonoBehaviour
             }
 
             int partType = collision.gameObject.GetComponent<RagdollPart>().GetPartType();
-            if (partType == (int)RagdollPart.T_BODY_0 || partType == (int)RagdollPart.T_BODY_1 ||
-                partType == (int)RagdollPart.T_BODY_2)
+            if (partType == RagdollPart.T_BODY_0 || partType == RagdollPart.T_BODY_1 ||
+                partType == RagdollPart.T_BODY_2)
             {
                 Game.instance.GetRagdoll().BreakApart();
             }

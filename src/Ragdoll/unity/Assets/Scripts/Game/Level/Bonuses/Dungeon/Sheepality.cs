@@ -199,9 +199,9 @@ public class Sheepality : MonoBehaviour
 	{
 		if (collision.tag == "Player")
 		{
-			if(collision.GetComponent<RagdollPart>().GetPartType() == (int)RagdollPart.T_BODY_0 ||
-				collision.GetComponent<RagdollPart>().GetPartType() == (int)RagdollPart.T_BODY_1 ||
-				collision.GetComponent<RagdollPart>().GetPartType() == (int)RagdollPart.T_BODY_2)
+			if(collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_0 ||
+				collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_1 ||
+				collision.GetComponent<RagdollPart>().GetPartType() == RagdollPart.T_BODY_2)
 			{
 				m_ragdollOnFloor = true;
             }
