@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J4 the Armory (hand mode 5): its money, weapons, unlocks and rounds (issue 9), and its achievements (issue 8).
+// The Armory (hand mode 5): its money, weapons, unlocks and rounds, and its achievements.
 public class ArmoryTests : PlayerTest, System.IDisposable
 {
     GUIAchievement[] slots = new GUIAchievement[3];

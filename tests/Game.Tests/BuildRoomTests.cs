@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J8: building a trap room in the Lab: a weapon is bought, carried by the mouse and placed on a free cell of a zone it
+// Building a trap room in the Lab: a weapon is bought, carried by the mouse and placed on a free cell of a zone it
 // may stand in; it is sold back, cleared by a clear zone, saved for the mode and loaded back on the same cells.
 public class BuildRoomTests : PlayerTest
 {

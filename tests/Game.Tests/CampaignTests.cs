@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J3 Lab/Dungeon campaign, J5 Sandbox, J6 Desert records, J7 Master: each mode entered as the main menu leaves it (the
+// The Lab/Dungeon campaign, Sandbox, Desert records, Master: each mode entered as the main menu leaves it (the
 // save on disk, GameMode's mode) into building_scene_new, which the test builds; Game.Start joins it on the first frame.
 // A round goes as the game runs it: the door's animation event makes the dummy, Start loads game_scene (whose
 // StartGameScript the test puts there), bullets hit the parts as physics delivers them, Stop clears the screen.
@@ -293,7 +293,7 @@ public class CampaignTests : PlayerTest
         Assert.False(GameSave.IsDesertModeAvailable());
     }
 
-    // J5: Sandbox opens every weapon at full upgrade and shows $99999 whatever is paid (the typed "givemedollars" too);
+    // Sandbox opens every weapon at full upgrade and shows $99999 whatever is paid (the typed "givemedollars" too);
     // a round's record is its own and pays nothing, and no achievement moves
     [Fact]
     public void SandboxHasEveryWeaponAtFullUpgradeEndlessMoneyAndItsOwnRecord()
@@ -334,7 +334,7 @@ public class CampaignTests : PlayerTest
         Assert.Equal(50000, GameSave.GetDamageRecordSandbox());
     }
 
-    // J6: in the Desert (DestroyerMode's prefab, loaded from Resources, makes the sand, hills and clouds) the records
+    // In the Desert (DestroyerMode's prefab, loaded from Resources, makes the sand, hills and clouds) the records
     // follow the dummy's body as physics moves it: highest, furthest right, turns, path, top speed and time in the air
     // (until a part touches the floor's trigger); when it lies still the stats panel comes and the records beaten are
     // saved, the others kept
@@ -396,7 +396,7 @@ public class CampaignTests : PlayerTest
         Assert.Equal(40, m_game.DesertMode().transform.Find("signsHolder").childCount);
     }
 
-    // J7: Master has its own money (15000 and its record's share) and its own room: a block bought and placed is saved
+    // Master has its own money (15000 and its record's share) and its own room: a block bought and placed is saved
     // when the round ends, and on the next visit it stands again, paid for again
     [Fact]
     public void MasterHasItsOwnMoneyAndRoomSavedAndBuiltAgain()

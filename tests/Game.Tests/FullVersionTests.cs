@@ -5,7 +5,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-// J16: the buy dialog for premium weapons — the full-version purchase (IAPManager) and the rewarded ad for starts (AdsManager).
+// The buy dialog for premium weapons — the full-version purchase (IAPManager) and the rewarded ad for starts (AdsManager).
 public class FullVersionTests : PlayerTest
 {
     public FullVersionTests()

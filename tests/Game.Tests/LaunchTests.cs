@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J1: the launch — LogoScene leaves the logo after 3 s of game time for "video_permission".
+// The launch — LogoScene leaves the logo after 3 s of game time for "video_permission".
 public class LaunchTests : PlayerTest
 {
     [Fact]

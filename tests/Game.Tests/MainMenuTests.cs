@@ -4,8 +4,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J1/J2: the main menu shows which modes are open, and the mode chosen is loaded with its own data.
-// J14: volumes and language are kept in PlayerPrefs and come back at the next start.
+// The main menu shows which modes are open, and the mode chosen is loaded with its own data.
+// Volumes and language are kept in PlayerPrefs and come back at the next start.
 public class MainMenuTests : PlayerTest
 {
     const string D = "doors_holder/doors_mobile/", B = D + "mainMenuButtons/", O = D + "options/";
@@ -72,7 +72,7 @@ public class MainMenuTests : PlayerTest
             GameObject slot = Scene.Child(c, "BaseGUI/achievement_" + i, typeof(Animator), typeof(GUIAchievement));
             foreach (string t in "ach_num caption description reward".Split(' ')) Scene.Child(slot, t, typeof(Text));
             Scene.Child(slot, "ach_progress"); Scene.Child(slot, "description2_bg");
-            slot.SetActive(false); // its achievement is J3's
+            slot.SetActive(false); // its achievement is the Lab campaign's
             baseGui.Set("m_ach" + i, slot.GetComponent<GUIAchievement>());
         }
         var health = Scene.Child(c, "HealthGUI", typeof(HealthGUI)).GetComponent<HealthGUI>()

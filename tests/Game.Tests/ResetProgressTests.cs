@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J15: the main menu resets the Lab, the Dungeon or the Armory: that mode's achievements, upgrades, money and record
+// The main menu resets the Lab, the Dungeon or the Armory: that mode's achievements, upgrades, money and record
 // are cleared and saved, its room file is deleted, and the other modes keep theirs; on a brand-new save too.
 public class ResetProgressTests : PlayerTest
 {

@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J11: a Lab room is saved under a name from the pause menu (with its picture), listed, loaded back with the same
+// A Lab room is saved under a name from the pause menu (with its picture), listed, loaded back with the same
 // weapons and cost, refused when the player can't afford it, and deleted.
 public class RoomsTests : PlayerTest
 {

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J9: a round against the dummy through Ragdoll, RagdollPart, DamagesManager and its Pool, HealthGUI, GameMode, GameSave
+// A round against the dummy through Ragdoll, RagdollPart, DamagesManager and its Pool, HealthGUI, GameMode, GameSave
 // and FatalityManager. The test is the scene: it sets what Game.Start, GUIManager.Init and the Inspector would, readies
 // and drops the dummy as Game.CreateRagdoll/StartGame do, and delivers a bullet's collision with a part as physics would.
 public class RoundTests : PlayerTest
@@ -176,7 +176,7 @@ public class RoundTests : PlayerTest
         Assert.Equal(75, PlayerMoney.GetDollars());
     }
 
-    // issue 4: the part a caller names takes the blow, 15 % of it going to the body
+    // the part a caller names takes the blow, 15 % of it going to the body
     [Fact]
     public void ThePartNamedTakesTheDamageAndTheBodyItsShare()
     {

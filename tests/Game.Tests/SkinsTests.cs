@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// J12: the skin menu of the building scene: an open hat or skin is picked, saved and worn (again after a restart); a
+// The skin menu of the building scene: an open hat or skin is picked, saved and worn (again after a restart); a
 // closed one is refused. The tutorial's end opens hat 9 at the next load.
 public class SkinsTests : PlayerTest
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// J10 upgrades, J13 tutorials, J17 rate the app, J18 exit to the main menu, J19 typed cheats.
+// Upgrades, tutorials, rating the app, exit to the main menu, typed cheats.
 public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
 {
     GUIManager gui;
@@ -298,7 +298,7 @@ public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
         Input.Release(KeyCode.Mouse0);
     }
 
-    // J10: the mine picked and upgraded three times with €3: two levels (its cap), the placed mine follows, €1 is left,
+    // The mine picked and upgraded three times with €3: two levels (its cap), the placed mine follows, €1 is left,
     // and closing the screen saves the levels, the euros and the room
     [Fact]
     public void UpgradesSpendOneEuroALevelUpToTheCapAndAreSavedOnClose()
@@ -325,7 +325,7 @@ public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
         Assert.Equal(1, GameSave.gameData.m_euros);
     }
 
-    // J10's rules (Dungeon): a cap of 1, no euro no level; resetting the explosives refunds their euros (the fish's too),
+    // The upgrades' rules (Dungeon): a cap of 1, no euro no level; resetting the explosives refunds their euros (the fish's too),
     // sells their placed weapons and keeps the others; in the Sandbox a reset does nothing
     [Fact]
     public void ResetRefundsTheCategorysEurosAndWeaponsCapsHoldAndAnEmptyPurseOrTheSandboxChangeNothing()
@@ -364,7 +364,7 @@ public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
         Assert.Equal(4, PlayerMoney.GetEuros());
     }
 
-    // J13 Lab: 0 → 1 the button, a mine off the centre does not count, 3 the centred mine, the round's end shows step 4,
+    // The Lab tutorial: 0 → 1 the button, a mine off the centre does not count, 3 the centred mine, the round's end shows step 4,
     // 5 the clear screen, 6/7 the damage stats shown/hidden, 8 the button, 9 a euro at the clear screen, 10 the upgrades
     [Fact]
     public void TheLabTutorialAdvancesOnItsActionsAndIsSaved()
@@ -415,7 +415,7 @@ public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
         Assert.Equal(3, GameSave.GetTutorialProgress());
     }
 
-    // J13 Armory: 1 the button, 3 the weapons wheel closed, 5 the clear screen, 6 the button, 10 after six Armory
+    // The Armory tutorial: 1 the button, 3 the weapons wheel closed, 5 the clear screen, 6 the button, 10 after six Armory
     // achievements (the hand weapons shown), 11 a weapon's info
     [Fact]
     public void TheArmoryTutorialAdvancesOnItsActionsAndIsSaved()
@@ -481,7 +481,7 @@ public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
         Assert.Equal(11, GameSave.GetArmoryTutorialProgress());
     }
 
-    // J17: no menu until the round's bar passes the icon beyond x 870; then the next dummy brings it, once; rating is kept
+    // No menu until the round's bar passes the icon beyond x 870; then the next dummy brings it, once; rating is kept
     [Fact]
     public void TheRateMenuShowsOnceAfterTheRecordPassesTheMarkAndRatingIsRemembered()
     {
@@ -515,7 +515,7 @@ public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
         Assert.Equal(3, GameSave.gameData.m_appRatingShown);
     }
 
-    // J18 from the building screen
+    // Exit from the building screen
     [Fact]
     public void ExitToTheMainMenuSavesTheRoomClearsTheSceneAndLoadsTheMenu()
     {
@@ -537,7 +537,7 @@ public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
             Assert.Equal(WeaponManager.WEAPON_MINE, ((RoomData)new BinaryFormatter().Deserialize(room)).m_objects.Single().type);
     }
 
-    // J18 mid-round: the room is not saved (it holds the round's state) but the damage so far is the record
+    // Exit mid-round: the room is not saved (it holds the round's state) but the damage so far is the record
     [Fact]
     public void ExitDuringARoundSavesItsDamageAsTheRecordButNotTheRoom()
     {
@@ -562,7 +562,7 @@ public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
         Assert.Equal(1000, GameSave.GetDamageRecord());
     }
 
-    // J19: the words typed letter by letter in build mode
+    // The words typed letter by letter in build mode
     [Fact]
     public void CheatsTypedInBuildModeGiveEurosAndDollarsAndAnUnknownWordNothing()
     {
@@ -579,7 +579,7 @@ public class UpgradesTutorialsRateExitCheatsTests : PlayerTest
         Assert.Equal(new[] { 50, 25075 }, new[] { PlayerMoney.GetEuros(), PlayerMoney.GetDollars() });
     }
 
-    // J19: "killdummy" does nothing to the dummy in the door, and finishes it in a round
+    // "killdummy" does nothing to the dummy in the door, and finishes it in a round
     [Fact]
     public void KilldummyTypedInARoundFinishesTheDummy()
     {
