@@ -210,7 +210,7 @@ public class PlacementGrid : MonoBehaviour
 		element.Init();
 
 		// a saw path node loaded back lays its path from the node before it again (tiles are not saved)
-		if( type == 51 )
+		if( type == WeaponManager.WEAPON_M_SAW_TILE )
 		{
 			SawTilesManager.instance.BuildSegment( obj.GetComponent<SawPathNodePlacer>(), pay );
 		}
@@ -282,12 +282,12 @@ public class PlacementGrid : MonoBehaviour
 		obj.GetComponent<GridElement>().SetWeaponType( type );
 
 		// a saw path node is numbered (after the highest number, as nodes may have been removed) before it starts
-		if( type == 51 )
+		if( type == WeaponManager.WEAPON_M_SAW_TILE )
 		{
 			int id = 1;
 			foreach( GameObject other in m_paid.Keys )
 			{
-				if( other.GetComponent<GridElement>().GetWeaponType() == 51 )
+				if( other.GetComponent<GridElement>().GetWeaponType() == WeaponManager.WEAPON_M_SAW_TILE )
 				{
 					id = Mathf.Max( id, other.GetComponent<SawPathNodePlacer>().id + 1 );
 				}
@@ -300,7 +300,7 @@ public class PlacementGrid : MonoBehaviour
 		WeaponsCounter.AddWeapon( type );
 		if( m_buildingGUI != null )
 		{
-			if( ( type == 12 || type == 32 ) && WeaponsCounter.IsWeaponEnded( type ) )
+			if( ( type == WeaponManager.WEAPON_HOOK || type == WeaponManager.WEAPON_MONSTRO ) && WeaponsCounter.IsWeaponEnded( type ) )
 			{
 				m_buildingGUI.EnableButton( type, false );
 			}
@@ -312,12 +312,12 @@ public class PlacementGrid : MonoBehaviour
 		{
 			secondPart = GameObject.Find( "Managers" ).GetComponent<TeleportManager>().teleportCount > 1;
 		}
-		else if( type == 13 )
+		else if( type == WeaponManager.WEAPON_LIGHTNING )
 		{
 			LightningManager.AddLightnings( obj );
 			secondPart = obj.GetComponent<Tesla>().connectedLightning != null;
 		}
-		else if( type == 34 )
+		else if( type == WeaponManager.WEAPON_MINI_LASER )
 		{
 			MiniLaserManager.AddLaser( obj );
 			secondPart = obj.GetComponent<MiniLaser>().connectedLaser != null;
@@ -1088,25 +1088,25 @@ public class PlacementGrid : MonoBehaviour
 			m_buildingGUI.SetCountWeapon( type, WeaponsCounter.GetWeaponRemaining( type ) );
 			switch( type )
 			{
-			case 12:
-			case 32:
+			case WeaponManager.WEAPON_HOOK:
+			case WeaponManager.WEAPON_MONSTRO:
 				m_buildingGUI.EnableButton( type, true );
 				break;
 			case 8:
 			case 63:
 				m_buildingGUI.EnableTeleportButton( type );
 				break;
-			case 11:
-			case 57:
+			case WeaponManager.WEAPON_BLOCK:
+			case WeaponManager.WEAPON_M_BLOCK:
 				m_buildingGUI.EnableBlockButton( type );
 				break;
-			case 23:
+			case WeaponManager.WEAPON_DISCO:
 				m_buildingGUI.EnableDiscoButton();
 				break;
-			case 54:
+			case WeaponManager.WEAPON_M_DRAGON_FIRE:
 				m_buildingGUI.EnableDragonFireButton();
 				break;
-			case 55:
+			case WeaponManager.WEAPON_M_DRAGON_FROST:
 				m_buildingGUI.EnableDragonFrostButton();
 				break;
 			}
@@ -1119,12 +1119,12 @@ public class PlacementGrid : MonoBehaviour
 		{
 			GameObject.Find( "Managers" ).GetComponent<TeleportManager>().RemoveTeleport( obj );
 		}
-		else if( type == 13 )
+		else if( type == WeaponManager.WEAPON_LIGHTNING )
 		{
 			LightningManager.RemoveLightnings( obj );
 			DeleteObject( obj.GetComponent<Tesla>().connectedLightning );
 		}
-		else if( type == 34 )
+		else if( type == WeaponManager.WEAPON_MINI_LASER )
 		{
 			MiniLaserManager.RemoveLaser( obj );
 			DeleteObject( obj.GetComponent<MiniLaser>().connectedLaser );
@@ -1288,7 +1288,7 @@ public class PlacementGrid : MonoBehaviour
 
 	public static bool IsWeaponHasSecondPart( int type )
 	{
-		return type == 8 || type == 63 || type == 13 || type == 34;
+		return type == 8 || type == 63 || type == WeaponManager.WEAPON_LIGHTNING || type == WeaponManager.WEAPON_MINI_LASER;
 	}
 
 	public List<GameObject> GetObjects()
