@@ -549,14 +549,14 @@ public class GameSave : MonoBehaviour
 					false, true, objectType.placementType, objectType.scale, objectType.rotationSpeed);
 
 				if (newObject != null) {
-					if (objectType.type == 8 || objectType.type == HM_All) {
+					if (objectType.type == 8 || objectType.type == 63) {
 						if (TeleportManager.instance.teleportCount > 1)
 							PlayerMoney.IncDollars (Game.instance.placementGrid.GetCost (objectType.type), false);
 					}
-					if (objectType.type == A_Springality && newObject.GetComponent<MiniLaser> ().connectedLaser != null ) {
+					if (objectType.type == WeaponManager.WEAPON_MINI_LASER && newObject.GetComponent<MiniLaser> ().connectedLaser != null ) {
 						PlayerMoney.IncDollars (Game.instance.placementGrid.GetCost (objectType.type), false);
 					}
-					if (objectType.type == A_Bombality && newObject.GetComponent<Tesla> ().connectedLightning != null ) {
+					if (objectType.type == WeaponManager.WEAPON_LIGHTNING && newObject.GetComponent<Tesla> ().connectedLightning != null ) {
 						PlayerMoney.IncDollars (Game.instance.placementGrid.GetCost (objectType.type), false);
 					}
 				}
