@@ -480,68 +480,68 @@ public class SkinMenu : MonoBehaviour
         int columns = (m_helmetsArray.Count+1) / rows;
 
         int prevIndex = int.Parse ( m_selectedItem.name );
-        int pattern = prevIndex % columns;
-        int currCol = prevIndex / columns;
+        int currColumn = prevIndex % columns;
+        int currRow = prevIndex / columns;
 
         GameObject tempItem = null;
-        currCol -= (int)_direction.y;
-        pattern += (int)_direction.x;
+        currRow -= (int)_direction.y;
+        currColumn += (int)_direction.x;
 
-        if ( currCol < 0 )
+        if ( currRow < 0 )
         {
-            currCol = 0;
+            currRow = 0;
         }
-        if ( currCol >= rows )
+        if ( currRow >= rows )
         {
-            currCol = rows - 1;
+            currRow = rows - 1;
         }
-        if ( pattern < 0 )
+        if ( currColumn < 0 )
         {
-            pattern = 0;
+            currColumn = 0;
         }
-        if ( pattern >= columns )
+        if ( currColumn >= columns )
         {
-            pattern = columns - 1;
-        }
-
-        if (currCol == rows -1 && pattern == columns-1) 
-        {
-            pattern --;
+            currColumn = columns - 1;
         }
 
-        tempItem = m_helmetsArray [columns * currCol + pattern];
+        if (currRow == rows -1 && currColumn == columns-1) 
+        {
+            currColumn --;
+        }
+
+        tempItem = m_helmetsArray [columns * currRow + currColumn];
 
         if (m_selectedHelmet == tempItem) 
         {
             if (_direction.x != 0) 
             {
-                pattern += (int)_direction.x;
-                if ( pattern < 0 )
+                currColumn += (int)_direction.x;
+                if ( currColumn < 0 )
                 {
-                    pattern = 0;
+                    currColumn = 0;
                 }
-                if ( pattern >= columns )
+                if ( currColumn >= columns )
                 {
-                    pattern = columns - 1;
+                    currColumn = columns - 1;
                 }
             }
             else 
             {
-                currCol -= (int)_direction.y;
-                if ( currCol < 0 )
+                currRow -= (int)_direction.y;
+                if ( currRow < 0 )
                 {
-                    currCol = 0;
+                    currRow = 0;
                 }
-                if ( currCol >= rows )
+                if ( currRow >= rows )
                 {
-                    currCol = rows - 1;
+                    currRow = rows - 1;
                 }
             }
-            if (currCol == rows -1 && pattern == columns-1) 
+            if (currRow == rows -1 && currColumn == columns-1) 
             {
-                pattern --;
+                currColumn --;
             }
-            tempItem = m_helmetsArray [columns * currCol + pattern];
+            tempItem = m_helmetsArray [columns * currRow + currColumn];
         }
 
         SelectItem ( tempItem );
