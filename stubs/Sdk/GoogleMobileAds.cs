@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads SDK (AdMob, namespace GoogleMobileAds.Api), as called by src/Ads_manager.cs.
+// Stand-in for the Google Mobile Ads SDK (AdMob, namespace GoogleMobileAds.Api), as called by src/AdsManager.cs.
 // There is no ad network here: no ad loads. LoadAd raises OnAdFailedToLoad at once, IsLoaded() is false and Show()
 // does nothing. Only a test can make an ad available, through the test hooks below (nothing in src/ or in this
 // stand-in calls them): RewardBasedVideoAd.Instance.SimulateLoaded(rewarded) and InterstitialAd.SimulateLoaded().

@@ -1,5 +1,5 @@
 // Stand-in for the Steamworks.NET SDK (namespace Steamworks). No Steam client runs here, so the API is never
-// initialised (src/Assets/Scripts/SteamManager.cs keeps MySteamManager.Initialized false and never calls SteamAPI).
+// initialised (src/Assets/Scripts/MySteamManager.cs keeps MySteamManager.Initialized false and never calls SteamAPI).
 // The one call src/ makes, SteamFriends.GetPersonaName() (Game.cs, guarded by MySteamManager.Initialized), does what
 // Steamworks.NET does when the API is not initialised: it throws. Written from what src/ calls.
 using System;

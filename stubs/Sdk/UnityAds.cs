@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements), as called by src/Ads_manager.cs (GUIManager.cs only imports it).
+// Stand-in for Unity Ads (UnityEngine.Advertisements), as called by src/AdsManager.cs (GUIManager.cs only imports it).
 // There is no ad service here: no placement is ever ready (IsReady false) and Show answers ShowResult.Failed through
 // ShowOptions.resultCallback at once. Only a test can make an ad ready, through the test hook
 // Advertisement.SimulateReady(result) (nothing in src/ or in this stand-in calls it): then IsReady is true for any
