@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public class MyNodeList
@@ -653,6 +654,9 @@ public class SparseGraph
         que.Add(list1);
 
         MyNodeList bestList = null;
+
+        //a path that ends where another did, having visited the same nodes, leads nowhere new
+        HashSet<string> reached = new HashSet<string>();
         
         while (!que.empty)
         {
@@ -680,7 +684,10 @@ public class SparseGraph
                         break;
                     }
 
-                    que.Add(newList);
+                    if (reached.Add(nodeId + ":" + string.Join(",", newList.path.Distinct().OrderBy(n => n))))
+                    {
+                        que.Add(newList);
+                    }
                 }
             }
         }
